@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty panel component.
+/// </summary>
+public class TLogOutPanel : MonoBehaviour {
+    
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Track skills reuse the per-index effect types of the base record.
+/// </summary>
+public class TrackEffectSkill : MovingEffectSkill
+{
+
+}

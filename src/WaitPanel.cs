@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class WaitPanel : MonoBehaviour
+{
+    public UILabel m_lblCurrentTime;
+    private float currentTime;
+
+	void Start ()
+	{
+	
+	}
+    void OnEnable()
+    {
+        m_lblCurrentTime.text = "00:00";
+        // Counting starts from the moment of enabling and is shown in whole seconds.
+        currentTime = Time.time;
+    }
+	void Update () 
+	{
+        m_lblCurrentTime.text = string.Format("{0}秒", (int)(Time.time - currentTime));
+	}
+}
