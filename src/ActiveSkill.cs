@@ -29,6 +29,7 @@ public abstract class ActiveSkill
     public const int SELECT_GROUND_ARROW = 6;	// 地面指示剑
     public const int SELECT_GROUND_ARROW_INFINITY = 7;	// 无限飞行,一箭穿透
     public const int SELECT_SOILDER = 8;//士兵    
+    public const int SKILL_VERTICAL = 1, SKILL_TRAKC = 2, SKILL_LINE = 3;
 
 	public string[] STR_CAMP = new string[]{ "敌方", "友方", "全部" };
 	protected short id;		// 技能编号

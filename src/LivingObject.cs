@@ -63,6 +63,7 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
     /// 效果状态:爆炸
     /// </summary>
     public const byte STATE_EFFECT_EXPLODE = 1;
+    public const int HEAD_SKILL_AURA_HORSE = 0, BODY_SKILL_AURA_HORSE = 1, HEAD_SKILL_AURA = 0, HEAD_SKILL = 0, BODY = 1, BODY_HAND = 1, LIVING_STATUS_STAND = 0, LIVING_STATUS_RUN = 1, LIVING_STATUS_SKILL = 3;
 
     private short id;
 

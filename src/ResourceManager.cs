@@ -119,7 +119,7 @@ public class ResourceManager
     /// MovingEffectAI and a SpriteRenderer. The sprite fades over the same delay after which it
     /// returns to the pool.
     /// </summary>
-    public static void StopParticle(Transform effect, bool stopEmitterNow, float timeDelay = 0)
+    public static void StopParticle(Transform effect, bool stopEmitterNow = true, float timeDelay = 0)
     {
         if (!effect.gameObject.activeInHierarchy)
         {

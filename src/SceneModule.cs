@@ -943,7 +943,7 @@ public class SceneModule : MonoBehaviour {
 		// The camera moves to the boss over 2 s while a 7 s shake runs alongside. The next
 		// callback fires once both finish, at 7 s.
 		sequence.Append(Camera.main.transform.DOMove(bossPosition + new Vector3(smoothFollow.XOffset, smoothFollow.YOffset, smoothFollow.ZOffset), 2).SetEase(Ease.InExpo).OnComplete(delegate() {
-			GameObject battleOverEffect = ResourceManager.m_instance.InitEffectObj("OTHER" + victoryCamp, bossPosition, Quaternion.identity, DataEnvironment.m_instance.ControlPlayer.Id);
+			GameObject battleOverEffect = ResourceManager.m_instance.InitEffectObj("OTHER" + victoryCamp, bossPosition, Quaternion.identity, DataEnvironment.m_instance.ControlPlayer.Id).gameObject;
 			battleOverEffect.name = "OTHER" + victoryCamp;
 		}))
 		.Join(Camera.main.DOShakeRotation(7, Vector3.one * 0.5f, 20, 90))
@@ -951,7 +951,7 @@ public class SceneModule : MonoBehaviour {
 			Camera.main.transform.DOPunchPosition((bossPosition - Camera.main.transform.position).normalized * 2, 0.5f, 10, 1);
 			// The second effect is offset by 2. For example, camp 1 plays OTHER1 and then OTHER3.
 			int effectIndex = victoryCamp+2;
-			GameObject battleOverEffect = ResourceManager.m_instance.InitEffectObj("OTHER" + effectIndex, bossPosition, Quaternion.identity, DataEnvironment.m_instance.ControlPlayer.Id);
+			GameObject battleOverEffect = ResourceManager.m_instance.InitEffectObj("OTHER" + effectIndex, bossPosition, Quaternion.identity, DataEnvironment.m_instance.ControlPlayer.Id).gameObject;
 			battleOverEffect.name = "OTHER" + effectIndex;
 		}).AppendInterval(2).AppendCallback(delegate() {
 			// At 9 s the boss is removed. The result panel is filled only in battle mode, not in

@@ -64,7 +64,7 @@ public class SkillEffectAgent : MonoBehaviour
 	}
 
 
-	public void Add_VerticalEffect (int ownerID, string key, ActiveSkill activeSkill, Vector3 position, Quaternion rotate, bool delayShow)
+	public void Add_VerticalEffect (int ownerID, string key, ActiveSkill activeSkill, Vector3 position, Quaternion rotate, bool delayShow = false)
 	{
 		// The ground effect appears after the skill's motion prepare time so it lines up with the
 		// cast animation.

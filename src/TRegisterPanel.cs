@@ -18,6 +18,7 @@ public class TRegisterPanel : MonoBehaviour
 	private void Init()
 	{
 		m_LblRegisterTip.gameObject.SetActive(false);
+		UIEventListener.Get(m_BtnRegister.gameObject).onClick = delegate(GameObject btn) { GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_CLIENT_REGISTER_REQ(GameConfig.VERSION_CODE, m_LblUserName.text, m_LblPwd.text, GameConfig.USER_CHANNEL_OFFICIAL, GameConfig.GAMEID), true); };
 	}
 
 	public void SetTip (string tip)

@@ -1,0 +1,154 @@
+// The player, the example that does Unity's part: the prefabs the scenes point at, built in code
+// (no prefab files), and the rule that fills their serialized fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+static class Prefabs
+{
+	/// <summary>The panels under UIRoot, each an inactive child named by its class (TInGamePanel's is "InGamePanel").</summary>
+	static readonly string[] s_panels =
+	{
+		"MainMenu", "StartMenu", "ShopPanel", "TSelectHeroPanel", "TInGamePanel", "KilledPanel", "TGameEndPanel",
+		"TPopPanel", "TShowWaitingPanel", "TRegisterPanel", "TLoginPanel", "ReplayPanel", "WaitPanel",
+		"PackgeManage", "EquipmentManage", "PersonTaskPanelManager", "ChatUIManage", "SkillPointManager",
+		"StatusPanelManager", "TMainPagePanel", "TLogOutPanel", "TMarkPanel", "TTeamSelectPanel",
+	};
+
+	/// <summary>GameObject fields the code instantiates (a prefab), besides those named "...prefab...".</summary>
+	static readonly string[] s_prefabFields = { "mapTile", "trailer", "heroStage" };
+
+	static readonly Assembly s_game = typeof(GlobalManage).Assembly;
+
+	/// <summary>A prefab: an inactive root, not in any scene until instantiated; the copy wakes up.</summary>
+	static GameObject Root(string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.IsPrefabPart = true;
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name, bool active, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.IsPrefabPart = parent.IsPrefabPart;
+		go.IsPlaceholder = parent.IsPlaceholder;
+		go.SetActive(active);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>"Global": the persistent game modules. DataEnvironment and the event processor come first,
+	/// GlobalManage (which connects in its Awake) last.</summary>
+	public static GameObject Global()
+	{
+		GameObject go = Root("Global", typeof(DataEnvironment), typeof(EventProcessor), typeof(SceneModule),
+			typeof(LoadManager), typeof(YYM.WeChatPluginScript), typeof(PathologicalGames.SpawnPool), typeof(GlobalManage));
+		go.GetComponent<PathologicalGames.SpawnPool>().poolName = "GameObjectPool";
+		return Fill(go);
+	}
+
+	/// <summary>"Main Camera": the orthographic top-down game camera with its followers.</summary>
+	public static GameObject MainCamera()
+	{
+		GameObject go = Root("Main Camera", typeof(Camera), typeof(CSmoothFollow), typeof(DiepMapManager), typeof(CameraShake));
+		go.tag = "MainCamera";
+		Camera cam = go.GetComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 5.4f;
+		go.transform.position = new Vector3(0, 0, -10);
+		return Fill(go);
+	}
+
+	/// <summary>"UIRoot": TUIManage, one inactive child per panel, and the NGUI camera.</summary>
+	public static GameObject UIRoot()
+	{
+		GameObject go = Root("UIRoot", typeof(TUIManage));
+		Child(go, "Camera", true, typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographic = true;
+		foreach (string panel in s_panels)
+		{
+			Type t = s_game.GetType(panel);
+			if (t == null) { Console.WriteLine("player: no panel class " + panel); continue; }
+			GameObject p = Child(go, panel == "TInGamePanel" ? "InGamePanel" : panel, false, t);
+			if (panel == "TGameEndPanel") p.AddComponent<KevinShow>();
+		}
+		return Fill(go);
+	}
+
+	/// <summary>"WeChatCallBack": the object the WeChat SDK sends its answers to.</summary>
+	public static GameObject WeChatCallBack()
+	{
+		return Fill(Root("WeChatCallBack"));
+	}
+
+	/// <summary>
+	/// The serialized fields (public or [SerializeField], not hidden) of the game's components left null get:
+	/// a field of a game class, the component of exactly that type in the same prefab when there is one;
+	/// otherwise a blank placeholder child named after the field, carrying the component (a GameObject field:
+	/// the placeholder itself, inactive when it holds a prefab to instantiate). A null list or array of
+	/// objects becomes empty, as Unity's serializer leaves it. Value-type and string fields stay as they are.
+	/// </summary>
+	public static GameObject Fill(GameObject root)
+	{
+		var work = new List<Component>(root.GetComponentsInChildren<Component>(true));
+		for (int i = 0; i < work.Count; i++)
+		{
+			Component c = work[i];
+			if (c == null || c.GetType().Assembly != s_game) continue;
+			for (Type t = c.GetType(); t != null && t.Assembly == s_game; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsInitOnly
+						|| f.IsDefined(typeof(NonSerializedAttribute), true) || f.IsDefined(typeof(HideInInspector), true)) continue;
+					Type ft = f.FieldType;
+					object value = f.GetValue(c);
+					if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
+					{
+						if (value == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)
+						&& typeof(UnityEngine.Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
+					{
+						if (value == null) f.SetValue(c, Activator.CreateInstance(ft));
+					}
+					else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && (UnityEngine.Object)value == null)
+					{
+						object v = Value(root, c.gameObject, f.Name, ft, work);
+						if (v != null) f.SetValue(c, v);
+					}
+				}
+			}
+		}
+		return root;
+	}
+
+	static object Value(GameObject root, GameObject owner, string field, Type type, List<Component> work)
+	{
+		if (type == typeof(GameObject))
+		{
+			bool prefab = field.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || Array.IndexOf(s_prefabFields, field) >= 0;
+			return Placeholder(owner, field, !prefab);
+		}
+		if (type == typeof(Transform)) return Placeholder(owner, field, true).transform;
+		if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+		if (type.Assembly == s_game)
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+				if (c != null && c.GetType() == type) return c;
+		Component added = Placeholder(owner, field, true).AddComponent(type);
+		work.Add(added);
+		return added;
+	}
+
+	static GameObject Placeholder(GameObject owner, string name, bool active)
+	{
+		GameObject go = Child(owner, name, active);
+		go.IsPlaceholder = true;
+		return go;
+	}
+}

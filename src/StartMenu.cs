@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// The start screen, shown until the login completes and then over the main menu: the gold, the two
+/// boost timers, the way to the shop and to the main menu. It loads the best score when it opens.
+/// </summary>
+public class StartMenu : MonoBehaviour
+{
+	/// <summary>
+	/// Flag sprite name by nation code; 0 is no nation.
+	/// </summary>
+	public static readonly string[] nationABMap = { "UN", "CN", "US", "GB", "JP", "KR", "DE", "FR", "RU", "BR", "IN", "CA", "AU", "ES", "IT", "MX", "ID", "TR", "TH", "VN" };
+
+	public UILabel m_LblCoin;
+	public UILabel m_LblXpBoost;
+	public UILabel m_LblLvBoost;
+	public UIButton m_BtnShop;
+	public UIButton m_BtnPlay;
+
+	void Awake()
+	{
+		DataEnvironment.m_instance.bestScore = PlayerPrefs.GetInt(GameConfig.PP_BEST, 0);
+		UIEventListener.Get(m_BtnShop.gameObject).onClick = delegate(GameObject btn) {
+			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("ShopPanel", true);
+		};
+		// The main menu opens only once the client is logged in on a game server.
+		UIEventListener.Get(m_BtnPlay.gameObject).onClick = delegate(GameObject btn) {
+			if (GlobalManage.m_globaManage.GameClient.IsOnServer)
+				GlobalManage.m_globaManage.m_uiModule.ShowMainMenu();
+		};
+	}
+
+	public void DisplayBoostTimmer(bool xpOn, bool lvOn)
+	{
+		m_LblXpBoost.gameObject.SetActive(xpOn);
+		m_LblLvBoost.gameObject.SetActive(lvOn);
+	}
+
+	void Update()
+	{
+		Summoner s = DataEnvironment.m_instance.Summoner;
+		m_LblCoin.text = s.GoldCoin.ToString();
+		// The timers hold milliseconds left; shown as h:m:s.
+		if (m_LblXpBoost.gameObject.activeSelf)
+			m_LblXpBoost.text = TimeHelp.longToStr((long)s.xpTime);
+		if (m_LblLvBoost.gameObject.activeSelf)
+			m_LblLvBoost.text = TimeHelp.longToStr((long)s.lvTime);
+	}
+}

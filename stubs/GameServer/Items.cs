@@ -1,0 +1,309 @@
+// Stand-in for the game's servers (see README): articles, the bag, the equipment table, tasks, NPC clicks and chat.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public class TaskDef
+	{
+		public string Key, Name, Sort, Desc, Goal;
+		public int Type, GoalAmount, RewardMoney, RewardExp;
+	}
+
+	public static class Items
+	{
+		public const int BAG_CELLS = 8, TABLE_CELLS = 6;
+		public static readonly List<TaskDef> TaskDefs = new List<TaskDef>
+		{
+			new TaskDef { Key = "T1", Name = "清理深渊", Sort = "主线", Desc = "击败5个怪物", Goal = "怪物", Type = 0, GoalAmount = 5, RewardMoney = 200, RewardExp = 50 },
+			new TaskDef { Key = "T2", Name = "每日巡逻", Sort = "日常", Desc = "击败2个怪物", Goal = "怪物", Type = 1, GoalAmount = 2, RewardMoney = 50, RewardExp = 20 },
+			new TaskDef { Key = "T3", Name = "坦克大师", Sort = "挑战", Desc = "击败1名玩家", Goal = "玩家", Type = 0, GoalAmount = 1, RewardMoney = 500, RewardExp = 100 },
+		};
+
+		public static void Register()
+		{
+			Server.On(0x00000030, QueryArticle);
+			Server.On(0x00000033, (s, f) => { R r = new R(f.Body); int type = r.U8(); bool sort = r.Bool(); s.Reply(f, 0x80000033, Bag(Center.Acc(s), type, sort)); });
+			Server.On(0x00000037, UseItem);
+			Server.On(0x00000036, DiscardItem);
+			Server.On(0x00000060, (s, f) => { int id = new R(f.Body).I32(); s.Reply(f, 0x80000060, Table(Center.Acc(s), id)); });
+			Server.On(0x00000062, UploadEquipment);
+			Server.On(0x0100000B, (s, f) => s.Reply(f, 0x8100000B, AllEquipment()));
+			Server.On(0x00008000, (s, f) => s.Reply(f, 0x80008000, Acceptable(Center.Acc(s))));
+			Server.On(0x00008003, TaskInfo);
+			Server.On(0x00008004, TaskOperator);
+			Server.On(0x00008008, (s, f) => s.Reply(f, 0x80008008, TaskPak(Center.Acc(s))));
+			Server.On(0x00001F02, ClickNpc);
+			Server.On(0x00000F00, MessageSend);
+			Server.On(0x0000EC06, (s, f) => { R r = new R(f.Body); r.I32(); Chat(s, 3, 0, "系统", "好友申请已发送给 " + r.Str()); });
+		}
+
+		static Account NoAccount(Session s, Frame f)
+		{
+			Account a = Center.Acc(s);
+			if (a == null) Center.Fail(s, f, "ITEM", "请先登录");
+			return a;
+		}
+
+		static Item Cell(Account a, int i)
+		{
+			while (a.Bag.Count < BAG_CELLS) a.Bag.Add(new Item { ArticleId = 0, Number = 0 });
+			return i >= 0 && i < a.Bag.Count ? a.Bag[i] : null;
+		}
+
+		// ---------------------------------------------------------------- articles
+
+		static void QueryArticle(Session s, Frame f)
+		{
+			int id = new R(f.Body).I32();
+			ArticleRec a;
+			if (!Data.Articles.TryGetValue(id, out a)) { Center.Fail(s, f, "QUERY_ARTICLE", "没有这个物品：" + id); return; }
+			W w = new W().I32(a.Id).U8(a.Otype).I16(a.Icon).U8(a.Color).Str(a.Name).Str(a.Desc);
+			if (a.ArticleType == 1)
+			{
+				w.I16(a.LevelLimit).U8(a.EquipType).U8(a.EquipCell).U8(0).U8(a.Material).U8(a.ArticleType).I32(a.SellPrice)
+					.Count(1).U8(a.EquipType).I16s(new[] { 10, 20, 30 }).U8(0);
+				s.Reply(f, 0x80000031, w);
+			}
+			else if (a.ArticleType == 2)
+			{
+				w.I16(0).Str("").I64(0).U8(a.Material).U8(a.ArticleType).I32(a.SellPrice);
+				s.Reply(f, 0x80000032, w);
+			}
+			else s.Reply(f, 0x80000030, w.U8(a.Material).U8(a.ArticleType).I32(a.SellPrice));
+		}
+
+		// ---------------------------------------------------------------- bag and equipment
+
+		/// <summary>QUERY_KNAPSACK_RES: the 8 bag cells in order (an empty cell is article 0); the depot (type 1) is empty.</summary>
+		public static W Bag(Account a, int type, bool sort)
+		{
+			if (a == null || type != 0) return new W().U8(type).Count(0);
+			Cell(a, 0);
+			if (sort) a.Bag.Sort((x, y) => x.ArticleId == 0 ? 1 : y.ArticleId == 0 ? -1 : x.ArticleId.CompareTo(y.ArticleId));
+			W w = new W().U8(0).Count(a.Bag.Count);
+			foreach (Item i in a.Bag) i.Write(w);
+			return w;
+		}
+
+		static void CellNotify(Session s, Frame f, Account a, int cell)
+		{
+			W w = new W().U8(0).I32(cell);
+			Cell(a, cell).Write(w);
+			if (f != null) s.Reply(f, 0x34, w); else s.Push(0x34, w);
+		}
+
+		static void UseItem(Session s, Frame f)
+		{
+			int cell = new R(f.Body).I32();
+			Account a = NoAccount(s, f);
+			if (a == null) return;
+			Item it = Cell(a, cell);
+			ArticleRec art;
+			if (it == null || it.ArticleId == 0 || !Data.Articles.TryGetValue(it.ArticleId, out art) || art.ArticleType != 2)
+			{
+				Center.Fail(s, f, "USE_ITEM", "该物品不能使用");
+				return;
+			}
+			if (art.Id == 2) a.Gold += 100;
+			Battle b = Server.Battle;
+			it.Number--;
+			if (it.Number <= 0) a.Bag[cell] = new Item { ArticleId = 0, Number = 0 };
+			CellNotify(s, f, a, cell);
+			if (art.Id == 1 && b != null && b.Account == a && b.Phase == Battle.PHASE_PLAY) Server.Log("   (potion used in battle)");
+		}
+
+		static void DiscardItem(Session s, Frame f)
+		{
+			int cell = new R(f.Body).I32();
+			Account a = NoAccount(s, f);
+			if (a == null) return;
+			if (Cell(a, cell) == null) { Center.Fail(s, f, "DISCARD_ITEM", "没有这个格子"); return; }
+			a.Bag[cell] = new Item { ArticleId = 0, Number = 0 };
+			CellNotify(s, f, a, cell);
+		}
+
+		public static W Table(Account a, int playerId)
+		{
+			W w = new W().I32(playerId).Count(TABLE_CELLS);
+			for (int i = 0; i < TABLE_CELLS; i++) (a != null && a.Equipped[i] != null ? a.Equipped[i] : new Item { ArticleId = 0, Number = 0 }).Write(w);
+			return w;
+		}
+
+		static void UploadEquipment(Session s, Frame f)
+		{
+			R r = new R(f.Body);
+			int tableCell = r.I32(), bagCell = r.I32();
+			Account a = NoAccount(s, f);
+			if (a == null) return;
+			Item it = Cell(a, bagCell);
+			ArticleRec art;
+			if (tableCell < 0 || tableCell >= TABLE_CELLS || it == null || !Data.Articles.TryGetValue(it.ArticleId, out art) || art.ArticleType != 1)
+			{
+				Center.Fail(s, f, "UPLOAD_EQUIPMENT", "不能装备");
+				return;
+			}
+			Item old = a.Equipped[tableCell];
+			a.Equipped[tableCell] = it;
+			a.Bag[bagCell] = old ?? new Item { ArticleId = 0, Number = 0 };
+			W w = new W().U8(tableCell);
+			it.Write(w);
+			s.Reply(f, 0x61, w);
+			CellNotify(s, null, a, bagCell);
+		}
+
+		public static W AllEquipment()
+		{
+			string[] names = { "钢铁装甲", "加速引擎", "穿甲弹头" };
+			W w = new W().Count(names.Length);
+			for (int i = 0; i < names.Length; i++)
+				w.U8(101 + i).Str(names[i]).I16(300 + 100 * i).I16(100).U8(0).I32(1).U8(i).I16s(new[] { 10 + 5 * i }).Str(names[i] + "：提高属性").Str("");
+			return w;
+		}
+
+		// ---------------------------------------------------------------- tasks
+
+		static TaskDef Def(string key) { return TaskDefs.Find(t => t.Key == key); }
+
+		public static W Acceptable(Account a)
+		{
+			List<string> keys = a != null ? a.Acceptable : new List<string>();
+			string future = TaskDefs.Select(t => t.Key).FirstOrDefault(k => a != null && !a.Acceptable.Contains(k) && a.Tasks.All(e => e.Key != k)) ?? "";
+			return new W().Strs(keys).Str(future);
+		}
+
+		static W Entity(W w, TaskEntity e)
+		{
+			w.Str(e.Key).I32(e.Progress.Count);
+			foreach (int p in e.Progress) w.I16LE(p); // read without a byte swap
+			return w.U8(e.Status).I64LE(e.AcceptTime);
+		}
+
+		public static W TaskPak(Account a)
+		{
+			List<TaskEntity> l = a != null ? a.Tasks : new List<TaskEntity>();
+			W w = new W().Count(l.Count);
+			foreach (TaskEntity e in l) Entity(w, e);
+			return w;
+		}
+
+		static void TaskInfo(Session s, Frame f)
+		{
+			string key = new R(f.Body).Str();
+			TaskDef t = Def(key);
+			if (t == null) { Center.Fail(s, f, "TASK_INFO", "没有这个任务：" + key); return; }
+			string map = Battle.MAP;
+			W w = new W().Str(t.Key).Str(t.Name).Str(t.Sort).U8(t.Type).I32(1).I32(1).Str("npc1").Str("哭泣深渊").Str(map).I32(300).I32(300)
+				.Str("npc1").Str(map).I32(300).I32(300).Str(t.Desc).Str("接受：" + t.Desc).Str("还没有完成：" + t.Desc).Str("完成了：" + t.Name)
+				.U8(0).I32(t.RewardMoney).I32(t.RewardExp).Count(0).Count(0).Count(0).I64(0).I64(t.Key.GetHashCode()) // the article arrays must stay empty
+				.Count(1).Str(t.Goal).I16LE(t.GoalAmount).U8(0).Str(map).I32(0).I32(0);
+			s.Reply(f, 0x80008003, w);
+		}
+
+		/// <summary>TASK_OPERATOR_REQ: 0 accept, 1 hand in (when done), 2 give up. The first message it causes carries the request's seq.</summary>
+		static void TaskOperator(Session s, Frame f)
+		{
+			R r = new R(f.Body);
+			int op = r.U8();
+			string key = r.Str();
+			Account a = NoAccount(s, f);
+			if (a == null) return;
+			string why = Operate(s, f, a, op, key);
+			if (why != null) Center.Fail(s, f, "TASK_OPERATOR", why);
+		}
+
+		public static string Operate(Session s, Frame f, Account a, int op, string key)
+		{
+			TaskDef t = Def(key);
+			TaskEntity e = a.Tasks.Find(x => x.Key == key);
+			int seq = f != null ? f.Seq : -1;
+			if (t == null) return "没有这个任务";
+			if (op == 0)
+			{
+				if (e != null) return "已经接受了这个任务";
+				if (!a.Acceptable.Contains(key)) return "现在不能接受这个任务";
+				a.Acceptable.Remove(key);
+				e = new TaskEntity { Key = key, Progress = new List<int> { 0 }, Status = 0, AcceptTime = Server.Now() };
+				a.Tasks.Add(e);
+				s.Send(0x8006, seq, Entity(new W(), e).ToArray());
+				s.Push(0x8002, new W().Str(key));
+			}
+			else if (op == 1)
+			{
+				if (e == null || e.Status != 1) return "任务还没有完成";
+				a.Tasks.Remove(e);
+				a.Gold += t.RewardMoney;
+				a.SummonerExp += t.RewardExp;
+				s.Send(0x8009, seq, new W().Str(key).ToArray());
+				if (t.Type != 0) { a.Acceptable.Add(key); s.Push(0x8001, new W().Str(key)); }
+			}
+			else if (op == 2)
+			{
+				if (e == null) return "没有接受这个任务";
+				a.Tasks.Remove(e);
+				a.Acceptable.Add(key);
+				s.Send(0x8007, seq, new W().Str(key).ToArray());
+				s.Push(0x8001, new W().Str(key));
+			}
+			else return "未知操作";
+			return null;
+		}
+
+		/// <summary>A monster or player killed in battle advances the matching tasks (TASK_ENTITY_NOTIFY).</summary>
+		public static void Progress(Session s, Account a, string goal)
+		{
+			if (s == null || a == null) return;
+			foreach (TaskEntity e in a.Tasks)
+			{
+				TaskDef t = Def(e.Key);
+				if (t == null || t.Goal != goal || e.Status != 0) continue;
+				e.Progress[0] = Math.Min(t.GoalAmount, e.Progress[0] + 1);
+				if (e.Progress[0] >= t.GoalAmount) e.Status = 1;
+				W w = new W().Str(e.Key).I32(e.Progress.Count);
+				foreach (int p in e.Progress) w.I16LE(p);
+				s.Push(0x8005, w.U8(e.Status));
+			}
+		}
+
+		// ---------------------------------------------------------------- NPC and chat
+
+		static void ClickNpc(Session s, Frame f)
+		{
+			int id = new R(f.Body).I32();
+			Account a = Center.Acc(s);
+			string text = "[b]任务官[/b]：指挥官，深渊里的怪物越来越多了。";
+			if (a != null && a.Acceptable.Count > 0) text += "\n可接任务：" + string.Join("、", a.Acceptable.Select(k => Def(k) != null ? Def(k).Name : k).ToArray());
+			s.Reply(f, 0x1F04, new W().I32(id).Str(text).Strs(new[] { "接受任务", "再见" }));
+		}
+
+		static void MessageSend(Session s, Frame f)
+		{
+			R r = new R(f.Body);
+			int channel = r.U8(), receiver = r.I32();
+			string text = r.Str();
+			int n = r.I32();
+			List<Item> items = new List<Item>();
+			for (int i = 0; i < n; i++)
+			{
+				Item it = new Item { ArticleId = r.I32(), Number = r.U8(), Bound = r.Bool(), Enhance = r.U8(), OverTime = r.I64() };
+				int m = r.I32();
+				for (int k = 0; k < m; k++) it.Inbeds.Add(r.I32LE()); // written without a byte swap
+				items.Add(it);
+			}
+			Account a = Center.Acc(s);
+			string name = a != null && a.HasSummoner ? a.SummonerName : "玩家";
+			W w = new W().U8(channel).I64(Server.Now()).I32(a != null ? a.SummonerId : 0).U8(0).Str(name).I32(receiver).Str("").Str(text).Count(items.Count);
+			foreach (Item it in items) it.Write(w);
+			s.Reply(f, 0xF01, w);
+		}
+
+		/// <summary>MESSAGE_PUSH_REQ 0xF01 from someone else (channel: 0 general, 1 system, 3 private, 8 bulletin).</summary>
+		public static void Chat(Session s, int channel, int senderId, string sender, string text)
+		{
+			Account a = Center.Acc(s);
+			s.Push(0xF01, new W().U8(channel).I64(Server.Now()).I32(senderId).U8(0).Str(sender).I32(a != null ? a.SummonerId : 0)
+				.Str(a != null && a.HasSummoner ? a.SummonerName : "").Str(text).Count(0));
+		}
+	}
+}

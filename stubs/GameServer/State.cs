@@ -1,0 +1,274 @@
+// Stand-in for the game's servers (see README): the little state it keeps (accounts, summoners, heroes,
+// gold, boosts, bag, tasks) and its tables (careers, skills, articles, shop prices). Kept in memory only.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+namespace GameServer
+{
+	public class Item
+	{
+		public int ArticleId, Number = 1, Enhance;
+		public bool Bound;
+		public long OverTime;
+		public List<int> Inbeds = new List<int>();
+
+		public W Write(W w)
+		{
+			return w.I32(ArticleId).U8(Number).Bool(Bound).U8(Enhance).I64(OverTime).I32s(Inbeds);
+		}
+	}
+
+	public class TaskEntity
+	{
+		public string Key;
+		public List<int> Progress = new List<int>();
+		public int Status; // TaskStatus: 0 received but undone, 1 done, 2 failed
+		public long AcceptTime;
+	}
+
+	public class Account
+	{
+		public string Name, Pwd;
+		public int UserId;
+		public bool NewPassport;
+		public int Gold = 1000, Jade = 100;
+		public long XpBoostEnd, LvBoostEnd; // server ms
+		public long FreeCoinNext;
+		// the summoner (none until created)
+		public int SummonerId;
+		public string SummonerName;
+		public int SummonerLevel = 1, SummonerExp;
+		public List<int> Heroes = new List<int> { 0 };
+		public List<Item> Bag = new List<Item>();
+		public Item[] Equipped = new Item[6];
+		public List<string> Acceptable = new List<string>();
+		public List<TaskEntity> Tasks = new List<TaskEntity>();
+
+		public bool HasSummoner { get { return SummonerId != 0; } }
+		public int SummonerNextExp { get { return 100 * SummonerLevel; } }
+		public long XpLeft { get { return Math.Max(0, XpBoostEnd - Server.Now()); } }
+		public long LvLeft { get { return Math.Max(0, LvBoostEnd - Server.Now()); } }
+	}
+
+	public class CareerRec
+	{
+		public int Id;
+		public string Key, Name, Title, Desc;
+		public int GoldPrice, JadePrice, Status; // Status: 0 free, 1 on sale, 10 coming
+		public int[] Upgrade;
+		public int UpLevel, Number;
+		public string[] SkillNames = new string[5], SkillDescs = new string[5];
+	}
+
+	public class ArticleRec
+	{
+		public int Id, Otype, Icon, Color, Material, ArticleType, SellPrice, LevelLimit, EquipType, EquipCell;
+		public string Name, Desc;
+	}
+
+	public static class Data
+	{
+		public static readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+		public static Account LastLogin;
+		static int s_nextUser = 10001, s_nextSummoner = 50001;
+		static readonly Random s_rand = new Random();
+		public static Random Rand { get { return s_rand; } }
+
+		public const string VERSION = "0.4.1";
+		public const int START_GOLD = 1000, START_JADE = 100;
+		/// <summary>Boosts in the shop: name (as the client sends it) -> type, price in gold, length in ms.</summary>
+		public static readonly string[] BoostNames = { "0", "1" };
+		public static readonly int[] BoostPrices = { 200, 500 };
+		public const long BOOST_MS = 3600 * 1000L;
+
+		public static readonly List<CareerRec> Careers = new List<CareerRec>();
+		public static readonly Dictionary<int, ArticleRec> Articles = new Dictionary<int, ArticleRec>();
+
+		static readonly string[] s_first = { "勇敢的", "沉默的", "飞驰的", "钢铁", "闪电", "无敌" };
+		static readonly string[] s_last = { "坦克", "炮手", "指挥官", "骑士", "猎手", "小兵" };
+
+		public static string RandomName()
+		{
+			return s_first[s_rand.Next(s_first.Length)] + s_last[s_rand.Next(s_last.Length)] + s_rand.Next(10, 100);
+		}
+
+		public static Account NewAccount(string name, string pwd)
+		{
+			Account a = new Account();
+			a.UserId = s_nextUser++;
+			a.Name = string.IsNullOrEmpty(name) ? "u" + a.UserId : name;
+			a.Pwd = string.IsNullOrEmpty(pwd) ? RandomPassword() : pwd;
+			a.Gold = START_GOLD;
+			a.Jade = START_JADE;
+			a.Bag.Add(new Item { ArticleId = 1, Number = 3 });
+			a.Bag.Add(new Item { ArticleId = 2, Number = 1 });
+			a.Bag.Add(new Item { ArticleId = 101, Number = 1 });
+			a.Acceptable.Add("T1");
+			a.Acceptable.Add("T2");
+			Accounts[a.Name] = a;
+			return a;
+		}
+
+		public static void CreateSummoner(Account a, string name)
+		{
+			a.SummonerId = s_nextSummoner++;
+			a.SummonerName = string.IsNullOrEmpty(name) ? RandomName() : name;
+		}
+
+		public static bool SummonerNameTaken(string name)
+		{
+			foreach (Account a in Accounts.Values) if (a.HasSummoner && a.SummonerName == name) return true;
+			return false;
+		}
+
+		static string RandomPassword()
+		{
+			const string chars = "abcdefghijkmnpqrstuvwxyz23456789";
+			char[] c = new char[8];
+			for (int i = 0; i < c.Length; i++) c[i] = chars[s_rand.Next(chars.Length)];
+			return new string(c);
+		}
+
+		public static void Init()
+		{
+			string[] names = { "基础坦克", "双管坦克", "狙击坦克", "四管坦克", "驱逐坦克" };
+			string[] titles = { "新兵", "火力压制", "远程猎手", "全向火力", "重型驱逐" };
+			int[] gold = { 0, 800, 800, 1500, 2000 };
+			int[] jade = { 0, 80, 80, 150, 200 };
+			int[] status = { 0, 1, 1, 1, 10 };
+			int[][] upgrade = { new[] { 1, 2 }, new[] { 3 }, new[] { 4 }, new int[0], new int[0] };
+			int[] upLevel = { 0, 15, 15, 30, 30 };
+			int[] number = { 1, 2, 1, 4, 1 };
+			for (int i = 0; i < 5; i++)
+			{
+				CareerRec c = new CareerRec
+				{
+					Id = i, Key = "Tank" + i, Name = names[i], Title = titles[i], Desc = names[i] + "：" + titles[i] + "。",
+					GoldPrice = gold[i], JadePrice = jade[i], Status = status[i], Upgrade = upgrade[i], UpLevel = upLevel[i], Number = number[i]
+				};
+				for (int k = 0; k < 5; k++) { c.SkillNames[k] = c.Name + "技能" + (k + 1); c.SkillDescs[k] = c.Name + "的第" + (k + 1) + "个技能"; }
+				Careers.Add(c);
+			}
+			ReadCareersXml();
+
+			AddArticle(new ArticleRec { Id = 1, Otype = 0, Icon = 1, Color = 1, Name = "生命药水", Desc = "恢复生命", Material = 2, ArticleType = 2, SellPrice = 10 });
+			AddArticle(new ArticleRec { Id = 2, Otype = 0, Icon = 2, Color = 2, Name = "金币袋", Desc = "打开获得金币", Material = 0, ArticleType = 2, SellPrice = 50 });
+			AddArticle(new ArticleRec { Id = 3, Otype = 0, Icon = 3, Color = 0, Name = "旧零件", Desc = "没什么用", Material = 1, ArticleType = 0, SellPrice = 1 });
+			AddArticle(new ArticleRec { Id = 101, Otype = 1, Icon = 101, Color = 3, Name = "钢铁装甲", Desc = "提高防御", Material = 1, ArticleType = 1, SellPrice = 100, LevelLimit = 1, EquipType = 1, EquipCell = 0 });
+			AddArticle(new ArticleRec { Id = 102, Otype = 1, Icon = 102, Color = 3, Name = "加速引擎", Desc = "提高速度", Material = 1, ArticleType = 1, SellPrice = 120, LevelLimit = 1, EquipType = 2, EquipCell = 1 });
+
+			Account demo = NewAccount("demo", "demo");
+			CreateSummoner(demo, "演示玩家");
+		}
+
+		static void AddArticle(ArticleRec a) { Articles[a.Id] = a; }
+
+		/// <summary>
+		/// Takes prices, statuses, titles and skill names from the client's careers data file when it is there
+		/// (Assets/Resources/Data/Careers.xml, read tolerantly: any element with an Id and fields as attributes or children).
+		/// </summary>
+		static void ReadCareersXml()
+		{
+			string path = Path.Combine("Assets", Path.Combine("Resources", Path.Combine("Data", "Careers.xml")));
+			if (!File.Exists(path)) return;
+			try
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.Load(path);
+				foreach (XmlNode n in doc.SelectNodes("//*"))
+				{
+					Dictionary<string, string> f = Fields(n);
+					string sid;
+					int id;
+					if (!f.TryGetValue("id", out sid) || !int.TryParse(sid, out id) || id < 0 || id >= Careers.Count) continue;
+					if (!f.ContainsKey("goldprice") && !f.ContainsKey("title")) continue;
+					CareerRec c = Careers[id];
+					string v;
+					if (f.TryGetValue("title", out v)) c.Title = v;
+					if (f.TryGetValue("description", out v)) c.Desc = v;
+					if (f.TryGetValue("name", out v)) c.Name = v;
+					if (f.TryGetValue("goldprice", out v)) int.TryParse(v, out c.GoldPrice);
+					if (f.TryGetValue("jadeprice", out v)) int.TryParse(v, out c.JadePrice);
+					if (f.TryGetValue("status", out v)) int.TryParse(v, out c.Status);
+					List<string> skillNames = new List<string>(), skillDescs = new List<string>();
+					foreach (XmlNode ch in n.SelectNodes(".//*"))
+					{
+						string ln = ch.LocalName.ToLowerInvariant();
+						if (ln.StartsWith("skillname") || ln == "skill" && ch.Attributes != null && ch.Attributes["name"] != null)
+							skillNames.Add(ln == "skill" ? ch.Attributes["name"].Value : ch.InnerText);
+						if (ln.StartsWith("skilldesc") || ln == "skill" && ch.Attributes != null && ch.Attributes["description"] != null)
+							skillDescs.Add(ln == "skill" ? ch.Attributes["description"].Value : ch.InnerText);
+					}
+					for (int k = 0; k < 5 && k < skillNames.Count; k++) c.SkillNames[k] = skillNames[k];
+					for (int k = 0; k < 5 && k < skillDescs.Count; k++) c.SkillDescs[k] = skillDescs[k];
+				}
+				Server.Log("careers read from " + path);
+			}
+			catch (Exception e)
+			{
+				Server.Log("careers file not used: " + e.Message);
+			}
+		}
+
+		static Dictionary<string, string> Fields(XmlNode n)
+		{
+			Dictionary<string, string> f = new Dictionary<string, string>();
+			if (n.Attributes != null) foreach (XmlAttribute a in n.Attributes) f[a.Name.ToLowerInvariant()] = a.Value;
+			foreach (XmlNode c in n.ChildNodes)
+				if (c.NodeType == XmlNodeType.Element && (!c.HasChildNodes || c.ChildNodes.Count == 1 && c.FirstChild.NodeType == XmlNodeType.Text))
+					f[c.LocalName.ToLowerInvariant()] = c.InnerText;
+			return f;
+		}
+
+		/// <summary>The careers list of USER_LOGIN_RES / QUICK_START_RES: {str Key, str Name, A&lt;i16&gt; Skin, A&lt;u8&gt; Upgrade, i8 Number, u8 UpLevel}.</summary>
+		public static W CareersBody()
+		{
+			W w = new W().Count(Careers.Count);
+			foreach (CareerRec c in Careers)
+				w.Str(c.Key).Str(c.Name).I16s(new[] { 0 }).U8s(c.Upgrade).I8(c.Number).U8(c.UpLevel);
+			return w;
+		}
+
+		// ---- skills: line skills 0..4 (one per career, the tanks' common attack), range skills 5..7, self skill 8.
+		public const int LINE_SKILLS = 5, SKILL_COUNT = 9;
+		public const int RANGE_AOE = 5, RANGE_CONE = 6, RANGE_CHARGE = 7, SELF_AURA = 8;
+		// SkillRangeType (brief): Aoe 0, Cone 1, Charge 2, Line 3, SelfAura 4
+		public const int SR_AOE = 0, SR_CONE = 1, SR_CHARGE = 2, SR_LINE = 3, SR_SELF_AURA = 4;
+		/// <summary>The effect number the line skills use (MOVINGEFFECTSUMMONED&lt;n&gt;), the hit effect and the ground effect.</summary>
+		public const int BULLET_EFFECT = 1, HIT_EFFECT = 1, GROUND_EFFECT = 1;
+
+		/// <summary>ACTIVE_SKILL_DATA_REQ 0x41: line, range and self skills in the client's read order.</summary>
+		public static W SkillData()
+		{
+			W w = new W().Count(LINE_SKILLS);
+			for (int id = 0; id < LINE_SKILLS; id++)
+			{
+				int n = Careers[id].Number;
+				List<int> effects = new List<int>(), angles = new List<int>(), scales = new List<int>(), speeds = new List<int>();
+				for (int k = 0; k < n; k++)
+				{
+					effects.Add(BULLET_EFFECT);
+					angles.Add(n == 4 ? k * 90 : (n == 2 ? (k == 0 ? -5 : 5) : 0));
+					scales.Add(id == 2 ? 36 : 30); // /30 on the client: 1.0 (1.2 for the sniper)
+					speeds.Add(id == 2 ? 150 : 100); // percent of the bullet speed
+				}
+				w.I16(id).I16(1500).I8(-1).U8(SR_LINE).U8(1) // Id, EffectRange x100, MotionStyle, SelectTargetType, TargetCamp
+					.I32s(effects).I32(n).I32s(angles).Bool(false).Bool(false)
+					.I32(0).I32(100).I32(0).I32(300) // MotionGFX, MotionPrepareTime ms, ShakeCamera, AnimationClipTime
+					.Bool(true).I16(-1).I16(0).I16(id == 4 ? 40 : 10) // isDamageSkill, nextSkill, interval, shootForce
+					.I16s(scales).I16s(speeds);
+			}
+			int[] rangeIds = { RANGE_AOE, RANGE_CONE, RANGE_CHARGE };
+			int[] rangeTypes = { SR_AOE, SR_CONE, SR_CHARGE };
+			w.Count(rangeIds.Length);
+			for (int i = 0; i < rangeIds.Length; i++)
+				w.I16(rangeIds[i]).I16(800).I8(0).U8(rangeTypes[i]).U8(1).Bool(false)
+					.I32(0).I32(200).I32(0).I32(500).Bool(true).I32(HIT_EFFECT).I16(-1).I16(0);
+			w.Count(1);
+			w.I16(SELF_AURA).I16(300).I8(0).U8(1).I32(0).I32(100).I32(0).I32(500).Bool(false).I16(-1).I16(0);
+			return w;
+		}
+	}
+}
