@@ -1,7 +1,6 @@
 // The player, the example that does Unity's part: the prefabs the scenes point at, built in code
 // (no prefab files), and the rule that fills their serialized fields.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -22,6 +21,10 @@ static class Prefabs
 
 	static readonly Assembly s_game = typeof(GlobalManage).Assembly;
 
+	/// <summary>The classes on the prefab roots: a field of one of them on another prefab stays null (the code wires
+	/// it at run time, as LoginScenceInit does GlobalManage.m_uiModule), rather than getting a second copy.</summary>
+	static readonly HashSet<Type> s_rootTypes = new HashSet<Type>();
+
 	/// <summary>A prefab: an inactive root, not in any scene until instantiated; the copy wakes up.</summary>
 	static GameObject Root(string name, params Type[] components)
 	{
@@ -29,6 +32,7 @@ static class Prefabs
 		go.SetActive(false);
 		go.IsPrefabPart = true;
 		foreach (Type t in components) go.AddComponent(t);
+		s_rootTypes.UnionWith(components);
 		return go;
 	}
 
@@ -43,18 +47,26 @@ static class Prefabs
 		return go;
 	}
 
+	/// <summary>The four prefabs LoginScenceInit instantiates, their fields filled once all four are built.</summary>
+	public static GameObject[] Login()
+	{
+		GameObject[] all = { Global(), MainCamera(), UIRoot(), Root("WeChatCallBack") };
+		foreach (GameObject go in all) Fill(go);
+		return all;
+	}
+
 	/// <summary>"Global": the persistent game modules. DataEnvironment and the event processor come first,
 	/// GlobalManage (which connects in its Awake) last.</summary>
-	public static GameObject Global()
+	static GameObject Global()
 	{
 		GameObject go = Root("Global", typeof(DataEnvironment), typeof(EventProcessor), typeof(SceneModule),
-			typeof(LoadManager), typeof(YYM.WeChatPluginScript), typeof(PathologicalGames.SpawnPool), typeof(GlobalManage));
+			typeof(LoadManager), typeof(BELRENEX.WeChatPluginScript), typeof(PathologicalGames.SpawnPool), typeof(GlobalManage));
 		go.GetComponent<PathologicalGames.SpawnPool>().poolName = "GameObjectPool";
-		return Fill(go);
+		return go;
 	}
 
 	/// <summary>"Main Camera": the orthographic top-down game camera with its followers.</summary>
-	public static GameObject MainCamera()
+	static GameObject MainCamera()
 	{
 		GameObject go = Root("Main Camera", typeof(Camera), typeof(CSmoothFollow), typeof(DiepMapManager), typeof(CameraShake));
 		go.tag = "MainCamera";
@@ -62,28 +74,37 @@ static class Prefabs
 		cam.orthographic = true;
 		cam.orthographicSize = 5.4f;
 		go.transform.position = new Vector3(0, 0, -10);
-		return Fill(go);
+		// The map tile DiepMapManager lays out: a sprite of 100 pixels, one unit (the code's own example: "a tile of 100").
+		GameObject tile = Placeholder(go, "mapTile", false);
+		tile.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+		go.GetComponent<DiepMapManager>().mapTile = tile;
+		return go;
 	}
 
 	/// <summary>"UIRoot": TUIManage, one inactive child per panel, and the NGUI camera.</summary>
-	public static GameObject UIRoot()
+	static GameObject UIRoot()
 	{
 		GameObject go = Root("UIRoot", typeof(TUIManage));
 		Child(go, "Camera", true, typeof(Camera), typeof(UICamera)).GetComponent<Camera>().orthographic = true;
 		foreach (string panel in s_panels)
 		{
-			Type t = s_game.GetType(panel);
-			if (t == null) { Console.WriteLine("player: no panel class " + panel); continue; }
-			GameObject p = Child(go, panel == "TInGamePanel" ? "InGamePanel" : panel, false, t);
+			GameObject p = Child(go, panel == "TInGamePanel" ? "InGamePanel" : panel, false, s_game.GetType(panel));
 			if (panel == "TGameEndPanel") p.AddComponent<KevinShow>();
 		}
-		return Fill(go);
-	}
-
-	/// <summary>"WeChatCallBack": the object the WeChat SDK sends its answers to.</summary>
-	public static GameObject WeChatCallBack()
-	{
-		return Fill(Root("WeChatCallBack"));
+		// What the in-game panel's prefab fields carry: the read-progress bar, and the HUD prefabs it spawns
+		// (a bar of 112 pixels, the code's own example).
+		TInGamePanel inGame = go.GetComponentInChildren<TInGamePanel>(true);
+		inGame.m_ProcessBar = Placeholder(inGame.gameObject, "m_ProcessBar", true);
+		inGame.m_ProcessBar.AddComponent<UIProcessBarManager>();
+		inGame.heroHudPrefab = Placeholder(inGame.gameObject, "heroHudPrefab", false);
+		inGame.heroHudPrefab.AddComponent<PeopleHudManager>().barLen = 112;
+		inGame.monsterHudPrefab = Placeholder(inGame.gameObject, "monsterHudPrefab", false);
+		inGame.monsterHudPrefab.AddComponent<PeopleHudManager>().barLen = 112;
+		// The main menu's menu buttons: their sprite names start with the state digit (0 normal, 1 selected).
+		Transform mainMenu = go.GetComponentInChildren<MainMenu>(true).transform;
+		mainMenu.Find("menuZone/MM/home").gameObject.AddComponent<UISprite>().spriteName = "0home";
+		mainMenu.Find("menuZone/store/hero").gameObject.AddComponent<UISprite>().spriteName = "0hero";
+		return go;
 	}
 
 	/// <summary>
@@ -138,14 +159,18 @@ static class Prefabs
 		if (type == typeof(Transform)) return Placeholder(owner, field, true).transform;
 		if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
 		if (type.Assembly == s_game)
+		{
 			foreach (Component c in root.GetComponentsInChildren<Component>(true))
 				if (c != null && c.GetType() == type) return c;
+			if (s_rootTypes.Contains(type)) return null;
+		}
 		Component added = Placeholder(owner, field, true).AddComponent(type);
 		work.Add(added);
 		return added;
 	}
 
-	static GameObject Placeholder(GameObject owner, string name, bool active)
+	/// <summary>A blank placeholder child (inactive when it stands for a prefab to instantiate).</summary>
+	public static GameObject Placeholder(GameObject owner, string name, bool active)
 	{
 		GameObject go = Child(owner, name, active);
 		go.IsPlaceholder = true;

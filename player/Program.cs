@@ -45,21 +45,22 @@ static class Program
 				Done(waiting);
 				waiting = null;
 			}
-			else if (waiting == null)
+			// One command a frame, so the frame after a click runs before the next command; a key press lets
+			// the next command share its frame (a key held while the mouse clicks).
+			while (waiting == null)
 			{
-				// One command a frame, so the frame after a click runs before the next command.
 				string line;
 				lock (s_lines)
 				{
 					line = s_lines.Count > 0 ? s_lines.Dequeue() : null;
 					if (line == null && s_inputEnded) line = "quit";
 				}
-				if (line != null && line.Trim().Length > 0)
-				{
-					waitFrames = Run(line);
-					if (waitFrames > 0) waiting = line;
-					else Done(line);
-				}
+				if (line == null) break;
+				if (line.Trim().Length == 0) continue;
+				waitFrames = Run(line);
+				if (waitFrames > 0) waiting = line;
+				else Done(line);
+				if (!line.TrimStart().StartsWith("key ")) break;
 			}
 			next += FrameMs;
 			long now = clock.ElapsedMilliseconds;
@@ -85,16 +86,19 @@ static class Program
 	static int Run(string line)
 	{
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		string rest = line.Trim().Substring(w[0].Length).Trim();
 		try
 		{
 			switch (w[0])
 			{
 				case "click":
-					Click(w[1], w.Length > 2 ? w[2] : null);
+					// A path may hold spaces ("Main Camera"); the last word is METHOD when the whole is no path.
+					int last = rest.LastIndexOf(' ');
+					if (last < 0 || ScreenPrint.Find(rest) != null) Click(rest, null);
+					else Click(rest.Substring(0, last), rest.Substring(last + 1));
 					return 0;
 				case "type":
-					string[] t = line.Trim().Split(new[] { ' ' }, 3);
-					TypeText(w[1], t.Length > 2 ? t[2] : "");
+					TypeText(w[1], rest.Substring(w[1].Length).TrimStart(' '));
 					return 0;
 				case "stick":
 					Stick(w[1], w[2] == "off" ? Vector2.zero : new Vector2(Num(w[2]), Num(w[3])));
@@ -108,7 +112,7 @@ static class Program
 				case "wait":
 					return (int)Math.Round(Num(w[1]) * 1000 / FrameMs);
 				case "show":
-					ScreenPrint.Show(w.Length > 1 ? w[1] : null);
+					ScreenPrint.Show(rest.Length > 0 ? rest : null);
 					return 0;
 				case "quit":
 					PlayerHost.Quit();
@@ -202,10 +206,7 @@ static class Program
 	{
 		GameObject go = Target(path);
 		if (go == null) return;
-		UILabel label = null;
-		foreach (UILabel l in go.GetComponentsInChildren<UILabel>(false))
-			if (label == null) label = l;
-		if (label == null) label = go.GetComponent<UILabel>();
+		UILabel label = go.GetComponentInChildren<UILabel>();
 		if (label == null) { Console.WriteLine("> refused: no label at " + path); return; }
 		label.text = text;
 	}

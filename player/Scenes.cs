@@ -1,5 +1,6 @@
 // The player, the example that does Unity's part: the scene builders, one per scene the code loads.
-// A builder creates what the scene file would hold; its objects are strict (no placeholders).
+// A builder creates what the scene file would hold; its objects are strict (no placeholders). The
+// engine holds back their Awake until the builder returns, so fields set here are there when they wake.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -29,24 +30,28 @@ static class Scenes
 		PlayerHost.RegisterScene(Editor, MapEditor);
 	}
 
-	/// <summary>A scene object, created inactive so its fields can be set before it wakes (SetActive(true)).</summary>
-	static GameObject Scene(string name, bool active = true)
+	static GameObject Scene(string name)
 	{
-		var go = new GameObject(name);
-		go.SetActive(active);
-		return go;
+		return new GameObject(name);
+	}
+
+	static Material Mat(string name, Color color)
+	{
+		var m = new Material(Shader.Find("Diffuse"));
+		m.name = name;
+		m.color = color;
+		return m;
 	}
 
 	/// <summary>loginScene: LoginScenceInit with its four prefabs.</summary>
 	static void Login()
 	{
-		GameObject go = Scene("LoginScenceInit", false);
-		LoginScenceInit init = go.AddComponent<LoginScenceInit>();
-		init.m_GlobalManager = Prefabs.Global();
-		init.m_MainCamerManager = Prefabs.MainCamera();
-		init.m_UIManager = Prefabs.UIRoot();
-		init.m_wechatCallBack = Prefabs.WeChatCallBack();
-		go.SetActive(true);
+		LoginScenceInit init = Scene("LoginScenceInit").AddComponent<LoginScenceInit>();
+		GameObject[] prefabs = Prefabs.Login();
+		init.m_GlobalManager = prefabs[0];
+		init.m_MainCamerManager = prefabs[1];
+		init.m_UIManager = prefabs[2];
+		init.m_wechatCallBack = prefabs[3];
 	}
 
 	/// <summary>A battle map: the two joysticks, TargetChoose, UITipManager, then GameScenceInit (which starts the battle in its Awake).</summary>
@@ -56,21 +61,18 @@ static class Scenes
 		EasyJoystick right = Scene("RightJoystick").AddComponent<EasyJoystick>();
 		Scene("TargetChoose").AddComponent<TargetChoose>();
 		Scene("UITipManager").AddComponent<UITipManager>();
-		GameObject go = Scene("GameScenceInit", false);
-		GameScenceInit init = go.AddComponent<GameScenceInit>();
+		GameScenceInit init = Scene("GameScenceInit").AddComponent<GameScenceInit>();
 		init.leftJoyStick = left;
 		init.rightJoyStick = right;
-		go.SetActive(true);
 	}
 
 	/// <summary>The map-editing scene: the map editor (MyDrawLine) and the battlefield editor (EditorBattleField)
 	/// over a ground, with the camera looking down, DataEnvironment, and the NGUI root holding the "Des" label.</summary>
 	static void MapEditor()
 	{
-		GameObject data = Scene("DataEnvironment", false);
+		GameObject data = Scene("DataEnvironment");
 		data.AddComponent<DataEnvironment>();
 		data.AddComponent<PathologicalGames.SpawnPool>().poolName = "GameObjectPool";
-		data.SetActive(true);
 
 		GameObject camObj = Scene("Main Camera");
 		camObj.tag = "MainCamera";
@@ -94,14 +96,14 @@ static class Scenes
 		terrain.transform.position = new Vector3(0, -0.5f, 0);
 		terrain.transform.localScale = new Vector3(100, 1, 100);
 
-		GameObject go = Scene("MapEditor", false);
+		GameObject go = Scene("MapEditor");
 		MyDrawLine draw = go.AddComponent<MyDrawLine>();
 		draw.crtCamera = cam;
 		draw.mapName = draw.pingYinName = EditorMap;
 		typeof(MyDrawLine).GetField("terrain", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(draw, terrain.transform);
-		Prefabs.Fill(go).SetActive(true);
+		Prefabs.Fill(go);
 
-		go = Scene("BattleFieldEditor", false);
+		go = Scene("BattleFieldEditor");
 		EditorBattleField field = go.AddComponent<EditorBattleField>();
 		field.gameCamera = cam;
 		field.文件名称 = EditorMap + "BattleField";
@@ -109,7 +111,13 @@ static class Scenes
 		field.battleLineParent = Scene("BattleLineParent");
 		field.battleLineBornPlaceParent = Scene("BornPlaceParent");
 		// Material 0 marks a line's first point, 1 the others.
-		field.editorBattleFieldLineMaterial = new List<Material> { new Material(Shader.Find("Diffuse")), new Material(Shader.Find("Diffuse")) };
-		Prefabs.Fill(go).SetActive(true);
+		field.editorBattleFieldLineMaterial = new List<Material> { Mat("lineFirst", Color.yellow), Mat("line", Color.white) };
+		// The two prefabs it instantiates carry their markers' component and its materials (by camp: offense, defence, neutral).
+		field.bornPlacePrefab = Prefabs.Placeholder(go, "bornPlacePrefab", false);
+		field.bornPlacePrefab.AddComponent<EditorBattleFieldBornPlace>().materials = new List<Material> { Mat("blue", Color.blue), Mat("red", Color.red) };
+		field.battleLineItemPrefab = Prefabs.Placeholder(go, "battleLineItemPrefab", false);
+		field.battleLineItemPrefab.AddComponent<EditorBattleFieldBattleLine>().materials =
+			new List<Material> { Mat("red", Color.red), Mat("blue", Color.blue), Mat("neutral", Color.gray) };
+		Prefabs.Fill(go);
 	}
 }

@@ -7,6 +7,8 @@ using UnityEngine;
 
 static class ScreenPrint
 {
+	const int MaxChildren = 50;
+
 	/// <summary>The object at PATH ("UIRoot/MainMenu/m_BtnStore"): a root by name, then children by name,
 	/// preferring active ones. It looks only at what exists: it never creates placeholders.</summary>
 	public static GameObject Find(string path)
@@ -14,7 +16,7 @@ static class ScreenPrint
 		string[] names = path.Trim('/').Split('/');
 		GameObject found = null;
 		foreach (GameObject root in PlayerHost.RootObjects())
-			if (root != null && root.name == names[0] && (found == null || !found.activeInHierarchy)) found = root;
+			if (root.name == names[0] && (found == null || !found.activeInHierarchy)) found = root;
 		for (int i = 1; i < names.Length && found != null; i++)
 		{
 			Transform parent = found.transform;
@@ -37,7 +39,7 @@ static class ScreenPrint
 		{
 			sb.Append("scene ").Append(PlayerHost.CurrentScene).Append('\n');
 			foreach (GameObject root in PlayerHost.RootObjects())
-				if (root != null && root.activeInHierarchy) Print(root, 0, sb);
+				if (root.activeInHierarchy) Print(root, 0, sb);
 		}
 		else
 		{
@@ -54,19 +56,26 @@ static class ScreenPrint
 		sb.Append(' ', depth * 2).Append(go.name).Append(" @").Append(V(go.transform.position));
 		foreach (Component c in go.GetComponents<Component>())
 		{
-			if (c is UILabel) sb.Append(" label=\"").Append(((UILabel)c).text).Append('"');
+			if (c is UILabel) sb.Append(" label=\"").Append(Text(((UILabel)c).text)).Append('"');
 			else if (c is UISprite) sb.Append(" sprite=").Append(((UISprite)c).spriteName);
 			else if (c is UISlider) sb.Append(" slider=").Append(F(((UISlider)c).value));
 			else if (c is HUDText)
-				foreach (var entry in ((HUDText)c).entries) sb.Append(" hud=\"").Append(entry.text).Append('"');
+				foreach (var entry in ((HUDText)c).entries) sb.Append(" hud=\"").Append(Text(entry.text)).Append('"');
 		}
 		sb.Append('\n');
+		int shown = 0;
 		for (int i = 0; i < go.transform.childCount; i++)
 		{
 			GameObject child = go.transform.GetChild(i).gameObject;
-			if (child.activeSelf) Print(child, depth + 1, sb);
+			if (!child.activeSelf) continue;
+			// Long runs (the map's tiles) are cut short.
+			if (++shown > MaxChildren) { sb.Append(' ', depth * 2 + 2).Append("... ").Append(go.transform.childCount - i).Append(" more\n"); break; }
+			Print(child, depth + 1, sb);
 		}
 	}
+
+	/// <summary>A text on one line: line breaks are shown as \n.</summary>
+	static string Text(string s) { return s == null ? "" : s.Replace("\n", "\\n"); }
 
 	static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 

@@ -20,6 +20,7 @@ public class StartMenu : MonoBehaviour
 	void Awake()
 	{
 		DataEnvironment.m_instance.bestScore = PlayerPrefs.GetInt(GameConfig.PP_BEST, 0);
+		DisplayBoostTimmer(false, false);
 		UIEventListener.Get(m_BtnShop.gameObject).onClick = delegate(GameObject btn) {
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("ShopPanel", true);
 		};

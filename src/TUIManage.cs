@@ -15,6 +15,8 @@ public class TUIManage : MonoBehaviour
 	private bool m_centerLogin;
 	// Set while the new game-server connection is opening; Update logs in once it is up.
 	private bool m_userLogin;
+	// The text of the last refused operation: the reason a refused login or register shows.
+	private string m_lastFail = string.Empty;
 
 	void Awake()
 	{
@@ -133,8 +135,10 @@ public class TUIManage : MonoBehaviour
 	}
 
 	// The register panel's Start hides its tip, so the tip is set a frame after the panel opens.
-	private IEnumerator ShowRegisterTip(string tip)
+	private IEnumerator ShowRegisterTip(string what, byte rescode)
 	{
+		string tip = m_lastFail != string.Empty ? m_lastFail : what + " (" + rescode + ")";
+		m_lastFail = string.Empty;
 		SwitchPanel("TRegisterPanel", true);
 		yield return null;
 		Panel<TRegisterPanel>().SetTip(tip);
@@ -157,7 +161,7 @@ public class TUIManage : MonoBehaviour
 	public void Handle_CLIENT_REGISTER_RES(byte rescode, string name, string pwd)
 	{
 		if (rescode != 0) {
-			StartCoroutine(ShowRegisterTip("注册失败 (" + rescode + ")"));
+			StartCoroutine(ShowRegisterTip("注册失败", rescode));
 			return;
 		}
 		PlayerPrefs.SetString(GameConfig.PlayerUserName, name);
@@ -169,7 +173,7 @@ public class TUIManage : MonoBehaviour
 	{
 		m_centerLogin = rescode == 0;
 		if (!m_centerLogin) {
-			StartCoroutine(ShowRegisterTip("登录失败 (" + rescode + ")"));
+			StartCoroutine(ShowRegisterTip("登录失败", rescode));
 			return;
 		}
 		DataEnvironment env = DataEnvironment.m_instance;
@@ -223,17 +227,17 @@ public class TUIManage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Asked for only when the account has no player: creates one with the name and selects it.
+	/// Asked for only when the account has no player: creates one with the name; the reply is the
+	/// selected player (SELECT_PLAYER_RES).
 	/// </summary>
 	public void Handle_QUERY_RANDNAME_RES(string randname)
 	{
-		GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_CREATE_PLAYER_REQ(randname, GameConfig.VERSION_CODE, string.Empty, false), false);
-		GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_PLAYER_REQ(randname, GameConfig.VERSION_CODE, string.Empty), true);
+		GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_CREATE_PLAYER_REQ(randname, GameConfig.VERSION_CODE, string.Empty, false), true);
 	}
 
 	/// <summary>
-	/// The summoner fields were filled on the receive thread; this finishes the login, shows the main
-	/// menu and asks for the skill data, whose arrival requests the main page.
+	/// The summoner fields were filled on the receive thread; this finishes the login and shows the
+	/// main menu. The server then sends the skill data, whose handling requests the main page.
 	/// </summary>
 	public void Handle_SELECT_PLAYER_RES(byte selectType, short[] availableHeros, short[] availableSkins)
 	{
@@ -243,9 +247,9 @@ public class TUIManage : MonoBehaviour
 		GlobalManage.m_globaManage.GameClient.IsOnServer = true;
 		ShowMainMenu();
 		MainMenu mm = GetMainPagePanel();
+		mm.ShowMatchCancel(false);
 		mm.transform.Find(MainMenu.SUMMONER_INFO + "name").GetComponent<UILabel>().text = s.LOLName;
 		mm.UpdateSummonLevelEXP(s.SummonerLevel, s.SummonerEXP, s.SummonerNextLevelEXP);
-		GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_QUERY_ACTIVE_SKILL_REQ(), false);
 	}
 
 	public void Handle_FREE_COIN_RES(sbyte coinType, sbyte rescode, int freeCoinRemainTime, int earn, int coin, string adsId)
@@ -336,7 +340,8 @@ public class TUIManage : MonoBehaviour
 
 	public void Handle_OPERATION_FAIL_RES(string operation, string description)
 	{
-		ShowPopInfo(description == string.Empty ? operation : description);
+		m_lastFail = description == string.Empty ? operation : description;
+		ShowPopInfo(m_lastFail);
 	}
 
 	public void Handle_BATTLEFIELD_APPLY_RES(string teamCodeStamp)

@@ -3,7 +3,7 @@ using System;
 
 public class TaskManager
 {
-    private string taskFileName = "Assets" + "\\Resources\\MappingXmls\\task\\taskList.txt";
+    private string taskFileName = "Assets" + "/Resources/MappingXmls/task/taskList.txt";
     private Dictionary<string, Task> taskMap = new Dictionary<string, Task>();
 
     //本次登陆，消息已经发送过去的任务

@@ -10,7 +10,7 @@ namespace GameServer
 	{
 		// CLIENT_LOGIN_RES / CLIENT_REGISTER_RES result codes (0 = success, as everywhere).
 		public const int OK = 0, WRONG_PASSWORD = 1, NO_ACCOUNT = 2, NAME_TAKEN = 3, BAD_INPUT = 4, OLD_VERSION = 5;
-		static readonly string[] s_reasons = { "", "密码错误", "账号不存在，请先注册", "该账号已被注册", "账号和密码不能为空", "版本过旧，请更新" };
+		static readonly string[] s_reasons = { "", "Wrong password.", "No such account: please register.", "That name is taken.", "Name and password must not be empty.", "Your version is too old: please update." };
 		static int s_nextSync = -1000;
 		static int s_nextOrder = 1;
 
@@ -60,15 +60,15 @@ namespace GameServer
 			r.I32(); r.Str();
 			bool ok = string.CompareOrdinal(version, Data.VERSION) >= 0;
 			s.Reply(f, 0x000FF00A, new W().U8(ok ? OK : OLD_VERSION)
-				.Str(ok ? "欢迎来到坦克大作战！本地测试服已开启。" : s_reasons[OLD_VERSION])
-				.Str(ok ? "" : "http://news.example:8080/gameserver/mm/update"));
+				.Str(ok ? "Welcome to Tank Battle! The local test server is open." : s_reasons[OLD_VERSION])
+				.Str(ok ? "" : "http://news.example:" + Http.PORT + "/gameserver/mm/update"));
 		}
 
 		static W ServerList(W w)
 		{
 			w.Count(2);
-			w.I16(1).Str("本地服务器").Str("127.0.0.1:" + Server.PORT).U8(1);
-			w.I16(2).Str("维护中的服务器").Str("127.0.0.1:" + Server.PORT).U8(3);
+			w.I16(1).Str("Local server").Str("127.0.0.1:" + Server.PORT).U8(1);
+			w.I16(2).Str("Server under maintenance").Str("127.0.0.1:" + Server.PORT).U8(3);
 			return w;
 		}
 
@@ -172,7 +172,7 @@ namespace GameServer
 			if (a == null) { Fail(s, f, "CREATE_PLAYER", s_reasons[NO_ACCOUNT]); return; }
 			if (!a.HasSummoner)
 			{
-				if (name.Length > 0 && Data.SummonerNameTaken(name)) { Fail(s, f, "CREATE_PLAYER", "名字已被使用"); return; }
+				if (name.Length > 0 && Data.SummonerNameTaken(name)) { Fail(s, f, "CREATE_PLAYER", "That name is taken."); return; }
 				Data.CreateSummoner(a, name);
 				Server.Log("   summoner " + a.SummonerName + " created");
 			}
@@ -226,14 +226,14 @@ namespace GameServer
 			List<Replays.Rec> list = Replays.Newest(3);
 			W w = new W().Count(list.Count);
 			for (int i = 0; i < list.Count; i++)
-				w.Str("http://news.example:8080/gameserver/mm/news" + i + ".png").Str(list[i].Title).Str(list[i].Name).I32(list[i].Views);
+				w.Str("http://news.example:" + Http.PORT + "/gameserver/mm/news" + i + ".png").Str(list[i].Title).Str(list[i].Name).I32(list[i].Views);
 			s.Reply(f, 0x81000001, w);
 		}
 
 		static void CareerSkill(Session s, Frame f)
 		{
 			int id = new R(f.Body).I32();
-			if (id < 0 || id >= Data.Careers.Count) { Fail(s, f, "CAREER_SKILL", "没有这个英雄"); return; }
+			if (id < 0 || id >= Data.Careers.Count) { Fail(s, f, "CAREER_SKILL", "No such hero."); return; }
 			CareerRec c = Data.Careers[id];
 			s.Reply(f, 0x80000014, new W().I32(id).I32(id).Str(c.SkillNames[4]).Str(c.SkillDescs[4]).I8(-1));
 		}
@@ -245,12 +245,12 @@ namespace GameServer
 			Account a = Acc(s);
 			string why = null;
 			if (a == null) why = s_reasons[NO_ACCOUNT];
-			else if (shop != 10 || index < 0 || index >= Data.Careers.Count) why = "没有这个商品";
-			else if (Data.Careers[index].Status == 10) why = "尚未开放";
-			else if (a.Heroes.Contains(index) || Data.Careers[index].Status == 0) why = "已经拥有";
-			else if (coin == 0 && a.Gold < Data.Careers[index].GoldPrice) why = "金币不足";
-			else if (coin == 1 && a.Jade < Data.Careers[index].JadePrice) why = "钻石不足";
-			else if (coin > 1) why = "不支持的货币";
+			else if (shop != 10 || index < 0 || index >= Data.Careers.Count) why = "No such goods.";
+			else if (Data.Careers[index].Status == 10) why = "Not open yet.";
+			else if (a.Heroes.Contains(index) || Data.Careers[index].Status == 0) why = "Already owned.";
+			else if (coin == 0 && a.Gold < Data.Careers[index].GoldPrice) why = "Not enough gold.";
+			else if (coin == 1 && a.Jade < Data.Careers[index].JadePrice) why = "Not enough jade.";
+			else if (coin > 1) why = "Unknown currency.";
 			if (why != null) { Fail(s, f, "BUY_GOODS", why); return; }
 			if (coin == 0) a.Gold -= Data.Careers[index].GoldPrice; else a.Jade -= Data.Careers[index].JadePrice;
 			a.Heroes.Add(index);
@@ -266,8 +266,8 @@ namespace GameServer
 			if (type < 0 && low.Contains("xp")) type = 0;
 			if (type < 0 && low.Contains("lv")) type = 1;
 			if (a == null) { Fail(s, f, "BUY_BOOST", s_reasons[NO_ACCOUNT]); return; }
-			if (type < 0) { Fail(s, f, "BUY_BOOST", "没有这个商品"); return; }
-			if (a.Gold < Data.BoostPrices[type]) { Fail(s, f, "BUY_BOOST", "金币不足"); return; }
+			if (type < 0) { Fail(s, f, "BUY_BOOST", "No such goods."); return; }
+			if (a.Gold < Data.BoostPrices[type]) { Fail(s, f, "BUY_BOOST", "Not enough gold."); return; }
 			a.Gold -= Data.BoostPrices[type];
 			long now = Server.Now();
 			if (type == 0) a.XpBoostEnd = Math.Max(now, a.XpBoostEnd) + Data.BOOST_MS;
@@ -280,7 +280,7 @@ namespace GameServer
 		{
 			R r = new R(f.Body);
 			int rate = r.I32(), channel = r.I32();
-			if (rate / 10 != channel) { Fail(s, f, "THIRD_PAY", "无效的充值项"); return; }
+			if (rate / 10 != channel) { Fail(s, f, "THIRD_PAY", "No such top-up item."); return; }
 			string order = "WX" + DateTime.Now.ToString("yyyyMMddHHmmss") + (s_nextOrder++).ToString("D4");
 			Server.Log("   pay order " + order + " for item " + rate + " (never paid)");
 			s.Reply(f, 0x8000F00A, new W().Str(order));
@@ -308,7 +308,7 @@ namespace GameServer
 		static void Offline(Session s, Frame f)
 		{
 			if (Server.Battle != null && Server.Battle.Client == s) Server.Battle.Leave();
-			s.Reply(f, 0x80000009, new W().U8(0).Str("已下线"));
+			s.Reply(f, 0x80000009, new W().U8(0).Str("You are offline."));
 		}
 
 		/// <summary>TIME_SYNC_REQ 0x00 with its own (negative) seq; the client's TIME_SYNC_RES echoes it.</summary>

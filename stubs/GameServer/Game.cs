@@ -79,7 +79,7 @@ namespace GameServer
 			TeamCode = "T" + Data.Rand.Next(100000, 999999);
 			Me = new BPlayer { Id = 1, Name = a.SummonerName ?? a.Name, Camp = 1 };
 			Players.Add(Me);
-			string[] bots = { "路人甲", "路人乙" };
+			string[] bots = { "Rookie", "Hunter" };
 			for (int i = 0; i < bots.Length; i++)
 				Players.Add(new BPlayer { Id = 2 + i, Name = bots[i], Camp = 2, Bot = true, Career = i == 0 ? 1 : 2, Level = 3 + i * 2 });
 			foreach (BPlayer p in Players) Spawn(p);
@@ -112,10 +112,10 @@ namespace GameServer
 
 		// ---------------------------------------------------------------- message bodies
 
-		static W WritePlayer(W w, BPlayer p)
+		W WritePlayer(W w, BPlayer p)
 		{
 			return w.I16(p.Id).Str(p.Name).U8(p.Career).Bool(p.Dead).I32(p.HP).I32(p.TotalHP).I16(C(p.X)).I16(C(p.Y)).I16(p.Dir)
-				.I8(p.Camp).I8(p.Id).I16(0).I16(0).I16(0).I8(0).U8(p.Level).I16(BULLET_SPEED * 100).I8(0);
+				.I8(p.Camp).I8(p.Id).I16(0).I16(0).I16(0).I8(0).U8(p.Level).I16(BulletSpeed(p)).I8(0);
 		}
 
 		static W WriteMonster(W w, BMonster m)
@@ -148,7 +148,7 @@ namespace GameServer
 
 		const int VT_BYTE = 0, VT_SHORT = 1, VT_INT = 2, VT_BOOL = 6;
 		// CommonField ids (notes/own-gaps.md §3) and PlayerField ids
-		const int F_DEAD = 0, F_HP = 5, F_TOTAL_HP = 6, F_LEVEL = 12, F_TYPE = 17;
+		const int F_DEAD = 0, F_HP = 5, F_TOTAL_HP = 6, F_MOVE_SPEED = 11, F_LEVEL = 12, F_BULLET_SPEED = 15, F_TYPE = 17;
 		const int P_EXP = 0, P_NEXT_EXP = 1, P_SCORE = 2, P_ATTACK_FPS = 20, P_KILL_HERO = 24, P_KILLED = 25, P_KILL_MONSTER = 27;
 
 		/// <summary>SELF_CHANGE_REQ 0x21: {u8 field, u8 valueType, i32 len, data}; all INT here.</summary>
@@ -177,8 +177,10 @@ namespace GameServer
 			return w.U8(Me.Level).I16(0).I16(100).I16(AttackFpsMs());
 		}
 
-		/// <summary>AttackFps (shots a second) x1000, as NEXT_LOCATION and the AttackFps field carry it; skill 1 raises it.</summary>
-		int AttackFpsMs() { return 3000 + 500 * Me.Skills[1]; }
+		// The skill slots, as Careers.xml names them: 0 bullet speed, 1 bullet damage, 2 reload, 3 movement speed.
+		/// <summary>AttackFps (shots a second) x1000, as NEXT_LOCATION and the AttackFps field carry it; reload raises it.</summary>
+		int AttackFpsMs() { return 3000 + 500 * Me.Skills[2]; }
+		int BulletSpeed(BPlayer p) { return BULLET_SPEED * 100 + 200 * p.Skills[0]; }
 
 		W ReplayLocation()
 		{
@@ -244,7 +246,7 @@ namespace GameServer
 				foreach (BPlayer p in Players) p.Spawned = OpenTime;
 				m_records.Add(new Replays.Record { Ts = OpenTime, Type = 0xC4, Seq = -1, Body = ReplayLocation().ToArray() });
 			}
-			W npcs = new W().Count(1).I32(1).Str("任务官").Str("npc1").U8(0).Str("指挥官，有任务交给你！").U8(3).U8(0).U8(0).U8(0)
+			W npcs = new W().Count(1).I32(1).Str("Quartermaster").Str("npc1").U8(0).Str("Commander, I have a task for you!").U8(3).U8(0).U8(0).U8(0)
 				.I32(C(Me.X + 3)).I32(C(Me.Y + 3)).Bool(false);
 			W body = new W().I64(OpenTime).Str(GameId).Bytes(npcs.ToArray());
 			if (f != null) Client.Reply(f, 0x80000023, body);
@@ -354,8 +356,8 @@ namespace GameServer
 				float along = (p.X - shooter.X) * cx + (p.Y - shooter.Y) * cy, side = Math.Abs((p.Y - shooter.Y) * cx - (p.X - shooter.X) * cy);
 				if (along > 0 && along < best && side < 1.5f) { best = along; hitP = p; hitM = null; }
 			}
-			int damage = 20 + 3 * shooter.Level + 5 * shooter.Skills[2];
-			long flight = (long)(best * 1000 / BULLET_SPEED);
+			int damage = 20 + 3 * shooter.Level + 5 * shooter.Skills[1];
+			long flight = (long)(best * 100000 / BulletSpeed(shooter));
 			if (hitM != null) Later(flight, () => { if (!hitM.Dead) HitMonster(shooter, hitM, skillId, damage); });
 			if (hitP != null) Later(flight, () => { if (!hitP.Dead) HitPlayer(shooter, hitP, skillId, damage); });
 		}
@@ -379,7 +381,7 @@ namespace GameServer
 			Field(1, m.Id, F_DEAD, VT_BOOL, new W().Bool(true));
 			int gain = 10 + 10 * m.Type;
 			AddScore(shooter, gain, gain);
-			if (shooter == Me) { Self(P_KILL_MONSTER, ++m_monsterKills); Items.Progress(Client, Account, "怪物"); }
+			if (shooter == Me) { Self(P_KILL_MONSTER, ++m_monsterKills); Items.Progress(Client, Account, "monster"); }
 			Later(600, () =>
 			{
 				Monsters.Remove(m);
@@ -415,15 +417,37 @@ namespace GameServer
 			if (killer == Me || dead == Me)
 				Out(0x0100000D, new W().I32(killer.Id).U8(0).I32(dead.Id).Str(killer.Name).U8(5));
 			Field(0, dead.Id, F_DEAD, VT_BOOL, new W().Bool(true));
-			if (killer == Me) { Self(P_KILL_HERO, Me.Kills); Items.Progress(Client, Account, "玩家"); }
+			if (killer == Me) { Self(P_KILL_HERO, Me.Kills); Items.Progress(Client, Account, "player"); }
 			if (dead == Me) Self(P_KILLED, Me.Deaths);
 			AddScore(killer, 200 + dead.Score / 4, 100);
 			Later(5000, () => Revive(dead));
 		}
 
+		/// <summary>Another player leaves the battle (removed from the view) or a new one joins.</summary>
+		public string Leave1()
+		{
+			BPlayer p = Players.LastOrDefault(x => x.Bot);
+			if (p == null) return "nobody to leave";
+			Players.Remove(p);
+			W w = new W().Count(0).Count(0).Count(0).I16s(new[] { p.Id }).I16s(new int[0]).I16s(new int[0]).I64(Clock()).Count(0);
+			Out(0x20, w);
+			Rank();
+			return null;
+		}
+
+		public void Join()
+		{
+			int id = Players.Max(x => x.Id) + 1;
+			BPlayer p = new BPlayer { Id = id, Name = Data.RandomName(), Camp = 2, Bot = true, Career = Data.Rand.Next(3), Level = 1 + Data.Rand.Next(10) };
+			Spawn(p);
+			Players.Add(p);
+			Out(0x20, Around(new[] { p }, new BMonster[0], new int[0]));
+			Rank();
+		}
+
 		public void Revive(BPlayer p)
 		{
-			if (!p.Dead) return;
+			if (!p.Dead || !Players.Contains(p)) return;
 			Spawn(p);
 			Out(0x20, Around(new[] { p }, new BMonster[0], new int[0]));
 			Field(0, p.Id, F_DEAD, VT_BOOL, new W().Bool(false));
@@ -476,10 +500,16 @@ namespace GameServer
 				&& levels.Sum() + points == spentBefore + Me.Points && levels.Select((l, i) => l >= Me.Skills[i]).All(x => x);
 			if (ok)
 			{
-				int fpsBefore = AttackFpsMs();
+				byte[] before = (byte[])Me.Skills.Clone();
 				for (int i = 0; i < levels.Count; i++) Me.Skills[i] = (byte)levels[i];
 				Me.Points = points;
-				if (AttackFpsMs() != fpsBefore) Self(P_ATTACK_FPS, AttackFpsMs());
+				if (Me.Skills[0] != before[0]) Field(0, Me.Id, F_BULLET_SPEED, VT_SHORT, new W().I16(BulletSpeed(Me)));
+				if (Me.Skills[2] != before[2]) Self(P_ATTACK_FPS, AttackFpsMs());
+				if (Me.Skills[3] != before[3])
+				{
+					Me.Speed = 5f + 0.5f * Me.Skills[3];
+					Field(0, Me.Id, F_MOVE_SPEED, VT_INT, new W().I32((int)(Me.Speed * 100)));
+				}
 			}
 			else Server.Log("   skill levels refused (earned " + earned + ")");
 			W w = new W().U8(Me.Points).I32(Me.Skills.Length);
@@ -491,9 +521,9 @@ namespace GameServer
 		public string Evolve(int choice)
 		{
 			CareerRec c = Data.Careers[Me.Career];
-			if (choice < 0 || choice >= c.Upgrade.Length) return "无法进化";
+			if (choice < 0 || choice >= c.Upgrade.Length) return "Cannot evolve into that.";
 			CareerRec to = Data.Careers[c.Upgrade[choice]];
-			if (Me.Level < to.UpLevel) return "等级不足";
+			if (Me.Level < to.UpLevel) return "Level too low.";
 			Me.Career = to.Id;
 			Field(0, Me.Id, F_TYPE, VT_BYTE, new W().U8(Me.Career));
 			return null;
@@ -519,13 +549,13 @@ namespace GameServer
 			}
 			Phase = PHASE_END;
 			Out(0x5009, w);
-			Replays.Save(m_records, OpenTime + "_" + GameId, "战斗回放：" + Me.Name + " 得分 " + Me.Score);
+			Replays.Save(m_records, OpenTime + "_" + GameId, "Replay: " + Me.Name + " scored " + Me.Score);
 		}
 
 		/// <summary>The client leaves (offline, or a new sign-up): the battle is dropped without an end message.</summary>
 		public void Leave()
 		{
-			if (Phase == PHASE_PLAY && m_records.Count > 1) Replays.Save(m_records, OpenTime + "_" + GameId, "战斗回放：" + Me.Name + "（中途离开）");
+			if (Phase == PHASE_PLAY && m_records.Count > 1) Replays.Save(m_records, OpenTime + "_" + GameId, "Replay: " + Me.Name + " (left early)");
 			Phase = PHASE_END;
 			if (Server.Battle == this) Server.Battle = null;
 		}
@@ -540,7 +570,7 @@ namespace GameServer
 		/// <summary>The demo recording the news offers before any battle: a simulated 40 s battle of three tanks.</summary>
 		public static void RecordDemo()
 		{
-			Account a = new Account { Name = "demo", SummonerName = "演示玩家" };
+			Account a = new Account { Name = "demo", SummonerName = "DemoPlayer" };
 			Battle b = new Battle(null, a, 10);
 			b.Me.Career = 3;
 			b.m_fakeNow = Server.Now() - 3600 * 1000L;
@@ -568,7 +598,7 @@ namespace GameServer
 			W w = new W().I8(0).I32(0).I16s(new[] { 50 }).I16s(new[] { 20 }).Count(0);
 			b.Phase = PHASE_END;
 			b.Record(0x5009, -1, w.ToArray());
-			Replays.Save(b.m_records, b.OpenTime + "_demo", "精彩回放：演示玩家的四管坦克");
+			Replays.Save(b.m_records, b.OpenTime + "_demo", "Highlight: DemoPlayer's Machine Gun");
 		}
 	}
 
@@ -621,10 +651,10 @@ namespace GameServer
 			Account a = Center.Acc(s);
 			Battle old = Server.Battle;
 			string why = null;
-			if (a == null || !a.HasSummoner) why = "请先登录";
-			else if (mode != 0 && mode != 1 && mode != 10) why = "不支持的游戏模式";
-			else if (old != null && old.Phase < Battle.PHASE_END && old.Client != null && !old.Client.Closed && old.Client != s) why = "已经在队列中";
-			else if (team.Length > 0 && !s_teamCodes.Contains(team.Split('$')[0])) why = "队伍码无效";
+			if (a == null || !a.HasSummoner) why = "Log in first.";
+			else if (mode != 0 && mode != 1 && mode != 10) why = "Unknown game mode.";
+			else if (old != null && old.Phase < Battle.PHASE_END && old.Client != null && !old.Client.Closed) why = old.Phase == Battle.PHASE_MATCH ? "Already signed up." : "Already in a battle.";
+			else if (team.Length > 0 && !s_teamCodes.Contains(team.Split('$')[0])) why = "Invalid team code.";
 			if (why != null) { Center.Fail(s, f, "BATTLEFIELD_APPLY", why); return; }
 			if (old != null) old.Leave();
 			Battle b = new Battle(s, a, mode);
@@ -649,14 +679,15 @@ namespace GameServer
 			r.Bool();
 			int skill = r.I8();
 			Battle b = My(s);
-			if (b == null || b.Phase != Battle.PHASE_CHOOSE) { Center.Fail(s, f, "SELECT_HERO", "现在不能选择英雄"); return; }
+			if (b == null || b.Phase < Battle.PHASE_CHOOSE || b.Phase > Battle.PHASE_LOAD) { Center.Fail(s, f, "SELECT_HERO", "No hero pick now."); return; }
 			if (hero < 0 || hero >= Data.Careers.Count || !b.Account.Heroes.Contains(hero) && Data.Careers[hero].Status != 0)
 			{
-				Center.Fail(s, f, "SELECT_HERO", "未拥有该英雄");
+				Center.Fail(s, f, "SELECT_HERO", "You do not own that hero.");
 				return;
 			}
 			b.Client = s;
-			b.Pick(hero, skill, f);
+			if (b.Phase == Battle.PHASE_CHOOSE) b.Pick(hero, skill, f);
+			else s.Reply(f, 0x01000003, new W().I16(b.Me.Id).U8(0).Str(b.TeamCode).I8(b.Me.Career)); // too late to change: the pick stands
 		}
 
 		static void EnterGame(Session s, Frame f)
@@ -716,7 +747,7 @@ namespace GameServer
 			List<int> levels = new List<int>();
 			for (int i = 0; i < n; i++) levels.Add(r.U8());
 			Battle b = Playing(s);
-			if (b == null) { Center.Fail(s, f, "SET_SKILL_LEVELS", "不在战斗中"); return; }
+			if (b == null) { Center.Fail(s, f, "SET_SKILL_LEVELS", "Not in a battle."); return; }
 			b.SetSkillLevels(f, points, levels);
 		}
 
@@ -724,7 +755,7 @@ namespace GameServer
 		{
 			int choice = new R(f.Body).U8();
 			Battle b = Playing(s);
-			string why = b == null ? "不在战斗中" : b.Evolve(choice);
+			string why = b == null ? "Not in a battle." : b.Evolve(choice);
 			if (why != null) { Center.Fail(s, f, "EQUIPMENT_ENVOLVE", why); return; }
 			s.Reply(f, 0x8100000A, new W());
 		}
@@ -733,8 +764,8 @@ namespace GameServer
 		{
 			string order = new R(f.Body).Str();
 			Battle b = Server.Battle;
-			if (b == null || b.Phase != Battle.PHASE_END || b.Account != Center.Acc(s) || b.Income.Length == 0) { Center.Fail(s, f, "REWARD_DOUBLE", "没有可以翻倍的奖励"); return; }
-			if (b.Doubled) { Center.Fail(s, f, "REWARD_DOUBLE", "奖励已经翻倍"); return; }
+			if (b == null || b.Phase != Battle.PHASE_END || b.Account != Center.Acc(s) || b.Income.Length == 0) { Center.Fail(s, f, "REWARD_DOUBLE", "No reward to double."); return; }
+			if (b.Doubled) { Center.Fail(s, f, "REWARD_DOUBLE", "The reward is already doubled."); return; }
 			short[] values = b.DoubleReward();
 			s.Reply(f, 0x8000500B, new W().Str(order).I16s(values.Select(v => (int)v).ToList()));
 		}
@@ -742,7 +773,7 @@ namespace GameServer
 		static void QueryBattlefields(Session s, Frame f)
 		{
 			s.Reply(f, 0x80005006, new W().Strs(new[] { Battle.MAP }).I16s(new[] { 1 }).I16s(new[] { 3 })
-				.Strs(new[] { "红方" }).Strs(new[] { "蓝方" }).Strs(new[] { "哭泣深渊：自由混战" }));
+				.Strs(new[] { "Red" }).Strs(new[] { "Blue" }).Strs(new[] { "Crying Abyss: free for all" }));
 		}
 	}
 }

@@ -93,6 +93,8 @@ namespace GameServer
 	{
 		static readonly byte[] s_blankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 
+		public static int PORT = 8080;
+
 		public static void Start()
 		{
 			HttpListener l = new HttpListener();
@@ -100,10 +102,10 @@ namespace GameServer
 			foreach (string host in new[] { "127.0.0.1", "localhost", "replay.example", "news.example", "center.example" })
 			{
 				if (host != "127.0.0.1" && !Loopback(host)) continue;
-				l.Prefixes.Add("http://" + host + ":8080/");
+				l.Prefixes.Add("http://" + host + ":" + PORT + "/");
 			}
 			l.Start();
-			Server.Log("HTTP on 127.0.0.1:8080 (" + string.Join(" ", new List<string>(l.Prefixes).ToArray()) + ")");
+			Server.Log("HTTP on 127.0.0.1:" + PORT + " (" + string.Join(" ", new List<string>(l.Prefixes).ToArray()) + ")");
 			Thread t = new Thread(() =>
 			{
 				while (true)

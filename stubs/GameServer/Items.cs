@@ -16,9 +16,9 @@ namespace GameServer
 		public const int BAG_CELLS = 8, TABLE_CELLS = 6;
 		public static readonly List<TaskDef> TaskDefs = new List<TaskDef>
 		{
-			new TaskDef { Key = "T1", Name = "清理深渊", Sort = "主线", Desc = "击败5个怪物", Goal = "怪物", Type = 0, GoalAmount = 5, RewardMoney = 200, RewardExp = 50 },
-			new TaskDef { Key = "T2", Name = "每日巡逻", Sort = "日常", Desc = "击败2个怪物", Goal = "怪物", Type = 1, GoalAmount = 2, RewardMoney = 50, RewardExp = 20 },
-			new TaskDef { Key = "T3", Name = "坦克大师", Sort = "挑战", Desc = "击败1名玩家", Goal = "玩家", Type = 0, GoalAmount = 1, RewardMoney = 500, RewardExp = 100 },
+			new TaskDef { Key = "T1", Name = "Clear the Abyss", Sort = "Main", Desc = "Destroy 5 monsters.", Goal = "monster", Type = 0, GoalAmount = 5, RewardMoney = 200, RewardExp = 50 },
+			new TaskDef { Key = "T2", Name = "Daily Patrol", Sort = "Daily", Desc = "Destroy 2 monsters.", Goal = "monster", Type = 1, GoalAmount = 2, RewardMoney = 50, RewardExp = 20 },
+			new TaskDef { Key = "T3", Name = "Tank Master", Sort = "Challenge", Desc = "Destroy 1 player.", Goal = "player", Type = 0, GoalAmount = 1, RewardMoney = 500, RewardExp = 100 },
 		};
 
 		public static void Register()
@@ -36,19 +36,19 @@ namespace GameServer
 			Server.On(0x00008008, (s, f) => s.Reply(f, 0x80008008, TaskPak(Center.Acc(s))));
 			Server.On(0x00001F02, ClickNpc);
 			Server.On(0x00000F00, MessageSend);
-			Server.On(0x0000EC06, (s, f) => { R r = new R(f.Body); r.I32(); Chat(s, 3, 0, "系统", "好友申请已发送给 " + r.Str()); });
+			Server.On(0x0000EC06, (s, f) => { R r = new R(f.Body); r.I32(); Chat(s, 1, 0, "System", "Friend request sent to " + r.Str()); });
 		}
 
 		static Account NoAccount(Session s, Frame f)
 		{
 			Account a = Center.Acc(s);
-			if (a == null) Center.Fail(s, f, "ITEM", "请先登录");
+			if (a == null) Center.Fail(s, f, "ITEM", "Log in first.");
 			return a;
 		}
 
 		static Item Cell(Account a, int i)
 		{
-			while (a.Bag.Count < BAG_CELLS) a.Bag.Add(new Item { ArticleId = 0, Number = 0 });
+			while (a.Bag.Count < BAG_CELLS) a.Bag.Add(Item.Empty());
 			return i >= 0 && i < a.Bag.Count ? a.Bag[i] : null;
 		}
 
@@ -58,7 +58,7 @@ namespace GameServer
 		{
 			int id = new R(f.Body).I32();
 			ArticleRec a;
-			if (!Data.Articles.TryGetValue(id, out a)) { Center.Fail(s, f, "QUERY_ARTICLE", "没有这个物品：" + id); return; }
+			if (!Data.Articles.TryGetValue(id, out a)) { Center.Fail(s, f, "QUERY_ARTICLE", "No such article: " + id); return; }
 			W w = new W().I32(a.Id).U8(a.Otype).I16(a.Icon).U8(a.Color).Str(a.Name).Str(a.Desc);
 			if (a.ArticleType == 1)
 			{
@@ -81,7 +81,7 @@ namespace GameServer
 		{
 			if (a == null || type != 0) return new W().U8(type).Count(0);
 			Cell(a, 0);
-			if (sort) a.Bag.Sort((x, y) => x.ArticleId == 0 ? 1 : y.ArticleId == 0 ? -1 : x.ArticleId.CompareTo(y.ArticleId));
+			if (sort) { List<Item> sorted = a.Bag.OrderBy(x => x.ArticleId == -1 ? int.MaxValue : x.ArticleId).ToList(); a.Bag.Clear(); a.Bag.AddRange(sorted); }
 			W w = new W().U8(0).Count(a.Bag.Count);
 			foreach (Item i in a.Bag) i.Write(w);
 			return w;
@@ -101,17 +101,17 @@ namespace GameServer
 			if (a == null) return;
 			Item it = Cell(a, cell);
 			ArticleRec art;
-			if (it == null || it.ArticleId == 0 || !Data.Articles.TryGetValue(it.ArticleId, out art) || art.ArticleType != 2)
+			if (it == null || it.ArticleId == -1 || !Data.Articles.TryGetValue(it.ArticleId, out art) || art.ArticleType != 2)
 			{
-				Center.Fail(s, f, "USE_ITEM", "该物品不能使用");
+				Center.Fail(s, f, "USE_ITEM", "That cannot be used.");
 				return;
 			}
-			if (art.Id == 2) a.Gold += 100;
+			if (art.Id == 4) a.Gold += 100;
 			Battle b = Server.Battle;
 			it.Number--;
-			if (it.Number <= 0) a.Bag[cell] = new Item { ArticleId = 0, Number = 0 };
+			if (it.Number <= 0) a.Bag[cell] = Item.Empty();
 			CellNotify(s, f, a, cell);
-			if (art.Id == 1 && b != null && b.Account == a && b.Phase == Battle.PHASE_PLAY) Server.Log("   (potion used in battle)");
+			if (art.Id == 1 && b != null && b.Account == a && b.Phase == Battle.PHASE_PLAY) Server.Log("   (repair kit used in battle)");
 		}
 
 		static void DiscardItem(Session s, Frame f)
@@ -119,15 +119,15 @@ namespace GameServer
 			int cell = new R(f.Body).I32();
 			Account a = NoAccount(s, f);
 			if (a == null) return;
-			if (Cell(a, cell) == null) { Center.Fail(s, f, "DISCARD_ITEM", "没有这个格子"); return; }
-			a.Bag[cell] = new Item { ArticleId = 0, Number = 0 };
+			if (Cell(a, cell) == null) { Center.Fail(s, f, "DISCARD_ITEM", "No such cell."); return; }
+			a.Bag[cell] = Item.Empty();
 			CellNotify(s, f, a, cell);
 		}
 
 		public static W Table(Account a, int playerId)
 		{
 			W w = new W().I32(playerId).Count(TABLE_CELLS);
-			for (int i = 0; i < TABLE_CELLS; i++) (a != null && a.Equipped[i] != null ? a.Equipped[i] : new Item { ArticleId = 0, Number = 0 }).Write(w);
+			for (int i = 0; i < TABLE_CELLS; i++) (a != null && a.Equipped[i] != null ? a.Equipped[i] : Item.Empty()).Write(w);
 			return w;
 		}
 
@@ -141,12 +141,12 @@ namespace GameServer
 			ArticleRec art;
 			if (tableCell < 0 || tableCell >= TABLE_CELLS || it == null || !Data.Articles.TryGetValue(it.ArticleId, out art) || art.ArticleType != 1)
 			{
-				Center.Fail(s, f, "UPLOAD_EQUIPMENT", "不能装备");
+				Center.Fail(s, f, "UPLOAD_EQUIPMENT", "That cannot be equipped.");
 				return;
 			}
 			Item old = a.Equipped[tableCell];
 			a.Equipped[tableCell] = it;
-			a.Bag[bagCell] = old ?? new Item { ArticleId = 0, Number = 0 };
+			a.Bag[bagCell] = old ?? Item.Empty();
 			W w = new W().U8(tableCell);
 			it.Write(w);
 			s.Reply(f, 0x61, w);
@@ -155,10 +155,10 @@ namespace GameServer
 
 		public static W AllEquipment()
 		{
-			string[] names = { "钢铁装甲", "加速引擎", "穿甲弹头" };
+			string[] names = { "Armor Plate", "Long Barrel", "Turbo Engine" };
 			W w = new W().Count(names.Length);
 			for (int i = 0; i < names.Length; i++)
-				w.U8(101 + i).Str(names[i]).I16(300 + 100 * i).I16(100).U8(0).I32(1).U8(i).I16s(new[] { 10 + 5 * i }).Str(names[i] + "：提高属性").Str("");
+				w.U8(101 + i).Str(names[i]).I16(300 + 100 * i).I16(100).U8(0).I32(1).U8(i).I16s(new[] { 10 + 5 * i }).Str(names[i] + ": better stats").Str("");
 			return w;
 		}
 
@@ -192,10 +192,10 @@ namespace GameServer
 		{
 			string key = new R(f.Body).Str();
 			TaskDef t = Def(key);
-			if (t == null) { Center.Fail(s, f, "TASK_INFO", "没有这个任务：" + key); return; }
+			if (t == null) { Center.Fail(s, f, "TASK_INFO", "No such task: " + key); return; }
 			string map = Battle.MAP;
-			W w = new W().Str(t.Key).Str(t.Name).Str(t.Sort).U8(t.Type).I32(1).I32(1).Str("npc1").Str("哭泣深渊").Str(map).I32(300).I32(300)
-				.Str("npc1").Str(map).I32(300).I32(300).Str(t.Desc).Str("接受：" + t.Desc).Str("还没有完成：" + t.Desc).Str("完成了：" + t.Name)
+			W w = new W().Str(t.Key).Str(t.Name).Str(t.Sort).U8(t.Type).I32(1).I32(1).Str("npc1").Str("Crying Abyss").Str(map).I32(300).I32(300)
+				.Str("npc1").Str(map).I32(300).I32(300).Str(t.Desc).Str("Accepted: " + t.Desc).Str("Not done yet: " + t.Desc).Str("Done: " + t.Name)
 				.U8(0).I32(t.RewardMoney).I32(t.RewardExp).Count(0).Count(0).Count(0).I64(0).I64(t.Key.GetHashCode()) // the article arrays must stay empty
 				.Count(1).Str(t.Goal).I16LE(t.GoalAmount).U8(0).Str(map).I32(0).I32(0);
 			s.Reply(f, 0x80008003, w);
@@ -218,11 +218,11 @@ namespace GameServer
 			TaskDef t = Def(key);
 			TaskEntity e = a.Tasks.Find(x => x.Key == key);
 			int seq = f != null ? f.Seq : -1;
-			if (t == null) return "没有这个任务";
+			if (t == null) return "No such task.";
 			if (op == 0)
 			{
-				if (e != null) return "已经接受了这个任务";
-				if (!a.Acceptable.Contains(key)) return "现在不能接受这个任务";
+				if (e != null) return "Task already accepted.";
+				if (!a.Acceptable.Contains(key)) return "That task cannot be accepted now.";
 				a.Acceptable.Remove(key);
 				e = new TaskEntity { Key = key, Progress = new List<int> { 0 }, Status = 0, AcceptTime = Server.Now() };
 				a.Tasks.Add(e);
@@ -231,7 +231,7 @@ namespace GameServer
 			}
 			else if (op == 1)
 			{
-				if (e == null || e.Status != 1) return "任务还没有完成";
+				if (e == null || e.Status != 1) return "The task is not done yet.";
 				a.Tasks.Remove(e);
 				a.Gold += t.RewardMoney;
 				a.SummonerExp += t.RewardExp;
@@ -240,13 +240,13 @@ namespace GameServer
 			}
 			else if (op == 2)
 			{
-				if (e == null) return "没有接受这个任务";
+				if (e == null) return "That task was not accepted.";
 				a.Tasks.Remove(e);
 				a.Acceptable.Add(key);
 				s.Send(0x8007, seq, new W().Str(key).ToArray());
 				s.Push(0x8001, new W().Str(key));
 			}
-			else return "未知操作";
+			else return "Unknown operation.";
 			return null;
 		}
 
@@ -272,9 +272,9 @@ namespace GameServer
 		{
 			int id = new R(f.Body).I32();
 			Account a = Center.Acc(s);
-			string text = "[b]任务官[/b]：指挥官，深渊里的怪物越来越多了。";
-			if (a != null && a.Acceptable.Count > 0) text += "\n可接任务：" + string.Join("、", a.Acceptable.Select(k => Def(k) != null ? Def(k).Name : k).ToArray());
-			s.Reply(f, 0x1F04, new W().I32(id).Str(text).Strs(new[] { "接受任务", "再见" }));
+			string text = "[b]Quartermaster[/b]: Commander, the Abyss is full of monsters.";
+			if (a != null && a.Acceptable.Count > 0) text += "\nTasks: " + string.Join(", ", a.Acceptable.Select(k => Def(k) != null ? Def(k).Name : k).ToArray());
+			s.Reply(f, 0x1F04, new W().I32(id).Str(text).Strs(new[] { "Accept", "Bye" }));
 		}
 
 		static void MessageSend(Session s, Frame f)
@@ -292,7 +292,7 @@ namespace GameServer
 				items.Add(it);
 			}
 			Account a = Center.Acc(s);
-			string name = a != null && a.HasSummoner ? a.SummonerName : "玩家";
+			string name = a != null && a.HasSummoner ? a.SummonerName : "Player";
 			W w = new W().U8(channel).I64(Server.Now()).I32(a != null ? a.SummonerId : 0).U8(0).Str(name).I32(receiver).Str("").Str(text).Count(items.Count);
 			foreach (Item it in items) it.Write(w);
 			s.Reply(f, 0xF01, w);

@@ -69,6 +69,7 @@ namespace GameServer
 			}
 			catch (Exception e)
 			{
+				Closed = true; // nothing more is sent on it; the socket stays as it is
 				Server.Log(string.Format("   #{0} send failed: {1}", Id, e.Message));
 			}
 			Battle b = Server.Battle;
@@ -95,7 +96,8 @@ namespace GameServer
 
 	public static class Server
 	{
-		public const int PORT = 25365;
+		/// <summary>GameClient.CENTER_PORT; another port can be given on the command line (for tests run side by side).</summary>
+		public static int PORT = 25365;
 		public static readonly object Lock = new object();
 		public static readonly List<Session> Sessions = new List<Session>();
 		public static Battle Battle;
@@ -154,7 +156,6 @@ namespace GameServer
 		static void Listen()
 		{
 			TcpListener l = new TcpListener(IPAddress.Loopback, PORT);
-			l.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			l.Start();
 			s_listener = l;
 			Thread t = new Thread(() => AcceptLoop(l));
@@ -171,6 +172,7 @@ namespace GameServer
 				try { c = l.AcceptSocket(); }
 				catch (Exception) { return; }
 				c.NoDelay = true;
+				c.SendTimeout = 3000; // a client that stopped reading must not stall the server
 				Session s = new Session(c);
 				lock (Lock) Sessions.Add(s);
 				Log(string.Format("   #{0} connected from {1}", s.Id, c.RemoteEndPoint));
@@ -186,6 +188,7 @@ namespace GameServer
 		/// </summary>
 		public static void Refuse(int n)
 		{
+			if (n <= 0) { s_armedRefusals = 0; s_refuseUntil = 0; Log("   accepting connections again"); return; }
 			if (Client != null) { s_armedRefusals = n; Log("   refusing " + n + " attempts after the next drop"); }
 			else StartRefusing(n);
 		}

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 namespace GameServer
@@ -13,6 +14,9 @@ namespace GameServer
 		public bool Bound;
 		public long OverTime;
 		public List<int> Inbeds = new List<int>();
+
+		/// <summary>An empty bag or equipment cell: article -1 (ArticleManager.GetItemByArticleId).</summary>
+		public static Item Empty() { return new Item { ArticleId = -1, Number = 0 }; }
 
 		public W Write(W w)
 		{
@@ -86,8 +90,8 @@ namespace GameServer
 		public static readonly List<CareerRec> Careers = new List<CareerRec>();
 		public static readonly Dictionary<int, ArticleRec> Articles = new Dictionary<int, ArticleRec>();
 
-		static readonly string[] s_first = { "勇敢的", "沉默的", "飞驰的", "钢铁", "闪电", "无敌" };
-		static readonly string[] s_last = { "坦克", "炮手", "指挥官", "骑士", "猎手", "小兵" };
+		static readonly string[] s_first = { "Brave", "Silent", "Swift", "Iron", "Thunder", "Lucky" };
+		static readonly string[] s_last = { "Tank", "Gunner", "Captain", "Knight", "Hunter", "Rookie" };
 
 		public static string RandomName()
 		{
@@ -104,7 +108,8 @@ namespace GameServer
 			a.Jade = START_JADE;
 			a.Bag.Add(new Item { ArticleId = 1, Number = 3 });
 			a.Bag.Add(new Item { ArticleId = 2, Number = 1 });
-			a.Bag.Add(new Item { ArticleId = 101, Number = 1 });
+			a.Bag.Add(new Item { ArticleId = 4, Number = 2 });
+			a.Bag.Add(new Item { ArticleId = 5, Number = 1 });
 			a.Acceptable.Add("T1");
 			a.Acceptable.Add("T2");
 			Accounts[a.Name] = a;
@@ -133,93 +138,104 @@ namespace GameServer
 
 		public static void Init()
 		{
-			string[] names = { "基础坦克", "双管坦克", "狙击坦克", "四管坦克", "驱逐坦克" };
-			string[] titles = { "新兵", "火力压制", "远程猎手", "全向火力", "重型驱逐" };
-			int[] gold = { 0, 800, 800, 1500, 2000 };
-			int[] jade = { 0, 80, 80, 150, 200 };
-			int[] status = { 0, 1, 1, 1, 10 };
+			string[] names = { "Tank", "Twin", "Sniper", "Machine Gun", "Flank Guard" };
+			int[] status = { 0, 0, 0, 1, 10 };
 			int[][] upgrade = { new[] { 1, 2 }, new[] { 3 }, new[] { 4 }, new int[0], new int[0] };
 			int[] upLevel = { 0, 15, 15, 30, 30 };
-			int[] number = { 1, 2, 1, 4, 1 };
+			int[] number = { 1, 2, 1, 3, 2 };
 			for (int i = 0; i < 5; i++)
 			{
 				CareerRec c = new CareerRec
 				{
-					Id = i, Key = "Tank" + i, Name = names[i], Title = titles[i], Desc = names[i] + "：" + titles[i] + "。",
-					GoldPrice = gold[i], JadePrice = jade[i], Status = status[i], Upgrade = upgrade[i], UpLevel = upLevel[i], Number = number[i]
+					Id = i, Key = "Tank" + i, Name = names[i], Title = names[i], Desc = names[i] + ".",
+					GoldPrice = 500 * i, JadePrice = 50 * i, Status = status[i], Upgrade = upgrade[i], UpLevel = upLevel[i], Number = number[i]
 				};
-				for (int k = 0; k < 5; k++) { c.SkillNames[k] = c.Name + "技能" + (k + 1); c.SkillDescs[k] = c.Name + "的第" + (k + 1) + "个技能"; }
+				for (int k = 0; k < 5; k++) { c.SkillNames[k] = c.Name + " skill " + (k + 1); c.SkillDescs[k] = c.Name + " skill " + (k + 1) + "."; }
 				Careers.Add(c);
 			}
 			ReadCareersXml();
 
-			AddArticle(new ArticleRec { Id = 1, Otype = 0, Icon = 1, Color = 1, Name = "生命药水", Desc = "恢复生命", Material = 2, ArticleType = 2, SellPrice = 10 });
-			AddArticle(new ArticleRec { Id = 2, Otype = 0, Icon = 2, Color = 2, Name = "金币袋", Desc = "打开获得金币", Material = 0, ArticleType = 2, SellPrice = 50 });
-			AddArticle(new ArticleRec { Id = 3, Otype = 0, Icon = 3, Color = 0, Name = "旧零件", Desc = "没什么用", Material = 1, ArticleType = 0, SellPrice = 1 });
-			AddArticle(new ArticleRec { Id = 101, Otype = 1, Icon = 101, Color = 3, Name = "钢铁装甲", Desc = "提高防御", Material = 1, ArticleType = 1, SellPrice = 100, LevelLimit = 1, EquipType = 1, EquipCell = 0 });
-			AddArticle(new ArticleRec { Id = 102, Otype = 1, Icon = 102, Color = 3, Name = "加速引擎", Desc = "提高速度", Material = 1, ArticleType = 1, SellPrice = 120, LevelLimit = 1, EquipType = 2, EquipCell = 1 });
+			AddArticle(new ArticleRec { Id = 1, Icon = 1, Name = "Repair Kit", Desc = "Restores 200 health.", Material = 2, ArticleType = 2, SellPrice = 10 });
+			AddArticle(new ArticleRec { Id = 2, Icon = 2, Color = 1, Name = "Armor Plate", Desc = "Adds 5 defence.", Material = 1, ArticleType = 1, SellPrice = 50, LevelLimit = 1, EquipType = 0, EquipCell = 0 });
+			AddArticle(new ArticleRec { Id = 3, Icon = 3, Color = 2, Name = "Long Barrel", Desc = "Bullets fly 10% faster.", Material = 1, ArticleType = 1, SellPrice = 80, LevelLimit = 5, EquipType = 1, EquipCell = 1 });
+			ReadArticlesXml();
+			// two articles the client's own catalogue does not hold, so it has to ask for them
+			AddArticle(new ArticleRec { Id = 4, Icon = 4, Color = 1, Name = "Gold Bag", Desc = "Open it for 100 gold.", Material = 0, ArticleType = 2, SellPrice = 50 });
+			AddArticle(new ArticleRec { Id = 5, Icon = 5, Color = 3, Name = "Turbo Engine", Desc = "Drives 10% faster.", Material = 1, ArticleType = 1, SellPrice = 120, LevelLimit = 3, EquipType = 2, EquipCell = 2 });
 
 			Account demo = NewAccount("demo", "demo");
-			CreateSummoner(demo, "演示玩家");
+			CreateSummoner(demo, "DemoPlayer");
 		}
 
 		static void AddArticle(ArticleRec a) { Articles[a.Id] = a; }
 
-		/// <summary>
-		/// Takes prices, statuses, titles and skill names from the client's careers data file when it is there
-		/// (Assets/Resources/Data/Careers.xml, read tolerantly: any element with an Id and fields as attributes or children).
-		/// </summary>
+		static string DataFile(string name)
+		{
+			return Path.Combine("Assets", Path.Combine("Resources", Path.Combine("Data", name)));
+		}
+
+		static int Int(XmlElement e, string attr, int def)
+		{
+			int v;
+			return int.TryParse(e.GetAttribute(attr), out v) ? v : def;
+		}
+
+		/// <summary>Prices, statuses, titles and skill texts from the client's careers file (Assets/Resources/Data/Careers.xml) when it is there.</summary>
 		static void ReadCareersXml()
 		{
-			string path = Path.Combine("Assets", Path.Combine("Resources", Path.Combine("Data", "Careers.xml")));
+			string path = DataFile("Careers.xml");
 			if (!File.Exists(path)) return;
 			try
 			{
 				XmlDocument doc = new XmlDocument();
 				doc.Load(path);
-				foreach (XmlNode n in doc.SelectNodes("//*"))
+				foreach (XmlElement e in doc.GetElementsByTagName("Career"))
 				{
-					Dictionary<string, string> f = Fields(n);
-					string sid;
-					int id;
-					if (!f.TryGetValue("id", out sid) || !int.TryParse(sid, out id) || id < 0 || id >= Careers.Count) continue;
-					if (!f.ContainsKey("goldprice") && !f.ContainsKey("title")) continue;
+					int id = Int(e, "Id", -1);
+					if (id < 0 || id >= Careers.Count) continue;
 					CareerRec c = Careers[id];
-					string v;
-					if (f.TryGetValue("title", out v)) c.Title = v;
-					if (f.TryGetValue("description", out v)) c.Desc = v;
-					if (f.TryGetValue("name", out v)) c.Name = v;
-					if (f.TryGetValue("goldprice", out v)) int.TryParse(v, out c.GoldPrice);
-					if (f.TryGetValue("jadeprice", out v)) int.TryParse(v, out c.JadePrice);
-					if (f.TryGetValue("status", out v)) int.TryParse(v, out c.Status);
-					List<string> skillNames = new List<string>(), skillDescs = new List<string>();
-					foreach (XmlNode ch in n.SelectNodes(".//*"))
+					if (e.HasAttribute("Title")) c.Title = e.GetAttribute("Title");
+					if (e.HasAttribute("Description")) c.Desc = e.GetAttribute("Description");
+					c.GoldPrice = Int(e, "GoldPrice", c.GoldPrice);
+					c.JadePrice = Int(e, "JadePrice", c.JadePrice);
+					c.Status = Int(e, "Status", c.Status);
+					int k = 0;
+					foreach (XmlElement sk in e.GetElementsByTagName("Skill"))
 					{
-						string ln = ch.LocalName.ToLowerInvariant();
-						if (ln.StartsWith("skillname") || ln == "skill" && ch.Attributes != null && ch.Attributes["name"] != null)
-							skillNames.Add(ln == "skill" ? ch.Attributes["name"].Value : ch.InnerText);
-						if (ln.StartsWith("skilldesc") || ln == "skill" && ch.Attributes != null && ch.Attributes["description"] != null)
-							skillDescs.Add(ln == "skill" ? ch.Attributes["description"].Value : ch.InnerText);
+						if (k >= 5) break;
+						c.SkillNames[k] = sk.GetAttribute("Name");
+						c.SkillDescs[k] = sk.GetAttribute("Desc");
+						k++;
 					}
-					for (int k = 0; k < 5 && k < skillNames.Count; k++) c.SkillNames[k] = skillNames[k];
-					for (int k = 0; k < 5 && k < skillDescs.Count; k++) c.SkillDescs[k] = skillDescs[k];
 				}
-				Server.Log("careers read from " + path);
+				Server.Log("careers: prices and texts from " + path);
 			}
-			catch (Exception e)
-			{
-				Server.Log("careers file not used: " + e.Message);
-			}
+			catch (Exception e) { Server.Log("careers file not used: " + e.Message); }
 		}
 
-		static Dictionary<string, string> Fields(XmlNode n)
+		/// <summary>The article catalogue from the client's own file (Assets/Resources/Data/Articles.xml), so both agree.</summary>
+		static void ReadArticlesXml()
 		{
-			Dictionary<string, string> f = new Dictionary<string, string>();
-			if (n.Attributes != null) foreach (XmlAttribute a in n.Attributes) f[a.Name.ToLowerInvariant()] = a.Value;
-			foreach (XmlNode c in n.ChildNodes)
-				if (c.NodeType == XmlNodeType.Element && (!c.HasChildNodes || c.ChildNodes.Count == 1 && c.FirstChild.NodeType == XmlNodeType.Text))
-					f[c.LocalName.ToLowerInvariant()] = c.InnerText;
-			return f;
+			string path = DataFile("Articles.xml");
+			if (!File.Exists(path)) return;
+			try
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.Load(path);
+				foreach (XmlElement e in doc.DocumentElement.ChildNodes.OfType<XmlElement>())
+				{
+					int id = Int(e, "Id", -1);
+					if (id < 0) continue;
+					AddArticle(new ArticleRec
+					{
+						Id = id, Icon = Int(e, "Icon", 0), Otype = Int(e, "Otype", 0), Material = Int(e, "Material", 0), Desc = e.GetAttribute("Description"),
+						SellPrice = Int(e, "SellPrice", 0), ArticleType = Int(e, "ArticleType", 0), Color = Int(e, "ColorType", 0), Name = e.InnerText.Trim(),
+						LevelLimit = Int(e, "LevelLimit", 1), EquipType = Int(e, "EquipmentType", 0), EquipCell = Int(e, "EquipmentCell", 0)
+					});
+				}
+				Server.Log("articles: catalogue from " + path);
+			}
+			catch (Exception e) { Server.Log("articles file not used: " + e.Message); }
 		}
 
 		/// <summary>The careers list of USER_LOGIN_RES / QUICK_START_RES: {str Key, str Name, A&lt;i16&gt; Skin, A&lt;u8&gt; Upgrade, i8 Number, u8 UpLevel}.</summary>
@@ -236,8 +252,9 @@ namespace GameServer
 		public const int RANGE_AOE = 5, RANGE_CONE = 6, RANGE_CHARGE = 7, SELF_AURA = 8;
 		// SkillRangeType (brief): Aoe 0, Cone 1, Charge 2, Line 3, SelfAura 4
 		public const int SR_AOE = 0, SR_CONE = 1, SR_CHARGE = 2, SR_LINE = 3, SR_SELF_AURA = 4;
-		/// <summary>The effect number the line skills use (MOVINGEFFECTSUMMONED&lt;n&gt;), the hit effect and the ground effect.</summary>
-		public const int BULLET_EFFECT = 1, HIT_EFFECT = 1, GROUND_EFFECT = 1;
+		/// <summary>Effect numbers as Assets/Resources/Data/Effects.xml holds them: the bullet of career n is MOVINGEFFECTSUMMONED n,
+		/// the hit TARGETEFFECTSUMMONED 0, the ground effect VERTICALEFFEACTSUMMONED 0.</summary>
+		public const int HIT_EFFECT = 0, GROUND_EFFECT = 0;
 
 		/// <summary>ACTIVE_SKILL_DATA_REQ 0x41: line, range and self skills in the client's read order.</summary>
 		public static W SkillData()
@@ -249,8 +266,8 @@ namespace GameServer
 				List<int> effects = new List<int>(), angles = new List<int>(), scales = new List<int>(), speeds = new List<int>();
 				for (int k = 0; k < n; k++)
 				{
-					effects.Add(BULLET_EFFECT);
-					angles.Add(n == 4 ? k * 90 : (n == 2 ? (k == 0 ? -5 : 5) : 0));
+					effects.Add(id);
+					angles.Add(id == 4 ? k * 180 : id == 3 ? (k - 1) * 8 : n == 2 ? (k == 0 ? -5 : 5) : 0);
 					scales.Add(id == 2 ? 36 : 30); // /30 on the client: 1.0 (1.2 for the sniper)
 					speeds.Add(id == 2 ? 150 : 100); // percent of the bullet speed
 				}
