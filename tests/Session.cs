@@ -12,7 +12,7 @@ using Xunit;
 /// One run as a user makes it: the stand-in game server and a fresh player process, each fed with
 /// commands on its standard input; their output is kept for the test to read.
 /// </summary>
-public sealed class Session : IDisposable
+public sealed partial class Session : IDisposable
 {
 	public static readonly string Root = FindRoot();
 	readonly Process m_server, m_player;
