@@ -62,6 +62,10 @@ static class Prefabs
 		GameObject go = Root("Global", typeof(DataEnvironment), typeof(EventProcessor), typeof(SceneModule),
 			typeof(LoadManager), typeof(BELRENEX.WeChatPluginScript), typeof(PathologicalGames.SpawnPool), typeof(GlobalManage));
 		go.GetComponent<PathologicalGames.SpawnPool>().poolName = "GameObjectPool";
+		// DataEnvironment's target rings (SelectEffectManager): index 0 the friend ring, 1 the enemy ring.
+		SelectEffectManager select = Placeholder(go, "m_SelectEffect", true).AddComponent<SelectEffectManager>();
+		select.GuangHuanEffectList = new List<GameObject> { Placeholder(select.gameObject, "friend", false), Placeholder(select.gameObject, "enemy", false) };
+		go.GetComponent<DataEnvironment>().SelectEffectManager = select;
 		return go;
 	}
 
@@ -91,6 +95,12 @@ static class Prefabs
 			GameObject p = Child(go, panel == "TInGamePanel" ? "InGamePanel" : panel, false, s_game.GetType(panel));
 			if (panel == "TGameEndPanel") p.AddComponent<KevinShow>();
 		}
+		// The end panel's reward ring (KevinShow): a slice per reward value (the server sends four), and the
+		// double button whose name goes with the request.
+		KevinShow ring = go.GetComponentInChildren<KevinShow>(true);
+		ring.kids = new List<UISprite>();
+		for (int i = 0; i < 4; i++) ring.kids.Add(Child(ring.gameObject, "kid" + i, true, typeof(UISprite)).GetComponent<UISprite>());
+		Child(ring.gameObject, "double", true);
 		// What the in-game panel's prefab fields carry: the read-progress bar, and the HUD prefabs it spawns
 		// (a bar of 112 pixels, the code's own example).
 		TInGamePanel inGame = go.GetComponentInChildren<TInGamePanel>(true);
@@ -100,10 +110,28 @@ static class Prefabs
 		inGame.heroHudPrefab.AddComponent<PeopleHudManager>().barLen = 112;
 		inGame.monsterHudPrefab = Placeholder(inGame.gameObject, "monsterHudPrefab", false);
 		inGame.monsterHudPrefab.AddComponent<PeopleHudManager>().barLen = 112;
+		// Its hidden skill-point panel (eight skills, "point" + the count), the hidden evolution panel below the
+		// screen with its choices (named by the choice sent, 5 keeps the tank) and the tank faces, one per career.
+		Child(inGame.gameObject, "point8", false, typeof(SkillPointManager));
+		GameObject upTank = Child(inGame.gameObject, "upTank", false);
+		upTank.transform.localPosition = new Vector3(0, -370, 0);
+		inGame.UpTank = new List<GameObject> { Child(upTank, "0", true), Child(upTank, "1", true), Child(upTank, "5", true) };
+		GameObject faces = Child(inGame.gameObject, "allTankFace", true);
+		for (int i = 0; i < 5; i++) Child(faces, i.ToString(), false);
 		// The main menu's menu buttons: their sprite names start with the state digit (0 normal, 1 selected).
 		Transform mainMenu = go.GetComponentInChildren<MainMenu>(true).transform;
 		mainMenu.Find("menuZone/MM/home").gameObject.AddComponent<UISprite>().spriteName = "0home";
 		mainMenu.Find("menuZone/store/hero").gameObject.AddComponent<UISprite>().spriteName = "0hero";
+		// Its play window's map button, named by the map id the PVP/PVE sign-up sends (1, the server's only map),
+		// with the highlight SelectGameMap turns on under imgBG.
+		Child(mainMenu.Find("play/maps/1/imgBG").gameObject, "on", false, typeof(UISprite));
+		// The shop's boost buttons pass their price label, named by the boost the server sells (0 double EXP,
+		// 1 level-15 boost); the charge buttons are named by the top-up item and hold its price in yuan.
+		Transform shop = go.GetComponentInChildren<ShopPanel>(true).transform;
+		shop.Find("goods/0").gameObject.AddComponent<UILabel>().text = "200";
+		shop.Find("goods/1").gameObject.AddComponent<UILabel>().text = "500";
+		shop.Find("charge/1").gameObject.AddComponent<PayButton>().CNY = 6;
+		shop.Find("charge/2").gameObject.AddComponent<PayButton>().CNY = 30;
 		return go;
 	}
 
@@ -112,7 +140,7 @@ static class Prefabs
 	/// a field of a game class, the component of exactly that type in the same prefab when there is one;
 	/// otherwise a blank placeholder child named after the field, carrying the component (a GameObject field:
 	/// the placeholder itself, inactive when it holds a prefab to instantiate). A null list or array of
-	/// objects becomes empty, as Unity's serializer leaves it. Value-type and string fields stay as they are.
+	/// objects (or numbers, strings, enums) becomes empty, as Unity's serializer leaves it. Value-type and string fields stay as they are.
 	/// </summary>
 	public static GameObject Fill(GameObject root)
 	{
@@ -129,12 +157,11 @@ static class Prefabs
 						|| f.IsDefined(typeof(NonSerializedAttribute), true) || f.IsDefined(typeof(HideInInspector), true)) continue;
 					Type ft = f.FieldType;
 					object value = f.GetValue(c);
-					if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
+					if (ft.IsArray && Listed(ft.GetElementType()))
 					{
 						if (value == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					}
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)
-						&& typeof(UnityEngine.Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Listed(ft.GetGenericArguments()[0]))
 					{
 						if (value == null) f.SetValue(c, Activator.CreateInstance(ft));
 					}
@@ -147,6 +174,12 @@ static class Prefabs
 			}
 		}
 		return root;
+	}
+
+	/// <summary>An element type Unity serializes in a list or array: objects, numbers, strings, enums.</summary>
+	static bool Listed(Type t)
+	{
+		return typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsPrimitive || t.IsEnum || t == typeof(string);
 	}
 
 	static object Value(GameObject root, GameObject owner, string field, Type type, List<Component> work)

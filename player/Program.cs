@@ -17,6 +17,8 @@ static class Program
 
 	static int Main(string[] args)
 	{
+		// The screen's texts are printed in UTF-8 whatever the system language (a Chinese one without its locale gives ASCII).
+		Console.OutputEncoding = new System.Text.UTF8Encoding(false);
 		string first = GameConfig.Scence_SplashScence;
 		for (int i = 0; i < args.Length; i++)
 		{
@@ -46,7 +48,8 @@ static class Program
 				waiting = null;
 			}
 			// One command a frame, so the frame after a click runs before the next command; a key press lets
-			// the next command share its frame (a key held while the mouse clicks).
+			// the next command share its frame (a key held while the mouse clicks), waiting a moment for it to be typed.
+			Stopwatch afterKey = null;
 			while (waiting == null)
 			{
 				string line;
@@ -55,12 +58,14 @@ static class Program
 					line = s_lines.Count > 0 ? s_lines.Dequeue() : null;
 					if (line == null && s_inputEnded) line = "quit";
 				}
+				if (line == null && afterKey != null && afterKey.ElapsedMilliseconds < 500) { Thread.Sleep(5); continue; }
 				if (line == null) break;
 				if (line.Trim().Length == 0) continue;
 				waitFrames = Run(line);
 				if (waitFrames > 0) waiting = line;
 				else Done(line);
 				if (!line.TrimStart().StartsWith("key ")) break;
+				afterKey = Stopwatch.StartNew();
 			}
 			next += FrameMs;
 			long now = clock.ElapsedMilliseconds;
@@ -107,7 +112,9 @@ static class Program
 					PlayerHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
 					return 0;
 				case "mouse":
-					PlayerHost.SetMouse(Num(w[1]), Num(w[2]), w.Length > 3 ? int.Parse(w[3]) : -1);
+					// mouse X Y BUTTON down ... mouse X Y BUTTON up: a drag, the button held in between.
+					if (w.Length > 4 && w[4] == "up") PlayerHost.ReleaseMouse(Num(w[1]), Num(w[2]), int.Parse(w[3]));
+					else PlayerHost.SetMouse(Num(w[1]), Num(w[2]), w.Length > 3 ? int.Parse(w[3]) : -1, w.Length > 4 && w[4] == "down");
 					return 0;
 				case "wait":
 					return (int)Math.Round(Num(w[1]) * 1000 / FrameMs);

@@ -99,6 +99,10 @@ static class Scenes
 		GameObject go = Scene("MapEditor");
 		MyDrawLine draw = go.AddComponent<MyDrawLine>();
 		draw.crtCamera = cam;
+		// Outlines, waypoints and links (and a selection), auto triangles.
+		draw.lineMaterial = Mat("polygon", Color.green);
+		draw.lineMaterial2 = Mat("waypoint", Color.yellow);
+		draw.lineMaterial3 = Mat("auto", Color.cyan);
 		draw.mapName = draw.pingYinName = EditorMap;
 		typeof(MyDrawLine).GetField("terrain", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(draw, terrain.transform);
 		Prefabs.Fill(go);
@@ -115,7 +119,12 @@ static class Scenes
 		// The two prefabs it instantiates carry their markers' component and its materials (by camp: offense, defence, neutral).
 		field.bornPlacePrefab = Prefabs.Placeholder(go, "bornPlacePrefab", false);
 		field.bornPlacePrefab.AddComponent<EditorBattleFieldBornPlace>().materials = new List<Material> { Mat("blue", Color.blue), Mat("red", Color.red) };
-		field.battleLineItemPrefab = Prefabs.Placeholder(go, "battleLineItemPrefab", false);
+		// The line prefab holds only its component and looks its first point up by name, so it is strict (no point
+		// made up): an active object under an inactive holder, so that only its copies run.
+		GameObject held = Scene("Prefabs");
+		held.SetActive(false);
+		field.battleLineItemPrefab = Scene("battleLineItemPrefab");
+		field.battleLineItemPrefab.transform.parent = held.transform;
 		field.battleLineItemPrefab.AddComponent<EditorBattleFieldBattleLine>().materials =
 			new List<Material> { Mat("red", Color.red), Mat("blue", Color.blue), Mat("neutral", Color.gray) };
 		Prefabs.Fill(go);

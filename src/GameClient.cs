@@ -402,6 +402,8 @@ public class GameClient {
             {
                 try
                 {
+                    // The queued messages (the offline notice) go out before the socket shuts down.
+                    while (m_queue.Count > 0 && sendThread != null && sendThread.IsAlive) Thread.Sleep(1);
                     m_clientSocket.Shutdown(SocketShutdown.Send);
                     if (receiveThread != null) receiveThread.Abort();
                     if (sendThread != null) sendThread.Abort();

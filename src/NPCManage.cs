@@ -98,6 +98,7 @@ public class ClientNpc : MonoBehaviour
         this.Y = npc.Y;
         this.TaskNote = npc.taskNote;
     }
+    void OnClick() { Interact(this); }
     /// <summary>
     /// 交互
     /// 根据npc任务标识启动npc交互

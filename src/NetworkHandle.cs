@@ -1578,14 +1578,17 @@ public class NetworkHandle
 				task.RewardMoney = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 				task.RewardExp = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 				int articleLen = IPAddress.NetworkToHostOrder (reader.ReadInt32());
+				task.RewardArticleIds = new int[articleLen];
 				for (int i = 0; i < articleLen; ++i) {
 					task.RewardArticleIds [i] = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 				}
 				articleLen = IPAddress.NetworkToHostOrder (reader.ReadInt32());
+				task.RewardArticleCounts = new byte[articleLen];
 				for (int i = 0; i < articleLen; ++i) {
 					task.RewardArticleCounts [i] = reader.ReadByte ();
 				}
 				articleLen = IPAddress.NetworkToHostOrder (reader.ReadInt32());
+				task.CareerRewordArticleIds = new int[articleLen];
 				for (int i = 0; i < articleLen; ++i) {
 					task.CareerRewordArticleIds [i] = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 				}

@@ -10,7 +10,7 @@ public class ReplayPanel : MonoBehaviour {
 	public UIButton exit;
 	
 	/// <summary>
-	/// Never assigned in the code here; all handlers go through it.
+	/// Set in Init; all handlers go through it.
 	/// </summary>
 	private SceneModule scene;
 	private Hashtable content = new Hashtable ();
@@ -21,6 +21,7 @@ public class ReplayPanel : MonoBehaviour {
 	}
 
 	private void Init(){
+		scene = GlobalManage.m_globaManage.m_sceneModule;
 	}
 	// Update is called once per frame
 	void Update () {

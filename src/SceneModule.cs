@@ -362,6 +362,7 @@ public class SceneModule : MonoBehaviour {
 			// Location x and y are in hundredths and map to the camera's x and z.
 			Camera.main.GetComponent<CSmoothFollow>().ShootPosition(new Vector3(location.X/100.0f, GameConfig.FLOOR_Y, location.Y/100.0f));
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel ("InGamePanel", true);
+			GlobalManage.m_globaManage.m_uiModule.transform.Find("ReplayPanel").gameObject.SetActive(true);
 			DataEnvironment.m_instance.MoveJoyStick.enable = false;
 		}
 	}

@@ -56,6 +56,7 @@ public class TInGamePanel : MonoBehaviour
     {
         Init();
         transform.Find("auto").GetComponent<UISprite>().color=AutoColors[0];
+        StartCoroutine(SlowUpdate());
     }
 
     void OnDisable() {
@@ -321,6 +322,16 @@ public class TInGamePanel : MonoBehaviour
 
     void ShowText(Transform targetTransform, String text, byte type, Vector3 targetPos)
     {
+        // A HUD text over the target, offset by targetPos: hurts white, HP recovery green, score
+        // and gold yellow. It stays for TimeSpan; SlowUpdate then removes it.
+        GameObject go = NGUITools.AddChild(m_HudParent, Resources.Load("MappingAsset/Prefab/HudText") as GameObject);
+        go.transform.position = WorldToUI(targetTransform.position + targetPos);
+        Color color = type <= (byte)ShowTextType.Crit ? GameConfig.USED_COLOR.HURT_WHITE : type == GameConfig.HP_RECOVER ? Color.green : Color.yellow;
+        go.GetComponentInChildren<HUDText>().Add(text, color, TimeSpan);
+        TipObject tip = new TipObject();
+        tip.time = Time.time;
+        tip.go = go;
+        tipObjectList.Add(tip);
     }
 
     public Vector3 WorldToUI(Vector3 point)

@@ -29,6 +29,9 @@ public class TUIManage : MonoBehaviour
 		GameClient client = GlobalManage.m_globaManage.GameClient;
 		if (client == null)
 			return;
+		// Once logged in (and not while a new connection opens), a dropped socket starts the reconnect.
+		if (!m_userLogin && DataEnvironment.m_instance.clientUptoDatetoPlay)
+			client.CheckSocket();
 		// The waiting overlay follows the client's wait window, with the last sent message (or the
 		// reconnecting text) as its line.
 		TShowWaitingPanel waiting = Panel<TShowWaitingPanel>();

@@ -24,7 +24,7 @@ public sealed partial class Session : IDisposable
 		Directory.CreateDirectory(DataPath);
 		if (server)
 		{
-			m_server = Start("stubs/GameServer/bin/Debug/GameServer.exe", "", m_serverOut);
+			m_server = Start("stubs/GameServer/bin/Debug/GameServer.exe", "25365 8080 -", m_serverOut);
 			WaitFor(m_serverOut, "listening", 20);
 		}
 		m_player = Start("player/bin/Debug/Player.exe", playerArgs, m_playerOut);

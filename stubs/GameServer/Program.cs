@@ -1,6 +1,7 @@
 // Stand-in for the game's servers (see README): start-up and the operator's console. What a real server decides
 // by itself (a kill, the end of a battle, a chat line, an alert, a dropped connection, ...) happens here when the
 // operator types a command, one a line. Every message in and out is logged (hex type and name).
+// Usage: GameServer.exe [TCP_PORT [HTTP_PORT [ACCOUNTS_FILE|-]]] (defaults 25365, 8080, accounts.txt next to the exe).
 using System;
 using System.Linq;
 
@@ -40,6 +41,8 @@ namespace GameServer
 			Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput(), new System.Text.UTF8Encoding(false)) { AutoFlush = true });
 			if (args.Length > 0) Server.PORT = int.Parse(args[0]);
 			if (args.Length > 1) Http.PORT = int.Parse(args[1]);
+			// accounts are kept in accounts.txt next to the exe (build output), or in the file given; "-" keeps them in memory
+			Data.AccountsFile = args.Length > 2 ? (args[2] == "-" ? null : args[2]) : System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "accounts.txt");
 			lock (Server.Lock)
 			{
 				Data.Init();
@@ -62,6 +65,7 @@ namespace GameServer
 				{
 					try { Command(line); }
 					catch (Exception e) { Server.Log("   command failed: " + e.Message); }
+					Data.SaveAccounts();
 				}
 			}
 			// stdin closed: keep serving until killed

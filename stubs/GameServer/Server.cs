@@ -47,6 +47,7 @@ namespace GameServer
 					{
 						try { Server.Dispatch(this, f); }
 						catch (Exception e) { Server.Log("   handler error for " + Names.Of(f.Type) + ": " + e.Message); }
+						Data.SaveAccounts();
 					}
 				}
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers (see README): the little state it keeps (accounts, summoners, heroes,
-// gold, boosts, bag, tasks) and its tables (careers, skills, articles, shop prices). Kept in memory only.
+// gold, boosts, bag, tasks) and its tables (careers, skills, articles, shop prices). Accounts are also kept in a file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -98,6 +98,55 @@ namespace GameServer
 			return s_first[s_rand.Next(s_first.Length)] + s_last[s_rand.Next(s_last.Length)] + s_rand.Next(10, 100);
 		}
 
+		/// <summary>Where accounts are kept between runs (a saved login must still work after a restart); null keeps them in memory only.</summary>
+		public static string AccountsFile;
+		static string s_saved = "";
+
+		/// <summary>One line an account: name, password, user id, gold, jade, boost ends, summoner id, name, level, EXP, heroes.</summary>
+		public static void SaveAccounts()
+		{
+			if (AccountsFile == null) return;
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			foreach (Account a in Accounts.Values)
+				sb.Append(string.Join("\t", new[] { a.Name, a.Pwd, a.UserId.ToString(), a.Gold.ToString(), a.Jade.ToString(), a.XpBoostEnd.ToString(),
+					a.LvBoostEnd.ToString(), a.SummonerId.ToString(), a.SummonerName ?? "", a.SummonerLevel.ToString(), a.SummonerExp.ToString(),
+					string.Join(",", a.Heroes.Select(h => h.ToString()).ToArray()) })).Append('\n');
+			string text = sb.ToString();
+			if (text == s_saved) return;
+			try
+			{
+				File.WriteAllText(AccountsFile + ".tmp", text);
+				if (File.Exists(AccountsFile)) File.Delete(AccountsFile);
+				File.Move(AccountsFile + ".tmp", AccountsFile);
+				s_saved = text;
+			}
+			catch (Exception e) { Server.Log("   accounts not saved: " + e.Message); }
+		}
+
+		static void LoadAccounts()
+		{
+			if (AccountsFile == null || !File.Exists(AccountsFile)) return;
+			foreach (string line in File.ReadAllLines(AccountsFile))
+			{
+				string[] f = line.Split('\t');
+				if (f.Length < 12) continue;
+				Account a = NewAccount(f[0], f[1]);
+				a.UserId = int.Parse(f[2]);
+				a.Gold = int.Parse(f[3]);
+				a.Jade = int.Parse(f[4]);
+				a.XpBoostEnd = long.Parse(f[5]);
+				a.LvBoostEnd = long.Parse(f[6]);
+				a.SummonerId = int.Parse(f[7]);
+				a.SummonerName = f[8].Length > 0 ? f[8] : null;
+				a.SummonerLevel = int.Parse(f[9]);
+				a.SummonerExp = int.Parse(f[10]);
+				a.Heroes = f[11].Split(',').Where(h => h.Length > 0).Select(int.Parse).ToList();
+				s_nextUser = Math.Max(s_nextUser, a.UserId + 1);
+				s_nextSummoner = Math.Max(s_nextSummoner, a.SummonerId + 1);
+			}
+			Server.Log("accounts: " + Accounts.Count + " from " + AccountsFile);
+		}
+
 		public static Account NewAccount(string name, string pwd)
 		{
 			Account a = new Account();
@@ -163,8 +212,8 @@ namespace GameServer
 			AddArticle(new ArticleRec { Id = 4, Icon = 4, Color = 1, Name = "Gold Bag", Desc = "Open it for 100 gold.", Material = 0, ArticleType = 2, SellPrice = 50 });
 			AddArticle(new ArticleRec { Id = 5, Icon = 5, Color = 3, Name = "Turbo Engine", Desc = "Drives 10% faster.", Material = 1, ArticleType = 1, SellPrice = 120, LevelLimit = 3, EquipType = 2, EquipCell = 2 });
 
-			Account demo = NewAccount("demo", "demo");
-			CreateSummoner(demo, "DemoPlayer");
+			LoadAccounts();
+			if (!Accounts.ContainsKey("demo")) CreateSummoner(NewAccount("demo", "demo"), "DemoPlayer");
 		}
 
 		static void AddArticle(ArticleRec a) { Articles[a.Id] = a; }

@@ -92,7 +92,10 @@ namespace UnityEngine
 			if (!IsPlaceholder || !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.IsAbstract)
 				type = type.Assembly.GetTypes().Where(x => type.IsAssignableFrom(x) && !x.IsAbstract).OrderBy(x => x.Name).FirstOrDefault();
-			return type == null ? null : AddComponent(type);
+			Component c = type == null ? null : AddComponent(type);
+			// a sprite renderer of prefab content holds its (missing) art: a blank sprite named after its object
+			if (c is SpriteRenderer) ((SpriteRenderer)c).sprite = new Sprite { name = name };
+			return c;
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -8,7 +8,10 @@ namespace UnityEngine
 		internal static readonly List<KeyCode> s_keyQueue = new List<KeyCode>();
 		internal static readonly List<int> s_buttonQueue = new List<int>();
 		static readonly HashSet<KeyCode> s_keyDown = new HashSet<KeyCode>(), s_keyUp = new HashSet<KeyCode>(), s_keyReleaseNext = new HashSet<KeyCode>();
-		static readonly HashSet<int> s_btnDown = new HashSet<int>(), s_btnUp = new HashSet<int>(), s_btnReleaseNext = new HashSet<int>();
+		static readonly HashSet<int> s_btnDown = new HashSet<int>(), s_btnUp = new HashSet<int>();
+		internal static readonly HashSet<int> s_btnReleaseNext = new HashSet<int>();
+		// Buttons pressed to be held (a drag): down after their press frame until released.
+		internal static readonly HashSet<int> s_btnHeld = new HashSet<int>();
 
 		public static Vector3 mousePosition { get; internal set; }
 		public static int touchCount { get { return 0; } }
@@ -25,13 +28,13 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			s_keyReleaseNext.UnionWith(s_keyDown); s_keyDown.Clear(); s_keyUp.Clear();
-			s_btnReleaseNext.UnionWith(s_btnDown); s_btnDown.Clear(); s_btnUp.Clear();
+			s_btnReleaseNext.UnionWith(s_btnDown); s_btnReleaseNext.ExceptWith(s_btnHeld); s_btnDown.Clear(); s_btnUp.Clear();
 		}
 
 		public static bool GetKey(KeyCode key) { return s_keyDown.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_keyDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_keyUp.Contains(key); }
-		public static bool GetMouseButton(int button) { return s_btnDown.Contains(button); }
+		public static bool GetMouseButton(int button) { return s_btnDown.Contains(button) || s_btnHeld.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return s_btnDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return s_btnUp.Contains(button); }
 

@@ -34,6 +34,18 @@ namespace UnityEngine
 			Input.mousePosition = new Vector3(x, y, 0f);
 			if (button >= 0) Input.s_buttonQueue.Add(button);
 		}
+		// Held (a drag): the button stays down (GetMouseButton) after its press frame until ReleaseMouse, which moves
+		// the mouse and gives GetMouseButtonUp the next frame.
+		public static void SetMouse(float x, float y, int button, bool hold)
+		{
+			SetMouse(x, y, button);
+			if (hold && button >= 0) Input.s_btnHeld.Add(button);
+		}
+		public static void ReleaseMouse(float x, float y, int button)
+		{
+			Input.mousePosition = new Vector3(x, y, 0f);
+			if (Input.s_btnHeld.Remove(button)) Input.s_btnReleaseNext.Add(button);
+		}
 	}
 
 	static partial class Engine
