@@ -116,11 +116,11 @@ public class ShopAndItemsTests
 			using (var s = new Session())
 			{
 				string screen = s.EnterBattle();
-				string npc = Regex.Match(screen, "\n(\\S*npc1\\S*) @").Groups[1].Value;
+				string npc = Regex.Match(screen, "\n  (npc1\\S*) @").Groups[1].Value;
 				Assert.True(npc != "", screen);
 				s.Operator("task offer");
 				s.Do("wait 1.5");
-				s.Do("click " + npc);
+				s.Do("click Global/" + npc);
 				s.UntilShown(Pop, "label=\"\\[b\\]Quartermaster\\[/b\\]: Commander");
 				Assert.Contains("CLICK_NPC_REQ", s.ServerOutput);
 			}

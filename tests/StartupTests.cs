@@ -36,7 +36,7 @@ public class StartupTests
 	{
 		using (var s = new Session(server: true, lang: Chinese))
 		{
-			AssertRootsOnce(s.UntilShown(null, "^scene loginScene\n[\\s\\S]*\nWeChatCallBack @"));
+			AssertRootsOnce(s.UntilShown(null, "scene loginScene\n[\\s\\S]*\nWeChatCallBack @"));
 			s.EnterBattle();
 			s.Do("click UIRoot/InGamePanel/auto AutoFire");
 			Assert.Contains("label=\"自动开火\"", s.Do("show UIRoot/InGamePanel/auto"));
@@ -44,7 +44,7 @@ public class StartupTests
 			s.Operator("end");
 			s.UntilShown("UIRoot/TGameEndPanel", "m_BtnBack @");
 			s.Do("click UIRoot/TGameEndPanel/m_BtnBack");
-			string screen = s.UntilShown(null, "^scene loginScene\n[\\s\\S]*\n  MainMenu @");
+			string screen = s.UntilShown(null, "scene loginScene\n[\\s\\S]*\n  MainMenu @");
 			AssertRootsOnce(screen);
 		}
 	}
@@ -153,7 +153,8 @@ public class StartupTests
 			s.EnterBattle();
 			int answered = Count(s.ServerOutput, "<- #2 0x80000000 TIME_SYNC_RES");
 			s.Operator("sync");
-			UntilServer(s, "(<- #2 0x80000000 TIME_SYNC_RES[\\s\\S]*){" + (answered + 1) + "}");
+			for (var end = DateTime.Now.AddSeconds(10); Count(s.ServerOutput, "<- #2 0x80000000 TIME_SYNC_RES") == answered; Thread.Sleep(100))
+				Assert.True(DateTime.Now < end, "the time sync was not answered\n" + s.ServerOutput);
 			s.Operator("time 321");
 			s.UntilShown("UIRoot/InGamePanel/net", "label=\"321\"");
 		}
