@@ -132,7 +132,53 @@ static class Prefabs
 		shop.Find("goods/1").gameObject.AddComponent<UILabel>().text = "500";
 		shop.Find("charge/1").gameObject.AddComponent<PayButton>().CNY = 6;
 		shop.Find("charge/2").gameObject.AddComponent<PayButton>().CNY = 30;
+		BagAndEquipment(go);
 		return go;
+	}
+
+	/// <summary>The bag: eight slots named and numbered as PackgeManage.FindPackgeItem ("find items from editor") does,
+	/// the use and discard buttons ("menu", which PropsInfoBox.OnClick replays), and the hidden info box: slot 0 of its
+	/// arrays the item, slot 1 the comparison box, five property lines each. The equipment panel: its
+	/// EquipmentContainer's two grids of four cells, listed and named as EquipmentManage.FindEquipmentItem does.</summary>
+	static void BagAndEquipment(GameObject ui)
+	{
+		PackgeManage bag = ui.GetComponentInChildren<PackgeManage>(true);
+		for (int i = 0; i < 8; i++)
+		{
+			bag.m_pageItemList.Add(Slot(bag.gameObject, "item" + i));
+			bag.m_pageItemList[i].m_serialId = i;
+		}
+		Set(bag, "m_menuBtns", new[] { Child(bag.gameObject, "menuUse", true), Child(bag.gameObject, "menuDiscard", true) });
+		GameObject box = Child(bag.gameObject, "m_propsInfoBox", false, typeof(PropsInfoBox));
+		GameObject other = Child(box, "m_otherBox", false);
+		var sides = new[] { box, other };
+		PropsInfoBox info = box.GetComponent<PropsInfoBox>();
+		Set(info, "m_otherBox", other);
+		Set(info, "m_bgBoxSprites", Array.ConvertAll(sides, b => Child(b, "bg", true, typeof(UISprite)).GetComponent<UISprite>()));
+		Set(info, "m_icon", Array.ConvertAll(sides, b => Child(b, "icon", true, typeof(UISprite)).GetComponent<UISprite>()));
+		Set(info, "m_describeTxt", Array.ConvertAll(sides, b => Child(b, "describe", true, typeof(UILabel)).GetComponent<UILabel>()));
+		Set(info, "artLables", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, i => Child(box, "art" + i, true, typeof(UILabel)).GetComponent<UILabel>()));
+		Set(info, "artLables2", Array.ConvertAll(new[] { 0, 1, 2, 3, 4 }, i => Child(other, "art" + i, true, typeof(UILabel)).GetComponent<UILabel>()));
+		EquipmentManage equipment = ui.GetComponentInChildren<EquipmentManage>(true);
+		GameObject container = Child(equipment.gameObject, "EquipmentContainer", true);
+		GameObject[] grids = { Child(container, "left", true, typeof(UIGrid)), Child(container, "right", true, typeof(UIGrid)) };
+		for (int i = 0; i < 8; i++) equipment.m_equipmentItems.Add(Slot(grids[i / 4], "eitem" + i));
+	}
+
+	/// <summary>A bag or equipment cell: background, icon and a count label hidden while the count is 0.</summary>
+	static PackgeItem Slot(GameObject parent, string name)
+	{
+		PackgeItem slot = Child(parent, name, true, typeof(PackgeItem)).GetComponent<PackgeItem>();
+		slot.m_backgroundSprite = Child(slot.gameObject, "bg", true, typeof(UISprite)).GetComponent<UISprite>();
+		slot.m_foregroundSprite = Child(slot.gameObject, "icon", true, typeof(UISprite)).GetComponent<UISprite>();
+		Set(slot, "m_uilabel", Child(slot.gameObject, "num", false, typeof(UILabel)).GetComponent<UILabel>());
+		return slot;
+	}
+
+	/// <summary>A serialized field as the prefab's inspector sets it.</summary>
+	static void Set(Component c, string field, object value)
+	{
+		c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
 	}
 
 	/// <summary>

@@ -57,11 +57,19 @@ static class ScreenPrint
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is UILabel) sb.Append(" label=\"").Append(Text(((UILabel)c).text)).Append('"');
-			else if (c is UISprite) sb.Append(" sprite=").Append(((UISprite)c).spriteName);
+			else if (c is UISprite)
+			{
+				sb.Append(" sprite=").Append(((UISprite)c).spriteName);
+				// a bar's length: the width when set away from the default 100
+				if (((UISprite)c).width != 100) sb.Append(" w=").Append(((UISprite)c).width);
+			}
 			else if (c is UISlider) sb.Append(" slider=").Append(F(((UISlider)c).value));
 			else if (c is HUDText)
 				foreach (var entry in ((HUDText)c).entries) sb.Append(" hud=\"").Append(Text(entry.text)).Append('"');
+			else if (c is Camera && ((Camera)c).orthographic) sb.Append(" zoom=").Append(F(((Camera)c).orthographicSize));
 		}
+		// a world object's size: its scale when not 1
+		if (go.GetComponents<UIWidget>().Length == 0 && go.transform.localScale != Vector3.one) sb.Append(" scale=").Append(V(go.transform.localScale));
 		sb.Append('\n');
 		int shown = 0;
 		for (int i = 0; i < go.transform.childCount; i++)

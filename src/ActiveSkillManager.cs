@@ -47,6 +47,10 @@ public class ActiveSkillManager
 	{
 		s.ActiveSkillType = type;
 		m_activeSkills[s.Id] = s;
+		// The skill data carry no cast range, which RangeSkill.GetCastRange reads by level (1..7): the effect range stands for it.
+		RangeSkill r = s as RangeSkill;
+		if (r != null && r.CastRange == null)
+			r.CastRange = new float[] { s.EffectRange, s.EffectRange, s.EffectRange, s.EffectRange, s.EffectRange, s.EffectRange, s.EffectRange };
 	}
 
 	public void AddLineEffectSkill(LineEffectSkill s)

@@ -31,6 +31,10 @@ public static class MappingManage
 				return null;
 			}
 			prefab = go.transform;
+			// A battle model (tank, monster, NPC) carries its effect manager with the hook children it names (head top,
+			// enclose, hands, weapon), so that its copies start with their hooks.
+			if (!resourcePath.StartsWith("MappingAsset/Play/"))
+				go.GetComponent<LivingObjectEffectManager>().effectHooks = new string[] { "headtop", "enclose", "lefthand", "righthand", "weapon" };
 			prefabs.Add(resourcePath, prefab);
 			ResourceManager.m_instance.CreateObjPool(prefab);
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start screen, shown until the login completes and then over the main menu: the gold, the two
-/// boost timers, the way to the shop and to the main menu. It loads the best score when it opens.
+/// boost timers, the way to the shop, the bag, the equipment and the main menu. It loads the best score when it opens.
 /// </summary>
 public class StartMenu : MonoBehaviour
 {
@@ -16,6 +16,8 @@ public class StartMenu : MonoBehaviour
 	public UILabel m_LblLvBoost;
 	public UIButton m_BtnShop;
 	public UIButton m_BtnPlay;
+	public UIButton m_BtnBag;
+	public UIButton m_BtnEquipment;
 
 	void Awake()
 	{
@@ -23,6 +25,12 @@ public class StartMenu : MonoBehaviour
 		DisplayBoostTimmer(false, false);
 		UIEventListener.Get(m_BtnShop.gameObject).onClick = delegate(GameObject btn) {
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("ShopPanel", true);
+		};
+		UIEventListener.Get(m_BtnBag.gameObject).onClick = delegate(GameObject btn) {
+			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("PackgeManage", true);
+		};
+		UIEventListener.Get(m_BtnEquipment.gameObject).onClick = delegate(GameObject btn) {
+			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("EquipmentManage", true);
 		};
 		// The main menu opens only once the client is logged in on a game server.
 		UIEventListener.Get(m_BtnPlay.gameObject).onClick = delegate(GameObject btn) {

@@ -19,6 +19,7 @@ public class UITipManager : MonoBehaviour {
 
     public void ShowTip(string tip)
     {
+        mText.Add(tip, Color.red, 2.0f);
     }
 
     public void Clear()

@@ -58,6 +58,7 @@ public class EditorTests
 				// A triangle from the three vertices nearest the mouse (the second outline's), kept by F1.
 				s.Do("mouse 820 150");
 				s.Do("key F7");
+				s.Do("wait 0.1");
 				s.Do("key F1");
 				s.Do("wait 0.1");
 				string xml = File.ReadAllText(file);

@@ -63,8 +63,8 @@ public class StartupTests
 	[Fact]
 	public void LogIn()
 	{
-		string prefs, summoner;
-		using (var s = new Session())
+		string prefs, summoner, accounts = Path.Combine(Path.GetTempPath(), "accounts-" + Guid.NewGuid().ToString("N") + ".txt");
+		using (var s = new Session(server: true, lang: English, accounts: accounts))
 		{
 			string menu = s.LogIn();
 			Match account = Regex.Match(s.ServerOutput, "new account (\\S+) / (\\S+)");
@@ -78,12 +78,13 @@ public class StartupTests
 			Assert.Contains("UserPassword\t" + account.Groups[2].Value + "\n", prefs);
 		}
 		// The saved account logs in again, with the same summoner.
-		using (var s = new Session(server: true, lang: English, prefs: prefs))
+		using (var s = new Session(server: true, lang: English, prefs: prefs, accounts: accounts))
 		{
 			Assert.Contains("label=\"" + summoner + "\"", s.LogIn());
 			Assert.DoesNotContain("new account", s.ServerOutput);
 			Assert.DoesNotContain("CREATE_PLAYER_REQ", s.ServerOutput);
 		}
+		File.Delete(accounts);
 	}
 
 	[Fact]

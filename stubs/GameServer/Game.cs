@@ -440,6 +440,9 @@ namespace GameServer
 			int id = Players.Max(x => x.Id) + 1;
 			BPlayer p = new BPlayer { Id = id, Name = Data.RandomName(), Camp = 2, Bot = true, Career = Data.Rand.Next(3), Level = 1 + Data.Rand.Next(10) };
 			Spawn(p);
+			// it enters the client's view: 3 units beside its tank
+			p.X = Me.X < 0 ? Me.X + 3 : Me.X - 3;
+			p.Y = Me.Y;
 			Players.Add(p);
 			Out(0x20, Around(new[] { p }, new BMonster[0], new int[0]));
 			Rank();
