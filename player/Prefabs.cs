@@ -132,6 +132,9 @@ static class Prefabs
 		shop.Find("goods/1").gameObject.AddComponent<UILabel>().text = "500";
 		shop.Find("charge/1").gameObject.AddComponent<PayButton>().CNY = 6;
 		shop.Find("charge/2").gameObject.AddComponent<PayButton>().CNY = 30;
+		// The hero pick's slot for each camp position the server seats a player at (the player's own is 0).
+		TSelectHeroPanel pick = go.GetComponentInChildren<TSelectHeroPanel>(true);
+		pick.selectedPrefab = new[] { Placeholder(pick.gameObject, "selected0", false) };
 		BagAndEquipment(go);
 		return go;
 	}

@@ -177,7 +177,9 @@ public class GameClient {
                         searchLoopCount++;
                         if (length == 0)
                         {
-                            continue;
+                            // The server closed the connection.
+                            OnDisconnect();
+                            return;
                         }
                         readResult = GameMessageFactory.ParsingByte(nbuffer, result, length + readResult);
                         if (readResult > 0)

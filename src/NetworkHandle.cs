@@ -1863,6 +1863,8 @@ public class NetworkHandle
                 UnityEngine.Debug.Log("TEAM_HERO_OCQUPY_UPDATE_REQ:msg.seqNum:" + msg.m_seqNum);
 				
 				m_eventProcessor.QueueEvent(() => {
+					Summoner s = DataEnvironment.m_instance.Summoner;
+					GlobalManage.m_globaManage.m_uiModule.GetTSelectHeroPanel().ShowAnyPlayerChooseHero(heroType, position, position == s.campPos ? s.LOLName : playerId.ToString(), -1);
 				});
 			}
 		}

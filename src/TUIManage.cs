@@ -89,6 +89,7 @@ public class TUIManage : MonoBehaviour
 	public StartMenu GetStartMenu() { return Panel<StartMenu>(); }
 	public KilledPanel GetKilledPanel() { return Panel<KilledPanel>(); }
 	public TGameEndPanel GetGameEndPanel() { return Panel<TGameEndPanel>(); }
+	public TSelectHeroPanel GetTSelectHeroPanel() { return Panel<TSelectHeroPanel>(); }
 
 	public GameObject GetMainUICamera()
 	{
@@ -291,6 +292,11 @@ public class TUIManage : MonoBehaviour
 	public void Handle_QUERY_ARTICLE_RES(Article a)
 	{
 		DataEnvironment.m_instance.ArticleManage.AddArticle(a);
+		ShowBagIcon(a);
+	}
+
+	private void ShowBagIcon(Article a)
+	{
 		foreach (PackgeItem slot in Panel<PackgeManage>().m_pageItemList) {
 			if (slot.m_id == a.Id)
 				slot.m_foregroundSprite.spriteName = a.Icon.ToString();
@@ -316,6 +322,7 @@ public class TUIManage : MonoBehaviour
 	public void Handle_QUERY_EQUIPMENT_RES(Equipment e)
 	{
 		DataEnvironment.m_instance.ArticleManage.AddEquipment(e);
+		ShowBagIcon(e);
 	}
 
 	public void Handle_QUERY_EQUIPMENT_TABLE_RES(int playerId, Item[] items)

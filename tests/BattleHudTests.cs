@@ -15,8 +15,7 @@ public class BattleHudTests
 			s.UntilShown("UIRoot/InGamePanel/point8", "points @\\S+ label=\"x 3\"");
 			s.Do("click UIRoot/InGamePanel/point8/1 UpgradeAbility");
 			// the point is spent, the skill's first pip shows, and the server took the new levels
-			string panel = s.UntilShown("UIRoot/InGamePanel/point8", "points @\\S+ label=\"x 2\"");
-			Assert.Matches("\n  1 @\\S+\n    1 @", panel);
+			s.UntilShown("UIRoot/InGamePanel/point8", "points @\\S+ label=\"x 2\"[\\s\\S]*\n  1 @\\S+\n    1 @");
 			Assert.Contains("SET_SKILL_LEVELS_REQ", s.ServerOutput);
 			Assert.DoesNotContain("skill levels refused", s.ServerOutput);
 		}

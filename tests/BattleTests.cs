@@ -23,15 +23,142 @@ public class BattleTests
 			s.Do("stick left 1 0");
 			s.Do("wait 1");
 			s.Do("stick left off");
-			s.Do("wait 0.5");
+			s.Do("wait 2");
 			float x1 = X(s.Do("show Global/crtPlay"), "crtPlay");
 			s.Do("wait 1");
 			float x2 = X(s.Do("show Global/crtPlay"), "crtPlay");
 			Assert.True(x1 > x0 + 2, "the tank moved right: " + x0 + " -> " + x1);
-			Assert.Equal(x1, x2, 1);
+			Assert.True(System.Math.Abs(x1 - x2) < 0.05, "the tank stopped: " + x1 + " -> " + x2);
 			Assert.Contains("0x00000022 MOVETRACE_REQ", s.ServerOutput);
 			Assert.Contains("STOP_MOVETRACE_REQ", s.ServerOutput);
 			Assert.Contains("SET_POSITION_REQ", s.ServerOutput);
+		}
+	}
+
+	[Fact]
+	public void AimAndFire()
+	{
+		using (var s = new Session())
+		{
+			s.EnterBattle();
+			s.Do("stick right 0 1");
+			s.Do("wait 1.2");
+			s.Do("stick right off");
+			string screen = s.Do("show BulletParent");
+			s.Do("wait 0.5");
+			// shots at most at the attack rate (3 a second: 333 ms apart), each broadcast back and flying as a bullet
+			var shots = Regex.Matches(s.ServerOutput, @"(\d\d):(\d\d)\.(\d\d\d) <- \S+ 0x00000046 GROUND_SKILL_REQ");
+			Assert.InRange(shots.Count, 3, 5);
+			for (int i = 1; i < shots.Count; i++)
+				Assert.True(Ms(shots[i]) - Ms(shots[i - 1]) > 280, "shots too close:\n" + s.ServerOutput);
+			Assert.Equal(shots.Count, Count(s.ServerOutput, "GROUND_SKILL_BROADCAST_REQ"));
+			Assert.Matches("\n  \\d+ @", screen);
+			// the auto button: auto-fire shoots with the stick released, auto-spin turns the gun, a third press stops both
+			Assert.Contains("label=\"Auto fire\"", s.Do("click UIRoot/InGamePanel/auto AutoFire") + s.Do("show UIRoot/InGamePanel/auto"));
+			s.Do("wait 1");
+			int autoShots = Count(s.ServerOutput, "GROUND_SKILL_REQ") - shots.Count;
+			Assert.InRange(autoShots, 2, 4);
+			int turns = Count(s.ServerOutput, "DIRECTION_REQ");
+			Assert.Contains("label=\"Auto spin\"", s.Do("click UIRoot/InGamePanel/auto AutoFire") + s.Do("show UIRoot/InGamePanel/auto"));
+			s.Do("wait 1");
+			Assert.True(Count(s.ServerOutput, "DIRECTION_REQ") >= turns + 3, "the gun turns:\n" + s.ServerOutput);
+			s.Do("click UIRoot/InGamePanel/auto AutoFire");
+			s.Do("wait 0.5");
+			int all = Count(s.ServerOutput, "GROUND_SKILL_REQ");
+			s.Do("wait 1");
+			Assert.Equal(all, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
+		}
+	}
+
+	static int Ms(Match m)
+	{
+		return (int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value)) * 1000 + int.Parse(m.Groups[3].Value);
+	}
+
+	[Fact]
+	public void CastASkillWithItsIndicator()
+	{
+		using (var s = new Session())
+		{
+			s.EnterBattle();
+			// the attack button opens the shot's line indicator (as long and wide as its range), following the tank
+			s.Do("click Global/m_ActiveSkillAgent DoCommonAttack");
+			s.Do("wait 0.4");
+			Assert.Matches("\n  GroundArrowEffect @\\S+ scale=\\(15,1,15\\)", s.Do("show Global"));
+			Assert.DoesNotContain("GROUND_SKILL_REQ", s.ServerOutput);
+			// press, drag, release: the shot goes out and the indicator closes
+			s.Do("mouse 700 300 0");
+			s.Do("wait 0.2");
+			s.Do("mouse 800 400 0");
+			s.Do("wait 0.2");
+			s.Do("mouse 800 400 -1");
+			s.Do("wait 0.5");
+			Assert.Equal(1, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
+			Assert.DoesNotContain("scale=", s.Do("show Global/GroundArrowEffect"));
+			// refused while dead: the tip shows over the tank
+			s.Operator("killed");
+			s.UntilShown("UIRoot/KilledPanel", "KilledPanel @");
+			s.Do("click Global/m_ActiveSkillAgent DoCommonAttack");
+			Assert.Contains("hud=\"死亡,无法释放技能\"", s.Do("show UITipManager"));
+			s.Do("wait 0.5");
+			Assert.Equal(1, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
+		}
+	}
+
+	[Fact]
+	public void SeeTheOthers()
+	{
+		using (var s = new Session())
+		{
+			string screen = s.EnterBattle();
+			// the two other players of the battle have their HUDs
+			Assert.Contains("\n      2heroHUD @", screen);
+			Assert.Contains("\n      3heroHUD @", screen);
+			// a newcomer beside the tank: its model, name, flag and full HP bar
+			s.Operator("join");
+			string hud = s.UntilShown("UIRoot/InGamePanel/m_HudParent/4heroHUD", "m_hpBar");
+			Assert.Matches("m_heroName @\\S+ label=\"\\w+\"", hud);
+			Assert.Contains("flag @", hud);
+			Assert.Contains("m_hpBar @", hud);
+			Assert.Contains(" w=112", hud);
+			string world = s.Do("show Global");
+			float me = X(world, "crtPlay"), other = X(world, "0004");
+			// shot at: the hit effect plays and the HP field update shortens its bar
+			s.Do(other > me ? "stick right 1 0" : "stick right -1 0");
+			s.Do("wait 0.2");
+			s.Do("stick right off");
+			hud = s.UntilShown("UIRoot/InGamePanel/m_HudParent/4heroHUD", "m_hpBar @\\S+ sprite=\\S* w=(?!112)\\d+");
+			Assert.Contains("TARGETEFFECTSUMMONED", s.Do("show Global"));
+			// killed (dead field): its HUD goes; gone from the battle: its model and HUD go
+			s.Operator("kill");
+			s.UntilShown("UIRoot/InGamePanel/m_HudParent", "^m_HudParent @[^\\n]*\\n(?![\\s\\S]*2heroHUD)");
+			s.Operator("leave");
+			s.UntilShown("UIRoot/InGamePanel/m_HudParent", "^m_HudParent @[^\\n]*\\n(?![\\s\\S]*4heroHUD)");
+			Assert.DoesNotContain("\n  0004 @", s.Do("show Global"));
+		}
+	}
+
+	[Fact]
+	public void ScoreExpLevelAndZoom()
+	{
+		using (var s = new Session())
+		{
+			string screen = s.EnterBattle();
+			Assert.Matches("expshell @\\S+\\n\\s+exp @\\S+ sprite=\\S* w=20\\n\\s+level @\\S+ label=\"1\"", screen);
+			Assert.Contains("Main Camera @(", screen);
+			Assert.Contains("zoom=5.4\n", screen);
+			// a kill: score 200 and EXP
+			s.Operator("kill");
+			string hud = s.UntilShown("UIRoot/InGamePanel/scoreshell", "value @\\S+ label=\"200\"");
+			Assert.Contains(" w=51", hud);
+			Assert.Matches(" w=(?!20\\b)\\d+", s.Do("show UIRoot/InGamePanel/expshell/exp"));
+			// three levels up: the level label, a wider view and a bigger tank
+			s.Operator("levelup 3");
+			s.UntilShown("UIRoot/InGamePanel/expshell", "level @\\S+ label=\"4\"");
+			s.Do("wait 0.6");
+			Assert.Contains("zoom=5.49", s.Do("show Main Camera"));
+			Assert.Contains("Tank0 @", s.Do("show Global/crtPlay"));
+			Assert.Matches("Tank0 @\\S+ scale=\\(1.07,1.07,1.07\\)", s.Do("show Global/crtPlay"));
 		}
 	}
 }

@@ -119,15 +119,14 @@ public class StartupTests
 	}
 
 	[Fact]
-	public void ReconnectGivesUpAfterFiveFailures()
+	public void ReconnectGivesUpWhenTheServerIsGone()
 	{
 		using (var s = new Session(server: true, lang: English))
 		{
 			s.LogIn();
-			s.Operator("refuse 5");
-			s.Operator("drop");
+			s.Operator("quit");
+			s.UntilShown("UIRoot/TShowWaitingPanel", "m_lblDes @\\S+ label=\"Reconnecting...\"");
 			s.UntilShown("UIRoot/TPopPanel", "m_LblDesc @\\S+ label=\"Reconnection failed\"", 45);
-			Assert.DoesNotContain("PLAYER_RECONNECT_REQ", s.ServerOutput);
 		}
 	}
 

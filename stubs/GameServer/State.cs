@@ -159,6 +159,7 @@ namespace GameServer
 			a.Bag.Add(new Item { ArticleId = 2, Number = 1 });
 			a.Bag.Add(new Item { ArticleId = 4, Number = 2 });
 			a.Bag.Add(new Item { ArticleId = 5, Number = 1 });
+			a.Equipped[1] = new Item { ArticleId = 3 }; // the Long Barrel in its cell, so the equipment table shows one piece
 			a.Acceptable.Add("T1");
 			a.Acceptable.Add("T2");
 			Accounts[a.Name] = a;
