@@ -120,8 +120,14 @@ public class MenuTests
 			Assert.Contains("skillIcon2_4", panel);
 			Assert.Contains("lb @(0,0,0) label=\"就选我啦！\"", panel);
 			s.Do("click UIRoot/TSelectHeroPanel/m_btnSelectHero");
+			s.UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
+			s.Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/skills/1");
+			panel = s.Do("show UIRoot/TSelectHeroPanel");
+			Assert.Matches("selected0 @\\S+ sprite=Tank2\n\\s*name @\\S+ label=\"\\[00ff00\\]", panel);
+			Assert.Matches("\n\\s*1 @\\S+\n(.*\n){2}\\s*check @", panel);
 			s.UntilShown(null, "\n  crtPlay @\\S+\n(    .*\n)*    Tank2 @");
-			Assert.Contains("SELECT_HERO_REQ", s.ServerOutput);
+			// Decide, the first skill picked by default, then the second skill clicked.
+			Assert.Equal(3, Regex.Matches(s.ServerOutput, "SELECT_HERO_REQ").Count);
 		}
 	}
 

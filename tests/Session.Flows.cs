@@ -29,8 +29,8 @@ public sealed partial class Session
 		return menu;
 	}
 
-	/// <summary>From the main menu (logging in first if needed): sign up for Diep, pick the first hero, decide, and
-	/// run frames until the map scene is loaded with the in-game panel shown. Returns that screen.</summary>
+	/// <summary>From the main menu (logging in first if needed): sign up for Diep, pick the first hero, decide, pick the
+	/// second summoner skill, and run frames until the map scene is loaded with the in-game panel shown. Returns that screen.</summary>
 	public string EnterBattle()
 	{
 		if (!m_loggedIn) LogIn();
@@ -38,6 +38,8 @@ public sealed partial class Session
 		UntilShown("UIRoot/TSelectHeroPanel", "\n\\s*0 @\\S+ sprite=Tank0");
 		Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/heads/0");
 		Do("click UIRoot/TSelectHeroPanel/m_btnSelectHero");
+		UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
+		Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/skills/1");
 		return UntilShown(null, "scene cryAbyssScene\n[\\s\\S]*\n  InGamePanel @");
 	}
 }
