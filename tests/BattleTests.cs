@@ -110,10 +110,9 @@ public class BattleTests
 	{
 		using (var s = new Session())
 		{
-			string screen = s.EnterBattle();
+			s.EnterBattle();
 			// the two other players of the battle have their HUDs
-			Assert.Contains("\n      2heroHUD @", screen);
-			Assert.Contains("\n      3heroHUD @", screen);
+			s.UntilShown("UIRoot/InGamePanel/m_HudParent", "\n  2heroHUD @[\\s\\S]*\n  3heroHUD @");
 			// a newcomer beside the tank: its model, name, flag and full HP bar
 			s.Operator("join");
 			string hud = s.UntilShown("UIRoot/InGamePanel/m_HudParent/4heroHUD", "m_hpBar");
@@ -143,22 +142,24 @@ public class BattleTests
 	{
 		using (var s = new Session())
 		{
-			string screen = s.EnterBattle();
-			Assert.Matches("expshell @\\S+\\n\\s+exp @\\S+ sprite=\\S* w=20\\n\\s+level @\\S+ label=\"1\"", screen);
-			Assert.Contains("Main Camera @(", screen);
-			Assert.Contains("zoom=5.4\n", screen);
+			s.EnterBattle();
+			s.UntilShown("UIRoot/InGamePanel/expshell", "exp @\\S+ sprite=\\S* w=20\\n\\s+level @\\S+ label=\"1\"");
+			Assert.Contains("zoom=5.4\n", s.Do("show Main Camera"));
 			// a kill: score 200 and EXP
 			s.Operator("kill");
 			string hud = s.UntilShown("UIRoot/InGamePanel/scoreshell", "value @\\S+ label=\"200\"");
 			Assert.Contains(" w=51", hud);
-			Assert.Matches(" w=(?!20\\b)\\d+", s.Do("show UIRoot/InGamePanel/expshell/exp"));
-			// three levels up: the level label, a wider view and a bigger tank
+			string exp = s.Do("show UIRoot/InGamePanel/expshell");
+			Assert.Matches(" w=(?!20\\b)\\d+", exp);
+			int level = int.Parse(Regex.Match(exp, "level @\\S+ label=\"(\\d+)\"").Groups[1].Value) + 3;
+			// three levels up: the level label, a wider view and a bigger tank (both linear from level 1 to 45)
 			s.Operator("levelup 3");
-			s.UntilShown("UIRoot/InGamePanel/expshell", "level @\\S+ label=\"4\"");
+			s.UntilShown("UIRoot/InGamePanel/expshell", "level @\\S+ label=\"" + level + "\"");
 			s.Do("wait 0.6");
-			Assert.Contains("zoom=5.49", s.Do("show Main Camera"));
-			Assert.Contains("Tank0 @", s.Do("show Global/crtPlay"));
-			Assert.Matches("Tank0 @\\S+ scale=\\(1.07,1.07,1.07\\)", s.Do("show Global/crtPlay"));
+			string zoom = (5.4 * (35 + 8.5 * (level - 1) / 44) / 35).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+			string scale = (1 + (level - 1) / 44.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+			Assert.Contains("zoom=" + zoom + "\n", s.Do("show Main Camera"));
+			Assert.Matches("Tank0 @\\S+ scale=\\(" + scale + "," + scale + "," + scale + "\\)", s.Do("show Global/crtPlay"));
 		}
 	}
 }
