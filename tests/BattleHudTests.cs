@@ -82,8 +82,9 @@ public class BattleHudTests
 			Match at = Regex.Match(s.ServerOutput, "player \\d+ Rookie .* at \\((-?[\\d.]+),(-?[\\d.]+)\\)");
 			Assert.True(at.Success, s.ServerOutput);
 			Match king = Regex.Match(s.Do("show kingPos"), "kingPos @\\((-?[\\d.]+),(-?[\\d.]+),");
-			Assert.Equal(double.Parse(at.Groups[1].Value), double.Parse(king.Groups[1].Value), 1);
-			Assert.Equal(double.Parse(at.Groups[2].Value), double.Parse(king.Groups[2].Value), 1);
+			// the leader keeps moving between the server's answer and the screen print
+			Assert.InRange(double.Parse(king.Groups[1].Value), double.Parse(at.Groups[1].Value) - 1, double.Parse(at.Groups[1].Value) + 1);
+			Assert.InRange(double.Parse(king.Groups[2].Value), double.Parse(at.Groups[2].Value) - 1, double.Parse(at.Groups[2].Value) + 1);
 		}
 	}
 

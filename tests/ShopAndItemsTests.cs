@@ -115,9 +115,8 @@ public class ShopAndItemsTests
 		{
 			using (var s = new Session())
 			{
-				string screen = s.EnterBattle();
-				string npc = Regex.Match(screen, "\n  (npc1\\S*) @").Groups[1].Value;
-				Assert.True(npc != "", screen);
+				s.EnterBattle();
+				string npc = Regex.Match(s.UntilShown("Global", "\n  npc1\\S* @"), "\n  (npc1\\S*) @").Groups[1].Value;
 				s.Operator("task offer");
 				s.Do("wait 1.5");
 				s.Do("click Global/" + npc);
