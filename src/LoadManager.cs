@@ -45,7 +45,7 @@ public class LoadManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called every frame by the loading scene. In battle the percentage goes to the server, which answers gogogo
+	/// Called every frame by the loading scene. In battle each new percentage goes to the server, which answers gogogo
 	/// (SceneModule.AllLoaded) once every player is ready; the scene activates only then (a replay never waits).
 	/// </summary>
 	public void UpdateLoadingUI(AsyncOperation op)
@@ -53,10 +53,10 @@ public class LoadManager : MonoBehaviour
 		float progress = Mathf.Clamp01(op.progress / 0.9f);
 		loadingBar.value = progress;
 		byte percent = (byte)(progress * 100);
-		if (SceneModule.CurrentGameMode == SceneModule.GAME_MODE_BATTLE && !SceneModule.AllLoaded()
-			&& (percent != m_sentPercent || Time.realtimeSinceStartup >= m_nextProgressSend))
+		if (SceneModule.CurrentGameMode == SceneModule.GAME_MODE_BATTLE
+			&& (percent != m_sentPercent || (!SceneModule.AllLoaded() && Time.realtimeSinceStartup >= m_nextProgressSend)))
 		{
-			// At 100 % it is sent again every second until the server answers.
+			// Each new percentage is reported; at 100 % it is sent again every second until the server answers.
 			m_sentPercent = percent;
 			m_nextProgressSend = Time.realtimeSinceStartup + 1f;
 			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_LOAD_PROGRESS_REQ(percent), false);

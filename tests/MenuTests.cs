@@ -142,6 +142,7 @@ public class MenuTests
 			Assert.Contains("ENTER_WORLD_REQ", s.ServerOutput);
 			s.UntilShown(null, @"\n  npc\d+ @");
 			Assert.Single(Regex.Matches(s.ServerOutput, "ENTER_GAME_REQ"));
+			Assert.Contains("LOAD_PROGRESS_REQ", s.ServerOutput);
 			Assert.Matches(@"name @\S+ label=""0k - Rookie""", s.UntilShown("UIRoot/InGamePanel", "Rookie"));
 		}
 	}
