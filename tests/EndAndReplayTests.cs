@@ -22,13 +22,17 @@ public class EndAndReplayTests
 	static string Followed(string screen)
 	{
 		float[] cam = XY(Regex.Match(screen, "\n(Main Camera) @\\((-?[0-9.]+),(-?[0-9.]+),"));
+		string nearest = null;
+		float best = 1;
+		// The nearest tank, as two tanks may pass close to each other.
 		foreach (Match m in Regex.Matches(screen, "\n  (\\d{4}) @\\((-?[0-9.]+),(-?[0-9.]+),"))
 		{
 			float[] tank = XY(m);
-			if (System.Math.Abs(tank[0] - cam[0]) < 1 && System.Math.Abs(tank[1] - cam[1]) < 1) return m.Groups[1].Value;
+			float d = System.Math.Max(System.Math.Abs(tank[0] - cam[0]), System.Math.Abs(tank[1] - cam[1]));
+			if (d < best) { best = d; nearest = m.Groups[1].Value; }
 		}
-		Assert.True(false, "the camera follows no tank:\n" + screen);
-		return null;
+		Assert.True(nearest != null, "the camera follows no tank:\n" + screen);
+		return nearest;
 	}
 
 	[Fact]
