@@ -136,6 +136,10 @@ static class Prefabs
 		TSelectHeroPanel pick = go.GetComponentInChildren<TSelectHeroPanel>(true);
 		pick.selectedPrefab = new[] { Placeholder(pick.gameObject, "selected0", false) };
 		BagAndEquipment(go);
+		// The task panel: its two list buttons, named by the list LoadTaskContent shows (their labels highlight), and the two lists.
+		PersonTaskPanelManager tasks = go.GetComponentInChildren<PersonTaskPanelManager>(true);
+		tasks.m_btnDescription = new List<UILabel>(Array.ConvertAll(new[] { "contentReceivable", "contentReceived" }, n => Child(tasks.gameObject, n, true, typeof(UILabel)).GetComponent<UILabel>()));
+		tasks.m_content = new List<UILabel>(Array.ConvertAll(new[] { "receivable", "received" }, n => Child(tasks.gameObject, n, false, typeof(UILabel)).GetComponent<UILabel>()));
 		return go;
 	}
 

@@ -159,7 +159,7 @@ static class Program
 
 	/// <summary>An NGUI click: the object's UIEventListener.onClick, its UIButton.onClick and any OnClick()
 	/// of its own; given METHOD, the public method a prefab's button would call, on the nearest component
-	/// up the path that has it, passing the clicked object (or its component of the parameter's type).</summary>
+	/// up the path that has it, passing the clicked object (or its component of the parameter's type, or its name for a string parameter).</summary>
 	static void Click(string path, string method)
 	{
 		GameObject go = Target(path);
@@ -178,6 +178,7 @@ static class Program
 							Type pt = ps[0].ParameterType;
 							if (pt == typeof(GameObject)) args[0] = go;
 							else if (typeof(Component).IsAssignableFrom(pt)) args[0] = go.GetComponent(pt);
+							else if (pt == typeof(string)) args[0] = go.name;
 							else continue;
 						}
 						m.Invoke(c, args);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start screen, shown until the login completes and then over the main menu: the gold, the two
-/// boost timers, the way to the shop, the bag, the equipment and the main menu. It loads the best score when it opens.
+/// boost timers, the way to the shop, the bag, the equipment, the tasks and the main menu. It loads the best score when it opens.
 /// </summary>
 public class StartMenu : MonoBehaviour
 {
@@ -18,6 +18,7 @@ public class StartMenu : MonoBehaviour
 	public UIButton m_BtnPlay;
 	public UIButton m_BtnBag;
 	public UIButton m_BtnEquipment;
+	public UIButton m_BtnTask;
 
 	void Awake()
 	{
@@ -31,6 +32,9 @@ public class StartMenu : MonoBehaviour
 		};
 		UIEventListener.Get(m_BtnEquipment.gameObject).onClick = delegate(GameObject btn) {
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("EquipmentManage", true);
+		};
+		UIEventListener.Get(m_BtnTask.gameObject).onClick = delegate(GameObject btn) {
+			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("PersonTaskPanelManager", true);
 		};
 		// The main menu opens only once the client is logged in on a game server.
 		UIEventListener.Get(m_BtnPlay.gameObject).onClick = delegate(GameObject btn) {

@@ -97,6 +97,10 @@ public class ShopAndItemsTests
 				while (!File.Exists(file) && System.DateTime.Now < end) s.Do("wait 0.5");
 				s.Do("wait 0.5");
 				Assert.Contains("TASK_INFO_REQ", s.ServerOutput);
+				// The task panel, from the start menu: the receivable list, a new account's T1 and T2 and the offered T3, names run together.
+				s.Do("click UIRoot/StartMenu/m_BtnTask");
+				s.Do("click UIRoot/PersonTaskPanelManager/contentReceivable LoadTaskContent");
+				Assert.Matches("receivable @\\S+ label=\"可接任务:\\s*\\\\nClear the AbyssDaily PatrolTank Master\"", s.Do("show UIRoot/PersonTaskPanelManager"));
 			}
 			var tasks = SerializeTool.Deserialize<Task>(file);
 			Assert.NotNull(tasks);
