@@ -375,7 +375,7 @@ namespace GameServer
 			m.HP = Math.Max(0, m.HP - damage);
 			Out(0x48, new W().U8(1).I32(m.Id).U8(Data.HIT_EFFECT).I32(skillId).I16(-1).I32(shooter.Id));
 			Field(1, m.Id, F_HP, VT_INT, new W().I32(m.HP));
-			if (shooter == Me) Float(1, m.Id, damage, 0);
+			// No floating number on a monster: the client counts every monster as a building (no number anchor).
 			if (m.HP > 0) return;
 			m.Dead = true;
 			Field(1, m.Id, F_DEAD, VT_BOOL, new W().Bool(true));

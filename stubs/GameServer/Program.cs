@@ -128,8 +128,6 @@ namespace GameServer
 					return;
 				case "float":
 					if (!playing) break;
-					BMonster m = b.Monsters.FirstOrDefault(x => !x.Dead);
-					if (m != null) c.Push(0x26, new W().U8(1).I32(m.Id).I16(25).U8(0).I16(b.Me.Career).I32(b.Me.Id));
 					c.Push(0x26, new W().U8(0).I32(b.Me.Id).I16(50).U8(3).I16(0).I32(b.Me.Id));
 					c.Push(0x26, new W().U8(0).I32(b.Me.Id).I16(20).U8(5).I16(0).I32(b.Me.Id));
 					return;
