@@ -115,7 +115,13 @@ public class ArticleManager
 			for (int i = 0; i < total; i++) {
 				Item item = items [i];
 				Article article = GetItemByArticleId (item.ArticleId);
+				// Cell i is bag slot i; an unknown article's icon follows with its QUERY_ARTICLE_RES.
+				PackgeItem slot = GlobalManage.m_globaManage.m_uiModule.Panel<PackgeManage>().m_pageItemList[i];
+				slot.m_id = item.ArticleId;
+				slot.Num = item.Number;
+				slot.m_foregroundSprite.spriteName = "null";
 				if(article != null){			
+					slot.m_foregroundSprite.spriteName = article.Icon.ToString();
 				}
 				for (int j = 0; j < item.Inbeds.Length; j++) {
 				}

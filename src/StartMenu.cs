@@ -28,19 +28,31 @@ public class StartMenu : MonoBehaviour
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("ShopPanel", true);
 		};
 		UIEventListener.Get(m_BtnBag.gameObject).onClick = delegate(GameObject btn) {
-			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("PackgeManage", true);
+			Open("PackgeManage");
+			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_QUERY_KNAPSACK_REQ((byte)GameConfig.Knapsack_Type.KNAPSACK, false), false);
 		};
 		UIEventListener.Get(m_BtnEquipment.gameObject).onClick = delegate(GameObject btn) {
-			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("EquipmentManage", true);
+			Open("EquipmentManage");
+			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_QUERY_EQUIPMENT_TABLE_REQ(DataEnvironment.m_instance.Summoner.SummonerID), false);
+			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_QUERY_ALL_EQUIPMENT_REQ(), false);
 		};
 		UIEventListener.Get(m_BtnTask.gameObject).onClick = delegate(GameObject btn) {
-			GlobalManage.m_globaManage.m_uiModule.SwitchPanel("PersonTaskPanelManager", true);
+			Open("PersonTaskPanelManager");
 		};
 		// The main menu opens only once the client is logged in on a game server.
 		UIEventListener.Get(m_BtnPlay.gameObject).onClick = delegate(GameObject btn) {
 			if (GlobalManage.m_globaManage.GameClient.IsOnServer)
 				GlobalManage.m_globaManage.m_uiModule.ShowMainMenu();
 		};
+	}
+
+	/// <summary>
+	/// The bag, equipment and task panels open beside the start menu, whose buttons lead on from them.
+	/// </summary>
+	void Open(string panel)
+	{
+		GlobalManage.m_globaManage.m_uiModule.SwitchPanel(panel, true);
+		gameObject.SetActive(true);
 	}
 
 	public void DisplayBoostTimmer(bool xpOn, bool lvOn)

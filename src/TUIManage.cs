@@ -46,7 +46,7 @@ public class TUIManage : MonoBehaviour
 		}
 	}
 
-	private T Panel<T>() where T : Component
+	public T Panel<T>() where T : Component
 	{
 		Component panel;
 		if (!m_panels.TryGetValue(typeof(T), out panel))
@@ -310,13 +310,6 @@ public class TUIManage : MonoBehaviour
 		ArticleManager articles = DataEnvironment.m_instance.ArticleManage;
 		articles.SetItems(items);
 		articles.ShowBag();
-		PackgeManage bag = Panel<PackgeManage>();
-		if (bag.m_pageItemList.Count > 0)
-			bag.ClearPackge();
-		foreach (Item item in items) {
-			if (item.ArticleId != -1)
-				bag.AddPackgeItem(item.ArticleId, item.Number, IconOf(item));
-		}
 	}
 
 	public void Handle_QUERY_EQUIPMENT_RES(Equipment e)

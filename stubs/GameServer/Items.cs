@@ -24,7 +24,7 @@ namespace GameServer
 		public static void Register()
 		{
 			Server.On(0x00000030, QueryArticle);
-			Server.On(0x00000033, (s, f) => { R r = new R(f.Body); int type = r.U8(); bool sort = r.Bool(); s.Reply(f, 0x80000033, Bag(Center.Acc(s), type, sort)); });
+			Server.On(0x00000033, (s, f) => { R r = new R(f.Body); int type = r.U8(); bool sort = r.Bool(); SendBag(s, f, Center.Acc(s), type, sort); });
 			Server.On(0x00000037, UseItem);
 			Server.On(0x00000036, DiscardItem);
 			Server.On(0x00000060, (s, f) => { int id = new R(f.Body).I32(); s.Reply(f, 0x80000060, Table(Center.Acc(s), id)); });
@@ -59,32 +59,52 @@ namespace GameServer
 			int id = new R(f.Body).I32();
 			ArticleRec a;
 			if (!Data.Articles.TryGetValue(id, out a)) { Center.Fail(s, f, "QUERY_ARTICLE", "No such article: " + id); return; }
+			SendArticle(s, f, a);
+		}
+
+		/// <summary>QUERY_ARTICLE_RES, or QUERY_EQUIPMENT_RES with its property line, or the third kind's message; the reply to f, or pushed without one.</summary>
+		static void SendArticle(Session s, Frame f, ArticleRec a)
+		{
+			uint type = 0x80000030;
 			W w = new W().I32(a.Id).U8(a.Otype).I16(a.Icon).U8(a.Color).Str(a.Name).Str(a.Desc);
 			if (a.ArticleType == 1)
 			{
 				w.I16(a.LevelLimit).U8(a.EquipType).U8(a.EquipCell).U8(0).U8(a.Material).U8(a.ArticleType).I32(a.SellPrice)
 					.Count(1).U8(a.EquipType).I16s(new[] { 10, 20, 30 }).U8(0);
-				s.Reply(f, 0x80000031, w);
+				type = 0x80000031;
 			}
 			else if (a.ArticleType == 2)
 			{
 				w.I16(0).Str("").I64(0).U8(a.Material).U8(a.ArticleType).I32(a.SellPrice);
-				s.Reply(f, 0x80000032, w);
+				type = 0x80000032;
 			}
-			else s.Reply(f, 0x80000030, w.U8(a.Material).U8(a.ArticleType).I32(a.SellPrice));
+			else w.U8(a.Material).U8(a.ArticleType).I32(a.SellPrice);
+			if (f != null) s.Reply(f, type, w); else s.Push(type, w);
 		}
 
 		// ---------------------------------------------------------------- bag and equipment
 
-		/// <summary>QUERY_KNAPSACK_RES: the 8 bag cells in order (an empty cell is article 0); the depot (type 1) is empty.</summary>
-		public static W Bag(Account a, int type, bool sort)
+		/// <summary>
+		/// QUERY_KNAPSACK_RES: the 8 bag cells in order (an empty cell is article -1); the depot (type 1) is empty. The reply
+		/// to f, or pushed without one; then QUERY_EQUIPMENT_RES for each equipment in the bag, whose catalogue entry has no property lines.
+		/// </summary>
+		public static void SendBag(Session s, Frame f, Account a, int type, bool sort)
 		{
-			if (a == null || type != 0) return new W().U8(type).Count(0);
-			Cell(a, 0);
-			if (sort) { List<Item> sorted = a.Bag.OrderBy(x => x.ArticleId == -1 ? int.MaxValue : x.ArticleId).ToList(); a.Bag.Clear(); a.Bag.AddRange(sorted); }
-			W w = new W().U8(0).Count(a.Bag.Count);
-			foreach (Item i in a.Bag) i.Write(w);
-			return w;
+			W w = new W().U8(type).Count(0);
+			if (a != null && type == 0)
+			{
+				Cell(a, 0);
+				if (sort) { List<Item> sorted = a.Bag.OrderBy(x => x.ArticleId == -1 ? int.MaxValue : x.ArticleId).ToList(); a.Bag.Clear(); a.Bag.AddRange(sorted); }
+				w = new W().U8(0).Count(a.Bag.Count);
+				foreach (Item i in a.Bag) i.Write(w);
+			}
+			if (f != null) s.Reply(f, 0x80000033, w); else s.Push(0x80000033, w);
+			if (a == null || type != 0) return;
+			foreach (int id in a.Bag.Select(i => i.ArticleId).Distinct())
+			{
+				ArticleRec art;
+				if (Data.Articles.TryGetValue(id, out art) && art.ArticleType == 1) SendArticle(s, null, art);
+			}
 		}
 
 		static void CellNotify(Session s, Frame f, Account a, int cell)

@@ -145,7 +145,7 @@ namespace GameServer
 					}
 				case "progressstop": c.Push(0x1F0B, new W()); return;
 				case "task": Task(c, a, arg); return;
-				case "bag": c.Push(0x80000033, Items.Bag(a, 0, false)); return;
+				case "bag": Items.SendBag(c, null, a, 0, false); return;
 				case "equip":
 					c.Push(0x80000060, Items.Table(a, b != null ? b.Me.Id : 0));
 					c.Push(0x8100000B, Items.AllEquipment());
