@@ -112,11 +112,12 @@ public class ArticleManager
 		public void ShowBag ()
 		{
 			int total = items.Length;
+			// Cell i is bag slot i; an unknown article's icon follows with its QUERY_ARTICLE_RES.
+			List<PackgeItem> slots = GlobalManage.m_globaManage.m_uiModule.Panel<PackgeManage>().m_pageItemList;
 			for (int i = 0; i < total; i++) {
 				Item item = items [i];
 				Article article = GetItemByArticleId (item.ArticleId);
-				// Cell i is bag slot i; an unknown article's icon follows with its QUERY_ARTICLE_RES.
-				PackgeItem slot = GlobalManage.m_globaManage.m_uiModule.Panel<PackgeManage>().m_pageItemList[i];
+				PackgeItem slot = slots[i];
 				slot.m_id = item.ArticleId;
 				slot.Num = item.Number;
 				slot.m_foregroundSprite.spriteName = "null";

@@ -62,7 +62,7 @@ namespace GameServer
 			SendArticle(s, f, a);
 		}
 
-		/// <summary>QUERY_ARTICLE_RES, or QUERY_EQUIPMENT_RES with its property line, or the third kind's message; the reply to f, or pushed without one.</summary>
+		/// <summary>QUERY_ARTICLE_RES, or QUERY_EQUIPMENT_RES with its property line, or the third kind's message; the reply to f, or a push when f is null.</summary>
 		static void SendArticle(Session s, Frame f, ArticleRec a)
 		{
 			uint type = 0x80000030;
@@ -79,14 +79,14 @@ namespace GameServer
 				type = 0x80000032;
 			}
 			else w.U8(a.Material).U8(a.ArticleType).I32(a.SellPrice);
-			if (f != null) s.Reply(f, type, w); else s.Push(type, w);
+			s.Reply(f, type, w);
 		}
 
 		// ---------------------------------------------------------------- bag and equipment
 
 		/// <summary>
 		/// QUERY_KNAPSACK_RES: the 8 bag cells in order (an empty cell is article -1); the depot (type 1) is empty. The reply
-		/// to f, or pushed without one; then QUERY_EQUIPMENT_RES for each equipment in the bag, whose catalogue entry has no property lines.
+		/// to f, or a push when f is null; then QUERY_EQUIPMENT_RES for each equipment in the bag, whose catalogue entry has no property lines.
 		/// </summary>
 		public static void SendBag(Session s, Frame f, Account a, int type, bool sort)
 		{
@@ -98,7 +98,7 @@ namespace GameServer
 				w = new W().U8(0).Count(a.Bag.Count);
 				foreach (Item i in a.Bag) i.Write(w);
 			}
-			if (f != null) s.Reply(f, 0x80000033, w); else s.Push(0x80000033, w);
+			s.Reply(f, 0x80000033, w);
 			if (a == null || type != 0) return;
 			foreach (int id in a.Bag.Select(i => i.ArticleId).Distinct())
 			{
@@ -111,7 +111,7 @@ namespace GameServer
 		{
 			W w = new W().U8(0).I32(cell);
 			Cell(a, cell).Write(w);
-			if (f != null) s.Reply(f, 0x34, w); else s.Push(0x34, w);
+			s.Reply(f, 0x34, w);
 		}
 
 		static void UseItem(Session s, Frame f)

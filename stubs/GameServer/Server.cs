@@ -77,7 +77,8 @@ namespace GameServer
 			if (b != null && b.Client == this) b.Record(type, seq, body);
 		}
 
-		public void Reply(Frame req, uint type, W body) { Send(type, req.Seq, body.ToArray()); }
+		/// <summary>The answer to req, echoing its seq; with no request (null), the same as a push.</summary>
+		public void Reply(Frame req, uint type, W body) { Send(type, req == null ? -1 : req.Seq, body.ToArray()); }
 
 		/// <summary>An unsolicited push: seq -1, never a client seq (client seqs start at 0 and grow).</summary>
 		public void Push(uint type, W body) { Send(type, -1, body.ToArray()); }
