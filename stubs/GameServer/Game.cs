@@ -338,12 +338,23 @@ namespace GameServer
 				return;
 			}
 			Out(0x47, new W().U8(0).I16(shooter.Id).I16(C(shooter.X)).I16(C(shooter.Y)).I16(dir).I16(skillId));
-			// the first target along the line of fire (within 15 units, 1.5 units either side)
+			BMonster hitM;
+			BPlayer hitP;
+			float best = FirstTarget(shooter, dir, out hitM, out hitP);
+			int damage = 20 + 3 * shooter.Level + 5 * shooter.Skills[1];
+			long flight = (long)(best * 100000 / BulletSpeed(shooter));
+			if (hitM != null) Later(flight, () => { if (!hitM.Dead) HitMonster(shooter, hitM, skillId, damage); });
+			if (hitP != null) Later(flight, () => { if (!hitP.Dead) HitPlayer(shooter, hitP, skillId, damage); });
+		}
+
+		/// <summary>The first target along the line of fire (within 15 units, 1.5 units either side) and its distance.</summary>
+		float FirstTarget(BPlayer shooter, int dir, out BMonster hitM, out BPlayer hitP)
+		{
 			double a = dir * Math.PI / 180;
 			float cx = (float)Math.Cos(a), cy = (float)Math.Sin(a);
 			float best = 15f;
-			BMonster hitM = null;
-			BPlayer hitP = null;
+			hitM = null;
+			hitP = null;
 			foreach (BMonster m in Monsters)
 			{
 				if (m.Dead) continue;
@@ -356,10 +367,7 @@ namespace GameServer
 				float along = (p.X - shooter.X) * cx + (p.Y - shooter.Y) * cy, side = Math.Abs((p.Y - shooter.Y) * cx - (p.X - shooter.X) * cy);
 				if (along > 0 && along < best && side < 1.5f) { best = along; hitP = p; hitM = null; }
 			}
-			int damage = 20 + 3 * shooter.Level + 5 * shooter.Skills[1];
-			long flight = (long)(best * 100000 / BulletSpeed(shooter));
-			if (hitM != null) Later(flight, () => { if (!hitM.Dead) HitMonster(shooter, hitM, skillId, damage); });
-			if (hitP != null) Later(flight, () => { if (!hitP.Dead) HitPlayer(shooter, hitP, skillId, damage); });
+			return best;
 		}
 
 		void Later(long ms, Action a)
@@ -440,8 +448,12 @@ namespace GameServer
 			int id = Players.Max(x => x.Id) + 1;
 			BPlayer p = new BPlayer { Id = id, Name = Data.RandomName(), Camp = 2, Bot = true, Career = Data.Rand.Next(3), Level = 1 + Data.Rand.Next(10) };
 			Spawn(p);
-			// it enters the client's view: 3 units beside its tank
-			p.X = Me.X < 0 ? Me.X + 3 : Me.X - 3;
+			// it enters the client's view: 3 units beside its tank, on a side with no one in between
+			int dir = Me.X < 0 ? 0 : 180;
+			BMonster m;
+			BPlayer q;
+			if (FirstTarget(Me, dir, out m, out q) <= 3) dir = 180 - dir;
+			p.X = dir == 0 ? Me.X + 3 : Me.X - 3;
 			p.Y = Me.Y;
 			Players.Add(p);
 			Out(0x20, Around(new[] { p }, new BMonster[0], new int[0]));
