@@ -151,10 +151,8 @@ public class StartupTests
 		using (var s = new Session())
 		{
 			s.EnterBattle();
-			int answered = Count(s.ServerOutput, "<- #2 0x80000000 TIME_SYNC_RES");
 			s.Operator("sync");
-			for (var end = DateTime.Now.AddSeconds(10); Count(s.ServerOutput, "<- #2 0x80000000 TIME_SYNC_RES") == answered; Thread.Sleep(100))
-				Assert.True(DateTime.Now < end, "the time sync was not answered\n" + s.ServerOutput);
+			UntilServer(s, @"> sync\n[\s\S]*?TIME_SYNC_REQ seq=(-\d+)[\s\S]*<- #2 0x80000000 TIME_SYNC_RES seq=\1 ", 10);
 			s.Operator("time 321");
 			s.UntilShown("UIRoot/InGamePanel/net", "label=\"321\"");
 		}
