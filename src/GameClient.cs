@@ -528,7 +528,6 @@ public class GameClient {
         else
         {
             instance.ReleaseSocket(true);
-            instance.Connect(currentServerAddress, currentServerPort);
             instance.m_reconnectCallBack = () =>
             {
                 instance.socketConnected = true;
@@ -545,6 +544,8 @@ public class GameClient {
                     }
                 }
             };
+            // set before the connect starts: on a fast connection its callback comes at once
+            instance.Connect(currentServerAddress, currentServerPort);
         }
     }
 
