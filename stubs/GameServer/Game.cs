@@ -588,6 +588,8 @@ namespace GameServer
 			Account a = new Account { Name = "demo", SummonerName = "DemoPlayer" };
 			Battle b = new Battle(null, a, 10);
 			b.Me.Career = 3;
+			// the three tanks start in three quarters of the map, so that a replay's camera cut shows each apart
+			for (int i = 0; i < 3; i++) { b.Players[i].X = i == 0 ? HALF - 5 : 5 - HALF; b.Players[i].Y = i == 1 ? HALF - 5 : 5 - HALF; }
 			b.m_fakeNow = Server.Now() - 3600 * 1000L;
 			b.Phase = PHASE_LOAD;
 			b.EnterGame(null);
