@@ -97,6 +97,7 @@ public class ClientNpc : MonoBehaviour
         this.X = npc.X;
         this.Y = npc.Y;
         this.TaskNote = npc.taskNote;
+        this.nickName = npc.nickName;
     }
     void OnClick() { Interact(this); }
     /// <summary>

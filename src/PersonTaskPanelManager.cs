@@ -56,9 +56,9 @@ public class PersonTaskPanelManager : MonoBehaviour
                     {
                         foreach (var taskEntity in DataEnvironment.m_instance.TaskAgent.GetTaskEntityList())
                         {
-                            // Only entities with status 1 are listed, so a non-empty list of other
-                            // statuses leaves just the header.
-                            if (taskEntity.Status == 1)
+                            // Only entities in progress (status 0) are listed, so a non-empty list of
+                            // other statuses leaves just the header.
+                            if (taskEntity.Status == 0)
                                 m_content[1].text += DataEnvironment.m_instance.TaskManager.getTask(taskEntity.TaskKey).Name;
                         }
                     }

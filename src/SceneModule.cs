@@ -591,6 +591,7 @@ public class SceneModule : MonoBehaviour {
 		LoadManager.m_instance.LoadFinishEvent += () => {
 			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_ENTER_GAME_REQ(), true);
 		};
+		currentMapName = location.MapName;
 		LoadManager.m_instance.LoadScence (location.MapName);
 		GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_ENTER_WORLD_REQ() , false );
 		SceneModule.CurrentGameMode = GAME_MODE_BATTLE;

@@ -101,6 +101,11 @@ public class ShopAndItemsTests
 				s.Do("click UIRoot/StartMenu/m_BtnTask");
 				s.Do("click UIRoot/PersonTaskPanelManager/contentReceivable LoadTaskContent");
 				Assert.Matches("receivable @\\S+ label=\"可接任务:\\s*\\\\nClear the AbyssDaily PatrolTank Master\"", s.Do("show UIRoot/PersonTaskPanelManager"));
+				// Accepted, T1 is in progress: the in-progress list names it.
+				s.Operator("task accept T1");
+				s.Do("wait 1");
+				s.Do("click UIRoot/PersonTaskPanelManager/contentReceived LoadTaskContent");
+				Assert.Matches("received @\\S+ label=\"进行中:\\s*\\\\nClear the Abyss\"", s.Do("show UIRoot/PersonTaskPanelManager"));
 			}
 			var tasks = SerializeTool.Deserialize<Task>(file);
 			Assert.NotNull(tasks);
@@ -121,11 +126,16 @@ public class ShopAndItemsTests
 			{
 				s.EnterBattle();
 				string npc = Regex.Match(s.UntilShown("Global", "\n  npc1\\S* @"), "\n  (npc1\\S*) @").Groups[1].Value;
+				// With T1 and T3 taken, only the repeatable T2 is left to take at the NPC (note 2): its click goes to the server.
 				s.Operator("task offer");
 				s.Do("wait 1.5");
+				s.Operator("task accept T1");
+				s.Operator("task accept T3");
+				s.Do("wait 1");
 				s.Do("click Global/" + npc);
-				s.UntilShown(Pop, "label=\"\\[b\\]Quartermaster\\[/b\\]: Commander");
+				s.UntilShown(Pop, "label=\"\\[b\\]Quartermaster\\[/b\\]: Commander.*\\\\nTasks: Daily Patrol\"");
 				Assert.Contains("CLICK_NPC_REQ", s.ServerOutput);
+				Assert.DoesNotContain("[Exception]", s.PlayerOutput);
 			}
 		}
 		finally { File.Delete(file); }

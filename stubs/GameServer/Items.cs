@@ -246,8 +246,8 @@ namespace GameServer
 				a.Acceptable.Remove(key);
 				e = new TaskEntity { Key = key, Progress = new List<int> { 0 }, Status = 0, AcceptTime = Server.Now() };
 				a.Tasks.Add(e);
-				s.Send(0x8006, seq, Entity(new W(), e).ToArray());
-				s.Push(0x8002, new W().Str(key));
+				s.Send(0x8002, seq, new W().Str(key).ToArray());
+				s.Push(0x8006, Entity(new W(), e));
 			}
 			else if (op == 1)
 			{
