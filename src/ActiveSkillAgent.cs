@@ -453,15 +453,17 @@ public class ActiveSkillAgent : MonoBehaviour
     /// </summary>
     private void Fire(int skillIndex, ActiveSkill activeSkill)
     {
-        // Only Cone, Charge and Line skills send anything from here. An AOE or other type reaching
-        // Fire does nothing, and the cast cast to LineEffectSkill assumes those three types use
-        // that class.
+        // Cone, Charge and Line skills go out as line shots (the cast to LineEffectSkill assumes
+        // those three types use that class); any other type is sent by its own target type.
         switch (activeSkill.SelectTargetType)
         {
             case SkillRangeType.Cone:
             case SkillRangeType.Charge:
             case SkillRangeType.Line:
                 StartCastGroundSkill((LineEffectSkill)activeSkill);
+                break;
+            default:
+                SendAttackMessage(m_crtl.BulletID, activeSkill, m_crtl.Direction, TargetChoose.m_instance.GetSelectTargetLivingObject());
                 break;
         }
     }

@@ -95,13 +95,24 @@ public class BattleTests
 			s.Do("wait 0.5");
 			Assert.Equal(1, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
 			Assert.DoesNotContain("scale=", s.Do("show Global/GroundArrowEffect"));
+			// an area attack (the server makes skill 5 the hero's): its circle opens and the release casts it
+			s.Operator("attack");
+			s.Do("wait 0.5");
+			s.Do("click Global/m_ActiveSkillAgent DoCommonAttack");
+			s.Do("wait 0.4");
+			Assert.Matches("\n  GroundEffect @\\S+ scale=\\(16,1,16\\)", s.Do("show Global"));
+			s.Do("mouse 700 300 0");
+			s.Do("wait 0.2");
+			s.Do("mouse 700 300 -1");
+			s.Do("wait 0.5");
+			Assert.Equal(2, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
 			// refused while dead: the tip shows over the tank
 			s.Operator("killed");
 			s.UntilShown("UIRoot/KilledPanel", "KilledPanel @");
 			s.Do("click Global/m_ActiveSkillAgent DoCommonAttack");
 			Assert.Contains("hud=\"死亡,无法释放技能\"", s.Do("show UITipManager"));
 			s.Do("wait 0.5");
-			Assert.Equal(1, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
+			Assert.Equal(2, Count(s.ServerOutput, "GROUND_SKILL_REQ"));
 		}
 	}
 

@@ -20,6 +20,7 @@ namespace GameServer
   levelup [N]            N levels up (default 1), one skill point each
   rank                   the leaderboard (sort board) with its king
   float                  floating numbers: damage on a monster, score and HP on the client's tank
+  attack [N]             the client's hero's common attack becomes skill N (default 5, the area skill): a career-skill reply
   chat TEXT              a chat line from another player (general channel)
   system TEXT            a system chat line
   alert TEXT             a system alert
@@ -130,6 +131,10 @@ namespace GameServer
 					if (!playing) break;
 					c.Push(0x26, new W().U8(0).I32(b.Me.Id).I16(50).U8(3).I16(0).I32(b.Me.Id));
 					c.Push(0x26, new W().U8(0).I32(b.Me.Id).I16(20).U8(5).I16(0).I32(b.Me.Id));
+					return;
+				case "attack":
+					if (!playing) break;
+					c.Push(0x80000014, new W().I32(b.Me.Career).I32(Int(arg, Data.RANGE_AOE)).Str(Data.Careers[b.Me.Career].SkillNames[4]).Str(Data.Careers[b.Me.Career].SkillDescs[4]).I8(-1));
 					return;
 				case "chat": Items.Chat(c, 0, 2, "Rookie", Text(arg, "Hello everyone!")); return;
 				case "system": Items.Chat(c, 1, 0, "System", Text(arg, "Maintenance in 10 minutes.")); return;
