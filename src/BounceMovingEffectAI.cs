@@ -69,14 +69,12 @@ public class BounceMovingEffectAI : MovingEffectAI
 
 
     /// <summary>
-    /// The tweens are killed by fixed shared ids, so this also stops the jumps of every other
-    /// instance that is bouncing.
+    /// The jumps are killed by this transform, their target, so other bouncing instances keep
+    /// their own.
     /// </summary>
     public override void CloseSelf()
     {
         //杀死跳跃动画
-        DOTween.Kill("jump1");
-        DOTween.Kill("jump2");
-        DOTween.Kill("jump3");
+        DOTween.Kill(transform);
     }
 }

@@ -25,7 +25,8 @@ public class FollowTarget : MonoBehaviour
 	public void StartFollow (Vector3 scale)
 	{
 		m_isFollowingTarget = true;
-		// isTweenFinish is set only here, when the 0.3 s scale-up completes.
+		// isTweenFinish is cleared here and set when the 0.3 s scale-up completes.
+		isTweenFinish = false;
 		transform.DOScale (scale, 0.3f).SetEase (Ease.OutBack).OnComplete (() => {
 			isTweenFinish = true;
 		});

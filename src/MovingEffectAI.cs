@@ -93,17 +93,17 @@ public class MovingEffectAI : MovingObject
 	}
 
 	/// <summary>
-	/// Distance is measured on x/y for a fixed point but on x/z for a living target, so the two
-	/// cases use different planes.
+	/// Distance to a fixed point is measured on x/y, or on x/z when toGround makes y the height;
+	/// to a living target on x/z.
 	/// </summary>
 	public virtual void SetStart ()
 	{
 		m_isStart = true;
 		srcPos = transform.position;
 		if (m_target == null) {
-			m_targetDis = Vector2.Distance (new Vector2 (transform.position.x, transform.position.y), new Vector2 (m_targetPosition.x, m_targetPosition.y));
+			m_targetDis = Vector2.Distance (new Vector2 (transform.position.x, toGround ? transform.position.z : transform.position.y), new Vector2 (m_targetPosition.x, toGround ? m_targetPosition.z : m_targetPosition.y));
 		} else {
-			m_targetPosition = m_target.Find ("HurtPoint").position;
+			m_targetPosition = m_targetLastPos = m_target.Find ("HurtPoint").position;
 			m_targetDis = Vector2.Distance (new Vector2 (transform.position.x, transform.position.z), new Vector2 (m_target.position.x, m_target.position.z));
 		}
 		// Clamped to 0.1 so the arc formula and the tween duration never divide by or run for
@@ -144,7 +144,7 @@ public class MovingEffectAI : MovingObject
 					disToTarget = Vector2.Distance (new Vector2 (transform.position.x, transform.position.z), new Vector2 (m_targetPosition.x, m_targetPosition.z)) - m_hurtRange;
 				}
 			} else {
-				disToTarget = Vector2.Distance (new Vector2 (transform.position.x, transform.position.y), new Vector2 (m_targetPosition.x, m_targetPosition.y));
+				disToTarget = Vector2.Distance (new Vector2 (transform.position.x, toGround ? transform.position.z : transform.position.y), new Vector2 (m_targetPosition.x, toGround ? m_targetPosition.z : m_targetPosition.y));
 				m_targetPosition = new Vector3(m_targetPosition.x, toGround? GameConfig.FLOOR_Y: m_targetPosition.y, m_targetPosition.z);
 			}
 			if (isCircle) {
@@ -193,7 +193,7 @@ public class MovingEffectAI : MovingObject
 					m_isStart = false;
 				}
 
-				if(!waitForDestroy){
+				if(!waitForDestroy && !bounceTarget){
 					CloseEffect();
 				}
 			}
@@ -231,7 +231,7 @@ public class MovingEffectAI : MovingObject
 	}
 
 	public virtual void CloseSelf(){
-		// Kills every tween with this shared id, not only this object's.
-		DG.Tweening.DOTween.Kill("Moveteween");
+		// Kills this object's tweens by their target, so other effects keep flying.
+		DG.Tweening.DOTween.Kill(transform);
 	}
 }

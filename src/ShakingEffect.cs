@@ -36,8 +36,9 @@ public class ShakingEffect : MonoBehaviour {
 	}
 	//失效时停止浮动动画
 	void OnDisable(){
-		// Tweens use the object's name as their id, so this also kills tweens of other objects
-		// sharing that name.
-		DOTween.Kill (name);
+		// Kills this object's tween by its target (not by the name other objects may share) and
+		// lets Update start a new one when the object is enabled again.
+		DOTween.Kill (transform);
+		control = false;
 	}
 }

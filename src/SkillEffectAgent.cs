@@ -14,6 +14,10 @@ public class SkillEffectAgent : MonoBehaviour
 			key = "MOVINGEFFECTSUMMONED";
 			position = srcPos;
 			break;
+		case ActiveSkill.SKILL_VERTICAL:
+			key = "VERTICALEFFEACTSUMMONED";
+			position = tarPos;
+			break;
 		default:
 			key = string.Empty;
 			break;
@@ -46,8 +50,7 @@ public class SkillEffectAgent : MonoBehaviour
 		// 根据技能类型动态加载不同的特效
 		switch (activeSkill.ActiveSkillType) {
 
-		// Vertical skills get an empty key prefix and a zero position, since the first switch only
-		// sets them for track and line skills.
+		// Vertical skills show their ground effect at the target position.
 		case ActiveSkill.SKILL_VERTICAL:
 			Add_VerticalEffect (ownerID, key, activeSkill, position, Quaternion.identity, true);
 			break;
