@@ -76,6 +76,7 @@ public class EditorBattleField : MonoBehaviour
 			lblDes.text = "进入画兵线状态，该条兵线有0个点";
 			drawType = 1;
 			linePoints.Clear ();
+			line = null;
 			drawIndex = 0;
 			tmp_battleLineItem = GameObject.Instantiate<GameObject>(battleLineItemPrefab);
 			tmp_battleLineItem.transform.parent = battleLineParent.transform;
@@ -133,7 +134,7 @@ public class EditorBattleField : MonoBehaviour
 			break;
 		}
 
-		// While a line has two or more points, a new VectorLine is built every frame.
+		// While a line has two or more points, its VectorLine is rebuilt every frame, replacing the last one.
 		MyDraw ();
 	}
 
@@ -143,7 +144,7 @@ public class EditorBattleField : MonoBehaviour
 		obj.transform.parent = battleLineBornPlaceParent.transform;
 
 		GameObject lbl = GameObject.Instantiate<GameObject> (lblPrefab);
-		lbl.transform.parent = lbl.transform;
+		lbl.transform.parent = lblDes.transform.parent;
 		lbl.transform.position = obj.transform.position;
 		lbl.GetComponent<UIFollowTarget> ().target = obj.transform;
 		lbl.GetComponent<UIFollowTarget> ().uiCamera = UICamera.mainCamera;
@@ -183,6 +184,7 @@ public class EditorBattleField : MonoBehaviour
 	private void MyDraw()
 	{
 		if (drawType == 1 && linePoints.Count > 1) {
+			if (line != null) Destroy (line.vectorObject);
 			line = new VectorLine ("Line", linePoints.ToArray(), Color.red, null, 3.0f);
 			line.Draw ();
 		}

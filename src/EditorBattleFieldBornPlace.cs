@@ -44,7 +44,7 @@ public class EditorBattleFieldBornPlace : MonoBehaviour
 
 	void OnDestroy()
 	{
-		GameObject.Destroy(lblDescription);
+		if (lblDescription != null) GameObject.Destroy(lblDescription.gameObject);
 	}
 
 	public void SetUI(UILabel go)

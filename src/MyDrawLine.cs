@@ -516,7 +516,7 @@ public class MyDrawLine : MonoBehaviour
                 Vector3 v3 = mousePos - crtCamera.WorldToScreenPoint(polygonList[i].meshPoint[j]);
 
                 float distance = v3.magnitude;
-                distanceList.Add(string.Format("{0},{1},{2}", i, distance, j));
+                distanceList.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", i, distance, j));
             }
         }
 
@@ -525,7 +525,7 @@ public class MyDrawLine : MonoBehaviour
         distanceList = distanceList.OrderBy(x =>
         {
             string value = x.Split(',')[1];
-            return float.Parse(value);
+            return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
         }).Take(3).ToList();//取前面三个值
 
         distanceList = distanceList.OrderBy(x =>
@@ -610,8 +610,8 @@ public class MyDrawLine : MonoBehaviour
                 };
                 signpostList.Add(msp);
             }
-            SaveXml();
             DrawNavigatorLine();
+            SaveXml();
         }
         if (Input.GetKeyUp(KeyCode.F6))
         {
@@ -620,6 +620,7 @@ public class MyDrawLine : MonoBehaviour
         if (Input.GetKeyUp(KeyCode.F7))
         {
             DrowDoor();
+            SaveXml();
         }
         if (Input.GetKeyUp(KeyCode.Space))  //删除区域内的
         {
@@ -671,6 +672,8 @@ public class MyDrawLine : MonoBehaviour
                             DrawNavigatorLine();
                         }
                     }
+                    selectedPolygonIndex.Clear();
+                    selectedSignpostIndex.Clear();
                     SaveXml();
                     // Reloading from the file just written rebuilds all lines and waypoints from
                     // the saved state.

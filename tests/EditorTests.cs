@@ -55,10 +55,13 @@ public class EditorTests
 				s.Do("key F5");
 				s.Do("mouse 450 50");
 				s.Do("key F5");
-				// A triangle from the three vertices nearest the mouse (the second outline's), kept by F1.
+				s.Do("wait 0.1");
+				Assert.Equal(2, Count(File.ReadAllText(file), "<neighbor "));
+				// A triangle from the three vertices nearest the mouse (the second outline's), saved at once.
 				s.Do("mouse 820 150");
 				s.Do("key F7");
 				s.Do("wait 0.1");
+				Assert.Equal(1, Count(File.ReadAllText(file), "isAuto=\"True\""));
 				s.Do("key F1");
 				s.Do("wait 0.1");
 				string xml = File.ReadAllText(file);
@@ -82,6 +85,10 @@ public class EditorTests
 				Assert.Equal(2, Count(xml, "<polygon "));
 				Assert.Equal(1, Count(xml, "isAuto=\"True\""));
 				Assert.DoesNotContain("x=\"-3000\"", xml);
+				// Space again, with no new box: nothing more is deleted.
+				s.Do("key Space");
+				s.Do("wait 0.1");
+				Assert.Equal(2, Count(File.ReadAllText(file), "<polygon "));
 			}
 		}
 		finally { Delete(map); }
@@ -151,6 +158,8 @@ public class EditorTests
 				Assert.Contains("\n  bornPlacePrefab(Clone) @(-12.5,0.1,-8)", screen);
 				Assert.Contains("label=\"red出生点\"", screen);
 				Assert.Contains("label=\"blue出生点\"", screen);
+				// The labels sit under the UI root.
+				Assert.Equal(2, Count(screen, "\n  lblPrefab\\(Clone\\) @"));
 
 				// F9: a click places a spawn point on the ground under the mouse; a right click leaves the mode.
 				s.Do("key F9");
@@ -169,6 +178,7 @@ public class EditorTests
 				s.Do("mouse 300 120 0");
 				s.Do("wait 0.1");
 				screen = s.Do("show");
+				Assert.Equal(1, Count(screen, "\nVector Line @"));
 				Assert.Contains("label=\"进入画兵线状态，该条兵线有2个点\"", screen);
 				Assert.Contains("\n    battleLineFirst @(-30,0,-14.44)", screen);
 				Assert.Contains("\n    battleLine @(-18.89,0,-13.33)", screen);
