@@ -135,9 +135,8 @@ public class Graphics2D
 		if (dy == 0) {
 			return dx > 0 ? dx : -dx;
 		}
-		// The cast to short wraps any distance above 32767, and dx*dx + dy*dy overflows int first
-		// when either delta passes about 46340.
-		return (short)Mathf.Sqrt((float)(dx * dx + dy * dy));
+		// dx*dx + dy*dy overflows int when either delta passes about 46340.
+		return (int)Mathf.Sqrt((float)(dx * dx + dy * dy));
 	}
 
 	/// <summary>
@@ -157,9 +156,7 @@ public class Graphics2D
 		if (dy == 0) {
 			return dx > 0 ? dx : -dx;
 		}
-		// This calls the long-based sqrt below, so the result is truncated to a whole number; for
-		// example, (0,0)-(1,1) gives 1, not 1.414.
-		return sqrt(1.0f * dx * dx + dy * dy);
+		return Mathf.Sqrt(1.0f * dx * dx + dy * dy);
 	}
 
 	/// <summary>
@@ -286,13 +283,19 @@ public class Graphics2D
 			    Mathf.Min( polyX[i], polyX[j] ) > x || Mathf.Max( polyX[i], polyX[j] ) < x ) {
 				continue;
 			}
-			// A vertex exactly on the ray's x is counted only when it is the edge's end vertex.
-			// This keeps a shared vertex from being counted twice by both edges.
+			// A vertex exactly on the ray's x counts as lying right of it, so an edge crosses there only
+			// when its other end is left of x, and only when that vertex is not above the point. A
+			// vertex the ray passes through is counted once; one the boundary only touches, 0 or 2 times.
 			if(polyX[i]==x){
+				if(polyX[j]<x && polyY[i]<=y){
+					count++;
+				}
 				continue;
 			}
 			if(polyX[j]==x){
-				count++;
+				if(polyX[i]<x && polyY[j]<=y){
+					count++;
+				}
 				continue;
 			}
 			// A precision of 1 lets the intersection test accept near-miss endpoints within one
@@ -393,7 +396,7 @@ public class Graphics2D
 			return null;
 		}
 		float pqx = ( p1y_minus_p2y*q1x_minus_q2x*p1x - q1y_minus_q2y*p1x_minus_p2x*q1x - p1x_minus_p2x*q1x_minus_q2x*p1y + p1x_minus_p2x*q1x_minus_q2x*q1y ) / D;
-		float pqy = (1f*p1x_minus_p2x*q1y_minus_q2y * p1y - 1f*q1y_minus_q2y*p1y_minus_p2y*q1y + 1f*p1y_minus_p2y*q1y_minus_q2y*q1x - 1f*p1y_minus_p2y*q1y_minus_q2y*p1x) / (-1*D);
+		float pqy = (1f*p1x_minus_p2x*q1y_minus_q2y * p1y - 1f*q1x_minus_q2x*p1y_minus_p2y*q1y + 1f*p1y_minus_p2y*q1y_minus_q2y*q1x - 1f*p1y_minus_p2y*q1y_minus_q2y*p1x) / (-1*D);
 		// A product of the x offsets to the two ends is negative when pqx lies strictly between
 		// them and zero at an end. A positive value means pqx falls outside that segment's x
 		// range.

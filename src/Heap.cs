@@ -100,8 +100,8 @@ public class Heap
 	/// <param name="k">The index.</param>
 	public void remove(int k)
 	{
-		// The last element fills the hole at k and sifts down. It is never sifted up, so removing
-		// an inner node can leave it above a smaller parent.
+		// The last element fills the hole at k and sifts down, or up when it is smaller than the
+		// hole's parent (removing an inner node).
 		m_count--;
 		object v = m_nodes[m_count];
 		
@@ -121,6 +121,11 @@ public class Heap
 			{
 				break;
 			}
+		}
+		while (k > 0 && this.compare(v, m_nodes[this.parent(k)]) < 0)
+		{
+			m_nodes[k] = m_nodes[this.parent(k)];
+			k = this.parent(k);
 		}
 		
 		m_nodes[k] = v;

@@ -177,11 +177,9 @@ public class NavigatorHelp
                 continue;
             Vector2 v2 = Vec3To2(signpostList[i].worldPos);
             float tempDis = dis + Vector2.Distance(crtPos, v2);
-            // This stops the loop instead of skipping, so waypoints later in the list are never
-            // tried once one is too far. It assumes the list is ordered with nearer candidates
-            // first.
-            if (tempDis >= minDis)  // 距离大于最近的距离 中断(AI寻路效率最关键的地方)
-                break;
+            // A candidate already as far as the best route is skipped; later ones may be nearer.
+            if (tempDis >= minDis)  // 距离大于最近的距离 跳过(AI寻路效率最关键的地方)
+                continue;
             if (IsVisiable(v2*100f, crtPos*100f))
             {
                 // tempList需要是一个值传递
@@ -196,9 +194,8 @@ public class NavigatorHelp
     // 将向量压平
     public static Vector2 Vec3To2(Vector3 pos)
     {
-        // Keeps x and y. Callers using waypoint worldPos get y rather than z as the second
-        // coordinate, while GetSignPost uses z.
-        return new Vector2(pos.x, pos.y);
+        // Keeps x and z, the ground plane, as GetSignPost does.
+        return new Vector2(pos.x, pos.z);
     }
 
   
@@ -218,7 +215,7 @@ public class NavigatorHelp
     /// <returns></returns>
     public static Vector2 RayPolygonIntersection(Vector2 startPoint, Vector2 endPoint)
     {
-        // Works in unscaled units with a tolerance of 1 and uses the polygon's x and y. It returns
+        // Works in unscaled units with a tolerance of 1 and uses the polygon's x and z. It returns
         // endPoint when no edge is crossed.
         float boundOffset = 1;
         List<MapPolygon> polygonArray = DataEnvironment.m_instance.MapManage.m_allPolgyon[0];

@@ -95,6 +95,33 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void MapEditorLinksNoWaypointsThroughAnOutline()
+	{
+		string map = ScratchMap(), file = Path.Combine(XmlDir, map + ".xml");
+		try
+		{
+			// A slanted triangle across the screen's middle column, between the two waypoints placed there.
+			File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<gamemap name=\"" + map + "\"><polygon-list>" +
+				"<polygon skillPass=\"false\" isAuto=\"False\"><point x=\"-100\" y=\"-1000\" /><point x=\"100\" y=\"1000\" />" +
+				"<point x=\"300\" y=\"1000\" /></polygon></polygon-list><npcObject-list /><monsterObject-list /></gamemap>\n");
+			using (var s = new Session(playerArgs: "--scene editor --map " + map, server: false))
+			{
+				s.Do("wait 0.3");
+				s.Do("mouse 640 100");
+				s.Do("key F5");
+				s.Do("wait 0.1");
+				s.Do("mouse 640 620");
+				s.Do("key F5");
+				s.Do("wait 0.1");
+				string xml = File.ReadAllText(file);
+				Assert.Equal(2, Count(xml, "<signpost "));
+				Assert.Equal(0, Count(xml, "<neighbor "));
+			}
+		}
+		finally { Delete(map); }
+	}
+
+	[Fact]
 	public void MapEditorCtrlRightClickUndoesTheLastOutlineAndSaves()
 	{
 		string map = ScratchMap(), file = Path.Combine(XmlDir, map + ".xml");
