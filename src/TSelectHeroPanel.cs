@@ -120,7 +120,7 @@ public class TSelectHeroPanel : MonoBehaviour {
             //玩家名字颜色
             string stringColor = loname == DataEnvironment.m_instance.Summoner.LOLName ? "[00ff00]" : "[00bbf6]";
 
-            nameLb.text = string.Format("{0}" + loname + "[-]", stringColor);
+            nameLb.text = string.Format("{0}{1}[-]", stringColor, loname);
         }
         q.transform.Find("skill").GetComponent<UISprite>().spriteName = (summonSkillID >= 0) ? string.Format("s{0}", summonSkillID) : "s0";
         // A hero picked by anyone is marked taken for the select button checks.
@@ -308,8 +308,9 @@ public class TSelectHeroPanel : MonoBehaviour {
 
         }
         GameObject.Destroy(stage);
-        // Only the heads are cleared here; skill entries added by ShowSummonSkill stay.
+        // The heads and the skill entries added by ShowSummonSkill are cleared, so the next pick builds them afresh.
         MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/heads"));
+        MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/skills"));
     }
 
     public void ResetTSelectHeroPanel()

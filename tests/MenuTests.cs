@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -106,7 +107,10 @@ public class MenuTests
 	[Fact]
 	public void PickAHero()
 	{
-		using (var s = new Session())
+		// A summoner whose name holds braces: the pick shows it as it is.
+		string accounts = Path.GetTempFileName();
+		File.WriteAllText(accounts, "ace\tpw\t10001\t1000\t100\t0\t0\t20001\t{Ace}\t1\t0\t0\n");
+		using (var s = new Session(true, "en_US.UTF-8", "UserName\tace\nUserPassword\tpw\n", accounts))
 		{
 			s.LogIn();
 			s.Do("click UIRoot/MainMenu Send_Diep_Msg");
@@ -123,11 +127,35 @@ public class MenuTests
 			s.UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
 			s.Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/skills/1");
 			panel = s.Do("show UIRoot/TSelectHeroPanel");
-			Assert.Matches("selected0 @\\S+ sprite=Tank2\n\\s*name @\\S+ label=\"\\[00ff00\\]", panel);
+			Assert.Matches("selected0 @\\S+ sprite=Tank2\n\\s*name @\\S+ label=\"\\[00ff00\\]\\{Ace\\}\\[-\\]\"", panel);
 			Assert.Matches("\n\\s*1 @\\S+\n(.*\n){2}\\s*check @", panel);
 			s.UntilShown(null, "\n  crtPlay @\\S+\n(    .*\n)*    Tank2 @");
 			// Decide, the first skill picked by default, then the second skill clicked.
 			Assert.Equal(3, Regex.Matches(s.ServerOutput, "SELECT_HERO_REQ").Count);
+		}
+		File.Delete(accounts);
+	}
+
+	/// <summary>The next battle's pick lists the summoner skills once and sends the default skill again.</summary>
+	[Fact]
+	public void PickAHeroAgainAfterABattle()
+	{
+		using (var s = new Session())
+		{
+			s.EnterBattle();
+			s.Operator("end");
+			s.UntilShown("UIRoot/TGameEndPanel", "m_LblPointers @\\S+ label=\"\\S");
+			s.Do("click UIRoot/TGameEndPanel/m_BtnBack");
+			s.UntilShown(null, "scene loginScene\n[\\s\\S]*\n  MainMenu @");
+			s.Do("click UIRoot/MainMenu Send_Diep_Msg");
+			s.UntilShown("UIRoot/TSelectHeroPanel", "\n\\s*0 @\\S+ sprite=Tank0");
+			s.Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/heads/0");
+			s.Do("click UIRoot/TSelectHeroPanel/m_btnSelectHero");
+			string skills = s.UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
+			Assert.Single(Regex.Matches(skills, "\n\\s*0 @"));
+			s.Do("wait 1");
+			// Each pick: decide, the first skill picked by default, the second skill clicked (the first pick only).
+			Assert.Equal(5, Regex.Matches(s.ServerOutput, "SELECT_HERO_REQ").Count);
 		}
 	}
 
