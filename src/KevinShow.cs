@@ -72,7 +72,7 @@ public class KevinShow : MonoBehaviour
     void OnDisable()
     {
         // Clearing mValue makes the next assignment after re-enabling take the chained first-fill
-        // path.
+        // path; a chained fill still running then starts no next one.
         mValue = null;
         mFills = null;
     }
@@ -123,7 +123,7 @@ public class KevinShow : MonoBehaviour
                 ).SetEase(Ease.OutBack)
                 .OnComplete(() =>
                     {
-                        if (activeNext && i + 1 < kids.Count) FillKid(i + 1);
+                        if (activeNext && mFills != null && i + 1 < kids.Count) FillKid(i + 1);
                         mTweenComplete[i] = true;
                     }
                 );

@@ -61,6 +61,23 @@ public class EndAndReplayTests
 		}
 	}
 
+	/// <summary>Back to the main menu while the reward ring still fills.</summary>
+	[Fact]
+	public void BattleEndLeftWhileTheRingFills()
+	{
+		using (var s = new Session())
+		{
+			s.EnterBattle();
+			s.Operator("end");
+			s.UntilShown("UIRoot/TGameEndPanel", "m_LblPointers @\\S+ label=\"\\S");
+			s.Do("click UIRoot/TGameEndPanel/double Double");
+			s.UntilShown("UIRoot/TGameEndPanel", "n0 @\\S+ label=\"\\d");
+			s.Do("click UIRoot/TGameEndPanel/m_BtnBack");
+			s.Do("wait 5");
+			Assert.DoesNotContain("tween failed", s.PlayerOutput);
+		}
+	}
+
 	[Fact]
 	public void Replay()
 	{
