@@ -42,6 +42,7 @@ public class MainMenu : MonoBehaviour {
 	public HotNews[] currentNews;
 
 	private GameObject onPlay;
+	private System.Action m_replayLoaded;
 	// Use this for initialization
 	void Start () {
 		Init();
@@ -96,8 +97,8 @@ public class MainMenu : MonoBehaviour {
 		if(!show && onPlay){
 			onPlay.SetActive(false);
 		}
-		// Sets the view to main even when hiding; ShowHeroStore runs after it on every path shown,
-		// so the last call decides the view.
+		// Sets the view to main even when hiding; ShowHeroStore sets it only when showing the store,
+		// so a store hidden after the main view is shown leaves the main view.
 		mm_view = MM_VIEW_MM;
 	}
 
@@ -105,7 +106,7 @@ public class MainMenu : MonoBehaviour {
 		transform.Find(MENU_ZONE_STORE).gameObject.SetActive(show);
 		transform.Find("store").gameObject.SetActive(show);
 
-		mm_view = MM_VIEW_HERO_STORE;
+		if(show) mm_view = MM_VIEW_HERO_STORE;
 	}
 
 	public void ShowMatchCancel(bool show){
@@ -460,12 +461,14 @@ public class MainMenu : MonoBehaviour {
 		StringBuilder replayURLbuilder = new StringBuilder(replayURL).Append("?").Append("replayName=").Append(replay).Append("_").Append(SceneModule.curReplayIndex);
 
 		LoadManager.m_instance.LoadDataFromHttpServer(replayURLbuilder.ToString(),true);
-		// Adds a new handler on every call and never removes it, so an earlier replay's handler
-		// runs again on later loads.
-		LoadManager.m_instance.LoadFinishEvent += delegate() {
+		// The handler of an earlier call (left when its download failed) is removed first, so each
+		// load stores the data and starts the replay once.
+		LoadManager.m_instance.LoadFinishEvent -= m_replayLoaded;
+		m_replayLoaded = delegate() {
 			LoadManager.m_instance.storeDownLoadData();
 			GlobalManage.m_globaManage.m_sceneModule.Replay();
 		};
+		LoadManager.m_instance.LoadFinishEvent += m_replayLoaded;
 	}
 
 	public void ShowPlay(GameObject play)
