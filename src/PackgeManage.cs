@@ -69,6 +69,13 @@ public class PackgeManage : MonoBehaviour
                 }
 
             }
+            // The last slot has nothing after it to shift in, so it is emptied here.
+            if (m_selectedItem.m_serialId == m_pageItemList.Count - 1)
+            {
+                m_selectedItem.m_id = -1;
+                m_selectedItem.m_foregroundSprite.color = new Color32(254, 255, 255, 255);
+                m_selectedItem.m_foregroundSprite.spriteName = "null";
+            }
             SelectedItem = null;
         }     
     }
@@ -115,13 +122,16 @@ public class PackgeManage : MonoBehaviour
     }
     public void SetPackgeItem(int id, int num, string spriteName)
     {
+        // The slot that holds the id, else the first empty one, is set to the count.
         for (int i = 0; i < m_pageItemList.Count; i++)
         {
             PackgeItem packageItem = m_pageItemList[i];
+            if (packageItem.m_id != id && packageItem.m_id != -1) continue;
             packageItem.m_id = id;
-            packageItem.Num += num;
+            packageItem.Num = num;
             packageItem.m_foregroundSprite.spriteName = spriteName;
             packageItem.m_foregroundSprite.MakePixelPerfect();
+            break;
         }
     }
     //清理道具
