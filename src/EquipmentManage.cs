@@ -6,9 +6,14 @@ public class EquipmentManage : MonoBehaviour
 	private PlayerRole m_playerModle;
 	/// <summary>
 	/// Offset scaled from a 1280x800 layout. At 1920x1200 it is (-300, -465, -314). It is computed
-	/// once, when the component is created.
+	/// once, in Awake, as Unity lets no constructor or field initializer read the screen size.
 	/// </summary>
-	private Vector3 playerPosition = new Vector3(-200 * (Screen.width * 1f / 1280f), -310 * (Screen.height * 1f / 800f), -314);
+	private Vector3 playerPosition;
+
+	void Awake()
+	{
+		playerPosition = new Vector3(-200 * (Screen.width * 1f / 1280f), -310 * (Screen.height * 1f / 800f), -314);
+	}
 
     private Dictionary<int, int> m_equipmentHash = new Dictionary<int, int>();
     public List<PackgeItem> m_equipmentItems = new List<PackgeItem>();

@@ -246,6 +246,11 @@ public class PlayControl : PlayerRole
         joyStickMove.On_JoystickMoveStart -= new EasyJoystick.JoystickMoveStartHandler(this.LeftJSMoveStart);
         joyStickMove.On_JoystickMove -= new EasyJoystick.JoystickMoveHandler(this.LeftJSMove);
         joyStickMove.On_JoystickMoveEnd -= new EasyJoystick.JoystickMoveEndHandler(this.LeftJSMoveEnd);
+
+        EasyJoystick joyStickDirect = DataEnvironment.m_instance.DirectJoyStick;
+        joyStickDirect.On_JoystickMoveStart -= new EasyJoystick.JoystickMoveStartHandler(this.RightJSMoveStart);
+        joyStickDirect.On_JoystickMove -= new EasyJoystick.JoystickMoveHandler(this.RightJSMove);
+        joyStickDirect.On_JoystickMoveEnd -= new EasyJoystick.JoystickMoveEndHandler(this.RightJSMoveEnd);
     }
     #region the method of getting Joystick to control
 

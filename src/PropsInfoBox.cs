@@ -103,7 +103,7 @@ public class PropsInfoBox : MonoBehaviour
             if (name.Contains("item") || name.Contains("menu"))
             {
                 UIEventListener eventListener = m_gameObject.GetComponent<UIEventListener>();
-                if (eventListener != null)
+                if (eventListener != null && eventListener.onClick != null)
                 {
                     eventListener.onClick(m_gameObject);
                 }

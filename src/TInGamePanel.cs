@@ -509,6 +509,7 @@ public class TInGamePanel : MonoBehaviour
         // At 10000 and above the text shows thousands with one decimal, e.g. 12345 shows "12.3k",
         // and it is only redrawn when the whole thousand changes.
         if (score < 10000) {
+            curScoreHanduad = tmpK;
             scoreStr = score.ToString();
             transform.Find("scoreshell/value").GetComponent<UILabel>().text =scoreStr;
         } else if (tmpK != curScoreHanduad) {

@@ -27,7 +27,7 @@ public class TimeHelp
     /// </summary>
     public static string longToStr(long time)
     {
-        int ms = (int)time / 1000;
+        int ms = (int)(time / 1000);
         return ms / 3600 + ":" + ms / (60) % 60 + ":" + ms % 60;
     }
 }
