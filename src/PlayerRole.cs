@@ -518,9 +518,9 @@ public class PlayerRole : LivingObject
                     // status 不相同销毁效果
                 if(m_towerStatus[m_CurrentTowerIDList[i]] != 0)
                     {
-                    Transform t=DataEnvironment.m_instance.MonsterManager.GetLivingById(m_CurrentTowerIDList[i]).transform.Find("TowerAttackRange");
-
-                    ResourceManager.StopParticle(t, true);
+                    LivingObject tower = DataEnvironment.m_instance.MonsterManager.GetLivingById(m_CurrentTowerIDList[i]);
+                    if (tower != null)
+                        ResourceManager.StopParticle(tower.transform.Find("TowerAttackRange"), true);
 
                 }
                     // The cache takes the new status even when it is 0, so a later change back
@@ -557,6 +557,16 @@ public class PlayerRole : LivingObject
                       }
 
                 }
+            // Towers missing from the new list lose their range effect and their cached status.
+            foreach (int id in new List<int>(m_towerStatus.Keys))
+            {
+                if (m_CurrentTowerIDList.Contains(id))
+                    continue;
+                LivingObject tower = DataEnvironment.m_instance.MonsterManager.GetLivingById(id);
+                if (m_towerStatus[id] != 0 && tower != null)
+                    ResourceManager.StopParticle(tower.transform.Find("TowerAttackRange"), true);
+                m_towerStatus.Remove(id);
+            }
 
             } else if (m_towerStatus.Count != 0)
         {
@@ -564,9 +574,9 @@ public class PlayerRole : LivingObject
             {
                 if (Pair.Value != 0)
                 {
-                    Transform t = DataEnvironment.m_instance.MonsterManager.GetLivingById(Pair.Key).transform.Find("TowerAttackRange");
-
-                    ResourceManager.StopParticle(t, true);
+                    LivingObject tower = DataEnvironment.m_instance.MonsterManager.GetLivingById(Pair.Key);
+                    if (tower != null)
+                        ResourceManager.StopParticle(tower.transform.Find("TowerAttackRange"), true);
 
                 }
             }
@@ -834,11 +844,11 @@ public class PlayerRole : LivingObject
                 break;
 
             case PlayerField.Silent:
-                bValue = Convert.ToBoolean(objValue);
+                Silent = Convert.ToBoolean(objValue);
                 break;
 
             case PlayerField.Stun:
-                bValue = Convert.ToBoolean(objValue);
+                Stun = Convert.ToBoolean(objValue);
                 break;
             case PlayerField.AttackFps:
                 iValue = Convert.ToInt32(objValue.ToString());
