@@ -665,8 +665,6 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
                 AuraChanged(i + delta * 32, true);
             }
         }
-        // After this line Aura always holds the new value, even when delta was 1.
-        Aura = value;
     }
 
     public void SetEncloseEffect(int value, int delta)
@@ -741,8 +739,6 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
             }
 
         }
-        // HeadEffect is set to value whatever delta was.
-        HeadEffect = value;
     }
     public void SetHandEffect(sbyte value, int delta)
     {
@@ -770,8 +766,6 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
                 HandEffectChanged(i + delta * 8, true);
             }
         }
-        // HandEffect is set to value whatever delta was.
-        HandEffect = value;
     }
     void HandEffectChanged(int effectID, bool add)
     {
@@ -1041,7 +1035,7 @@ public class LivingObjectManager
         int num = m_livingList.Count;
         float minDistance = float.MaxValue;
 
-        int index = 0;
+        int index = -1;
         for (int i = 0; i < num; i++)
         {
             if (!m_livingList[i].gameObject.activeSelf)
@@ -1060,8 +1054,8 @@ public class LivingObjectManager
                 index = i;
             }
         }
-        // If no entry qualifies, index stays 0 and the first entry is returned regardless.
-        return m_livingList[index];
+        // If no entry qualifies, index stays -1 and none is returned.
+        return index < 0 ? null : m_livingList[index];
     }
 
     public int Count()
