@@ -83,6 +83,7 @@ public class DiepMapManager : MonoBehaviour
 			}
 		}
 		mapLoaded = true;
+		minX = -1;
 	}
 
 	public void MyUpdate()
@@ -123,5 +124,7 @@ public class DiepMapManager : MonoBehaviour
 	void OnDisable()
 	{
 		CleanMapParent();
+		m_location = null;
+		mapLoaded = false;
 	}
 }
