@@ -34,9 +34,9 @@ public class EnemyFinder : MonoBehaviour {
 				this.hurtArea.Set(transform.position.x - effectRange/2.0f, transform.position.z - effectRange/2.0f, effectRange, effectRange);
 			} 
 			else if (this.areaShape == EnemyFinder.SECTORSHAPE) {
-				// The cone's bounding box takes the apex and three points at castRange, on the
-				// axis and at ±30 degrees.
-				Vector3 leftdir = new Vector3 (0, 0, castRange);
+				// The cone's bounding box takes the apex and three points on the axis and at ±30
+				// degrees, at effectRange / cos 15° so the chords between them enclose the arc.
+				Vector3 leftdir = new Vector3 (0, 0, effectRange / Mathf.Cos(15f * Mathf.Deg2Rad));
 				Vector3 C1 = transform.position + transform.rotation * leftdir;
 				Vector3 C2 = transform.position + Quaternion.Euler(0, 30, 0) * transform.rotation * leftdir;
 				Vector3 C3 = transform.position + Quaternion.Euler(0, -30, 0) * transform.rotation * leftdir;
@@ -153,5 +153,6 @@ public class EnemyFinder : MonoBehaviour {
 			lastInSelector[i].ShowRimLight (GameConfig.USED_COLOR.ENEMY_RED, false);
 			lastInSelector[i].transform.localScale = GameConfig.NORMAL_SCALE;
 		}
+		lastInSelector.Clear();
 	}
 }
