@@ -177,6 +177,8 @@ public class LivingObjectEffectManager : MonoBehaviour
             parent = transform.FindChild(effectHooks[type]);
 		}
 
+		if (parent == null)
+			return;
 		Transform effectObj = parent.Find(key);
 		if (effectObj != null)
 		{

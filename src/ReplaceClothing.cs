@@ -20,18 +20,21 @@ public class ReplaceClothing : ReplaceEquipment
 		
 		List<Transform> myBones = new List<Transform>();
 
-		// Bones are matched by name; duplicate names add more than one entry and a missing name
-		// shifts the order, so the bone array must line up with the mesh.
+		// Bones are matched by name, one entry per mesh bone (the first child of that name, or null
+		// when none), so the bone array lines up with the mesh.
 		foreach (Transform trans in newTransform)
 		{
+			Transform bone = null;
 			foreach(Transform g in myTransform)
 			{
 				if (trans != null && g != null)
 				{
 					if (trans.name != g.name) continue;
-					myBones.Add(g);
+					bone = g;
+					break;
 				}
 			}
+			myBones.Add(bone);
 		}
 
 		// 换装肯定要这样，解决展示插画有的部分丢失问题

@@ -863,14 +863,14 @@ public class SceneModule : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Distance test on the x–z plane: |dx| + |dz| must be over 20. With no camera target, nothing
+	/// Distance test on the x–y play plane: |dx| + |dy| must be over 20. With no camera target, nothing
 	/// counts as far.
 	/// </summary>
 	public static bool isFarFromCameraTarget (Vector3 pos) {
 			if (!Camera.main.GetComponent<CSmoothFollow>().target)
 				return false;
 		Vector3 subPos = pos - Camera.main.GetComponent<CSmoothFollow>().target.position;
-		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.z)) > 20;
+		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.y)) > 20;
 	}
 
 	public void Handle_TARGET_EFFECT_BROADCAST_REQ (byte targetType, int targetId, byte effect, int skillID, short direction, int ownerID) {
@@ -1002,13 +1002,13 @@ public class SceneModule : MonoBehaviour {
         defendHeroList.Clear();
     }
 	/// <summary>
-	/// Appends the defend list into attackHeroList in place. Each call adds those entries again and
-	/// returns the shared list.
+	/// Returns a new list of the attack entries followed by the defend entries.
 	/// </summary>
 	public static List<int> GetSelectHeroList()
 	{
-		attackHeroList.AddRange (defendHeroList);
-		return attackHeroList;
+		List<int> heroList = new List<int>(attackHeroList);
+		heroList.AddRange (defendHeroList);
+		return heroList;
 	}
 
 	public static List<string> GetSelectHeroName()
