@@ -899,7 +899,7 @@ public class SceneModule : MonoBehaviour {
 
 	public void Handle_GROUND_EFFECT_BROADCAST_REQ (int ownerID, float targetX, float targetY, byte effect) {
 		Vector3 position = new Vector3 (targetX, GameConfig.FLOOR_Y, targetY);
-		if (isFarFromCameraTarget(position)) {
+		if (isFarFromCameraTarget(new Vector3 (targetX, targetY, 0))) {
 			return;
 		}
 		// The effect name is the fixed prefix followed by the effect number.
