@@ -1167,6 +1167,8 @@ public class GameMessageFactory {
                 bw.Write(IPAddress.HostToNetworkOrder(0x46));
                 message.m_seqNum = s_sequnceNum++;
                 bw.Write(IPAddress.HostToNetworkOrder(message.m_seqNum));
+                bw.Write(IPAddress.HostToNetworkOrder(targetX));
+                bw.Write(IPAddress.HostToNetworkOrder(targetY));
                 bw.Write(IPAddress.HostToNetworkOrder(direction));
                 bw.Write(skillIndex);
                 bw.Write(IPAddress.HostToNetworkOrder(skillId));
@@ -1325,7 +1327,7 @@ public class GameMessageFactory {
                     int[] inbeds = items[i].Inbeds;
                     for (int j = 0; j < inbeds.Length; j++)
                     {
-                        bw.Write(inbeds[j]);
+                        bw.Write(IPAddress.HostToNetworkOrder(inbeds[j]));
                     }
                 }
                 byte[] buffer = ms.ToArray();

@@ -1600,12 +1600,13 @@ public class NetworkHandle
 				for (int i = 0; i < goalLen; ++i) {
 					goals [i] = new TaskGoal ();
 					goals [i].GoalName = GameMessageFactory.ReadUTF8String (reader);
-					goals [i].GoalAmount = reader.ReadInt16 ();
+					goals [i].GoalAmount = IPAddress.NetworkToHostOrder (reader.ReadInt16 ());
 					goals [i].GoalType = reader.ReadByte ();
 					goals [i].MapName = GameMessageFactory.ReadUTF8String (reader);
 					goals [i].X = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 					goals [i].Y = IPAddress.NetworkToHostOrder (reader.ReadInt32 ());
 				}
+				task.Goals = goals;
 				
 				m_eventProcessor.QueueEvent(() => {
 					DataEnvironment.m_instance.TaskManager.saveTaskToLocal(task);
@@ -1625,7 +1626,7 @@ public class NetworkHandle
 				int len = IPAddress.NetworkToHostOrder(reader.ReadInt32());
 				short[] goalProcessAmount = new short[len];
 				for (int i = 0; i < len; ++i) {
-					goalProcessAmount[i] = reader.ReadInt16();
+					goalProcessAmount[i] = IPAddress.NetworkToHostOrder(reader.ReadInt16());
 				}
 				byte status = reader.ReadByte();
 				
@@ -1647,10 +1648,10 @@ public class NetworkHandle
 				int len = IPAddress.NetworkToHostOrder(reader.ReadInt32());
 				taskEntity.GoalProcessAmount = new short[len];
 				for (int i = 0; i < len; ++i) {
-					taskEntity.GoalProcessAmount[i] = reader.ReadInt16();
+					taskEntity.GoalProcessAmount[i] = IPAddress.NetworkToHostOrder(reader.ReadInt16());
 				}
 				taskEntity.Status = reader.ReadByte();
-				taskEntity.AcceptTime = reader.ReadInt64();
+				taskEntity.AcceptTime = IPAddress.NetworkToHostOrder(reader.ReadInt64());
 				
 				m_eventProcessor.QueueEvent(() => {
 					GlobalManage.m_globaManage.m_sceneModule.Handle_ADD_TASK_ENTITY_REQ(taskEntity);
@@ -1690,10 +1691,10 @@ public class NetworkHandle
 					taskEntitys[i].GoalProcessAmount = new short[len1];
 					for (int j = 0; j < len1; ++j)
 					{
-						taskEntitys[i].GoalProcessAmount[j] = reader.ReadInt16();
+						taskEntitys[i].GoalProcessAmount[j] = IPAddress.NetworkToHostOrder(reader.ReadInt16());
 					}
 					taskEntitys[i].Status = reader.ReadByte();
-					taskEntitys[i].AcceptTime = reader.ReadInt64();
+					taskEntitys[i].AcceptTime = IPAddress.NetworkToHostOrder(reader.ReadInt64());
 				}
 				
 				m_eventProcessor.QueueEvent(() => {

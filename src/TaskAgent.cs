@@ -282,6 +282,7 @@ public class TaskEntity
         return Status == 2;
     }
 }
+[System.Serializable]
 public class TaskGoal
 {
     public TaskGoal()

@@ -69,6 +69,10 @@ public class TaskManager
     public Task loadTaskFromLocal(string taskKey)
     {
         List<Task> taskList = SerializeTool.Deserialize<Task>(taskFileName);
+        if (taskList == null)
+        {
+            return null;
+        }
         foreach (var task in taskList)
         {
             if (task.Name.Equals(taskKey))

@@ -112,6 +112,8 @@ public class ShopAndItemsTests
 			Task t1 = tasks.Find(t => t.Key == "T1");
 			Assert.Equal("Clear the Abyss", t1.Name);
 			Assert.Empty(t1.RewardArticleIds);
+			// its goal, with the amount the server sent: destroy 5 monsters
+			Assert.Equal(5, t1.Goals[0].GoalAmount);
 		}
 		finally { File.Delete(file); }
 	}

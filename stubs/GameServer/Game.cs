@@ -723,6 +723,7 @@ namespace GameServer
 		static void GroundSkill(Session s, Frame f)
 		{
 			R r = new R(f.Body);
+			r.I16(); r.I16(); // target X and Y: the client sends 0 for both
 			int dir = r.I16();
 			r.U8();
 			int skill = r.I16();

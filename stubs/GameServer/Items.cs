@@ -196,8 +196,8 @@ namespace GameServer
 		static W Entity(W w, TaskEntity e)
 		{
 			w.Str(e.Key).I32(e.Progress.Count);
-			foreach (int p in e.Progress) w.I16LE(p); // read without a byte swap
-			return w.U8(e.Status).I64LE(e.AcceptTime);
+			foreach (int p in e.Progress) w.I16(p);
+			return w.U8(e.Status).I64(e.AcceptTime);
 		}
 
 		public static W TaskPak(Account a)
@@ -217,7 +217,7 @@ namespace GameServer
 			W w = new W().Str(t.Key).Str(t.Name).Str(t.Sort).U8(t.Type).I32(1).I32(1).Str("npc1").Str("Crying Abyss").Str(map).I32(300).I32(300)
 				.Str("npc1").Str(map).I32(300).I32(300).Str(t.Desc).Str("Accepted: " + t.Desc).Str("Not done yet: " + t.Desc).Str("Done: " + t.Name)
 				.U8(0).I32(t.RewardMoney).I32(t.RewardExp).Count(0).Count(0).Count(0).I64(0).I64(t.Key.GetHashCode()) // the article arrays must stay empty
-				.Count(1).Str(t.Goal).I16LE(t.GoalAmount).U8(0).Str(map).I32(0).I32(0);
+				.Count(1).Str(t.Goal).I16(t.GoalAmount).U8(0).Str(map).I32(0).I32(0);
 			s.Reply(f, 0x80008003, w);
 		}
 
@@ -281,7 +281,7 @@ namespace GameServer
 				e.Progress[0] = Math.Min(t.GoalAmount, e.Progress[0] + 1);
 				if (e.Progress[0] >= t.GoalAmount) e.Status = 1;
 				W w = new W().Str(e.Key).I32(e.Progress.Count);
-				foreach (int p in e.Progress) w.I16LE(p);
+				foreach (int p in e.Progress) w.I16(p);
 				s.Push(0x8005, w.U8(e.Status));
 			}
 		}
@@ -308,7 +308,7 @@ namespace GameServer
 			{
 				Item it = new Item { ArticleId = r.I32(), Number = r.U8(), Bound = r.Bool(), Enhance = r.U8(), OverTime = r.I64() };
 				int m = r.I32();
-				for (int k = 0; k < m; k++) it.Inbeds.Add(r.I32LE()); // written without a byte swap
+				for (int k = 0; k < m; k++) it.Inbeds.Add(r.I32());
 				items.Add(it);
 			}
 			Account a = Center.Acc(s);

@@ -89,7 +89,7 @@ namespace GameServer
 		}
 	}
 
-	/// <summary>Big-endian body writer (the client's IPAddress.NetworkToHostOrder reads), plus the few little-endian fields.</summary>
+	/// <summary>Big-endian body writer (the client's IPAddress.NetworkToHostOrder reads).</summary>
 	public class W
 	{
 		readonly MemoryStream m_ms = new MemoryStream();
@@ -101,10 +101,6 @@ namespace GameServer
 		public W I32(int v) { for (int i = 3; i >= 0; i--) m_ms.WriteByte((byte)(v >> (8 * i))); return this; }
 		public W U32(uint v) { return I32((int)v); }
 		public W I64(long v) { for (int i = 7; i >= 0; i--) m_ms.WriteByte((byte)(v >> (8 * i))); return this; }
-		/// <summary>Read by the client with a plain ReadInt16 (no swap): little-endian.</summary>
-		public W I16LE(int v) { m_ms.WriteByte((byte)v); m_ms.WriteByte((byte)(v >> 8)); return this; }
-		/// <summary>Read by the client with a plain ReadInt64 (no swap): little-endian.</summary>
-		public W I64LE(long v) { for (int i = 0; i < 8; i++) m_ms.WriteByte((byte)(v >> (8 * i))); return this; }
 		public W Str(string s)
 		{
 			byte[] b = Encoding.UTF8.GetBytes(s ?? "");
@@ -141,7 +137,6 @@ namespace GameServer
 		public int I16() { int hi = Next(); return (short)((hi << 8) | Next()); }
 		public int I32() { int v = 0; for (int i = 0; i < 4; i++) v = (v << 8) | Next(); return v; }
 		public long I64() { long v = 0; for (int i = 0; i < 8; i++) v = (v << 8) | Next(); return v; }
-		public int I32LE() { int v = 0; for (int i = 0; i < 4; i++) v |= Next() << (8 * i); return v; }
 		public string Str()
 		{
 			int n = (ushort)I16();
