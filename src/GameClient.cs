@@ -46,10 +46,10 @@ public class GameClient {
 	readonly object sendLock = new object();
 	bool socketConnected = true;
 
-    public static GameClient GetConnectedGameClientFromDomain(string domain, int port)
+    public static GameClient GetConnectedGameClientFromDomain(string domain, int port, Action connectCallBack = null)
     {
         instance = null;
-        instance = new GameClient(domain, port);
+        instance = new GameClient(domain, port, connectCallBack);
         return instance;
     }
 
@@ -60,9 +60,12 @@ public class GameClient {
         return instance;
     }
 
-    private GameClient(string domain, int port)
+    private GameClient(string domain, int port, Action connectCallBack)
     {
         m_networkHandle = new NetworkHandle(this);
+        // both set before the connect starts: on a fast connection its callback comes at once
+        instance = this;
+        m_reconnectCallBack = connectCallBack;
         Connect(Dns.GetHostEntry(domain).AddressList[0], port);
     }
 
@@ -111,7 +114,7 @@ public class GameClient {
             currentServerPort = port;
 
             IPEndPoint ep = new IPEndPoint(ip, port);
-            m_clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            m_clientSocket = new Socket(ip.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             m_iarConnect = m_clientSocket.BeginConnect(ep, new AsyncCallback(ConnectCallBack), m_clientSocket);
         }
         catch (SocketException e)
@@ -144,11 +147,20 @@ public class GameClient {
                         {
                             Message msg = m_queue[0];
                             byte m = (byte) new System.Random().Next(0, 9999);
-                            GameMessageFactory.Magic(m, msg.m_buffer, 0, msg.m_buffer.Length);
                             m_sendbuffer[0] = m;
                             GameConfig.lastSendMsgType = msg.m_type.ToString("x");
                             Array.Copy(msg.m_buffer, 0, m_sendbuffer, 1, msg.m_buffer.Length);
-                            m_clientSocket.Send(m_sendbuffer, msg.m_buffer.Length + 1, SocketFlags.None);
+                            // the copy is scrambled, so a message left queued by a failed send goes out intact after the reconnect
+                            GameMessageFactory.Magic(m, m_sendbuffer, 1, msg.m_buffer.Length);
+                            try
+                            {
+                                m_clientSocket.Send(m_sendbuffer, msg.m_buffer.Length + 1, SocketFlags.None);
+                            }
+                            catch (SocketException e)
+                            {
+                                Debug.LogError("send failed: " + e.Message);
+                                return;
+                            }
                             m_queue.RemoveAt(0);
                         }
                     }
@@ -407,8 +419,9 @@ public class GameClient {
                     // The queued messages (the offline notice) go out before the socket shuts down.
                     while (m_queue.Count > 0 && sendThread != null && sendThread.IsAlive) Thread.Sleep(1);
                     m_clientSocket.Shutdown(SocketShutdown.Send);
-                    if (receiveThread != null) receiveThread.Abort();
+                    // the send thread first: when the receive thread releases the socket, its own abort ends it here
                     if (sendThread != null) sendThread.Abort();
+                    if (receiveThread != null) receiveThread.Abort();
                 }
                 catch (Exception e)
                 {
@@ -447,7 +460,7 @@ public class GameClient {
 
     public bool IsSocketClosed()
     {
-        return m_clientSocket == null || m_clientSocket.Connected;
+        return m_clientSocket == null || !m_clientSocket.Connected;
     }
 
     public bool IsOnServer { get; set; }

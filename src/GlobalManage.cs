@@ -68,16 +68,15 @@ public class GlobalManage : MonoBehaviour
 
 	private void InitData()
 	{
-		// The static instance is set before the reconnect callback is made, because the callback
-		// reads it.
+		// The static instance is set before the client connects, because the message handlers
+		// read it.
 		GlobalManage.m_globaManage = this;
-		this.m_gameClient = GameClient.GetConnectedGameClientFromDomain(GameClient.CENTER_ADDRESS, GameClient.CENTER_PORT);
-		this.m_gameClient.m_reconnectCallBack = delegate
+		this.m_gameClient = GameClient.GetConnectedGameClientFromDomain(GameClient.CENTER_ADDRESS, GameClient.CENTER_PORT, delegate
 		{
 			// On every reconnect the client notice is sent again with the version text and channel
 			// 35, so the server learns who the client is.
-			GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ("0.4.1", 35, string.Empty), true);
-		};
+			GameClient.instance.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ("0.4.1", 35, string.Empty), true);
+		});
 		this.trai = UnityEngine.Object.Instantiate<GameObject>(this.trailer);
 		// The trailer object outlives scene changes, so DisplayTrailer can toggle it in any scene.
 		UnityEngine.Object.DontDestroyOnLoad(this.trai);
