@@ -99,7 +99,7 @@ public class TaskManager
         {
             taskList = new List<Task>();
         }
-        if (!taskList.Contains(task))
+        if (!taskList.Exists(t => t.Key == task.Key))
         {
             // addTask keeps an existing map entry, so a known key is not replaced on this path.
             addTask(task);

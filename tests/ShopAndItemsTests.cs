@@ -106,6 +106,9 @@ public class ShopAndItemsTests
 				s.Do("wait 1");
 				s.Do("click UIRoot/PersonTaskPanelManager/contentReceived LoadTaskContent");
 				Assert.Matches("received @\\S+ label=\"进行中:\\s*\\\\nClear the Abyss\"", s.Do("show UIRoot/PersonTaskPanelManager"));
+				// Offered again, the three tasks are asked for again.
+				s.Operator("task offer");
+				s.Do("wait 1");
 			}
 			var tasks = SerializeTool.Deserialize<Task>(file);
 			Assert.NotNull(tasks);
@@ -114,6 +117,8 @@ public class ShopAndItemsTests
 			Assert.Empty(t1.RewardArticleIds);
 			// its goal, with the amount the server sent: destroy 5 monsters
 			Assert.Equal(5, t1.Goals[0].GoalAmount);
+			// each task is in the file once
+			Assert.Equal(3, tasks.Count);
 		}
 		finally { File.Delete(file); }
 	}
