@@ -419,9 +419,9 @@ public class GameClient {
                     // The queued messages (the offline notice) go out before the socket shuts down.
                     while (m_queue.Count > 0 && sendThread != null && sendThread.IsAlive) Thread.Sleep(1);
                     m_clientSocket.Shutdown(SocketShutdown.Send);
-                    // the send thread first: when the receive thread releases the socket, its own abort ends it here
+                    // the receive thread that releases the socket is not aborted, so it goes on to abort the send thread
+                    if (receiveThread != null && receiveThread != Thread.CurrentThread) receiveThread.Abort();
                     if (sendThread != null) sendThread.Abort();
-                    if (receiveThread != null) receiveThread.Abort();
                 }
                 catch (Exception e)
                 {

@@ -73,8 +73,8 @@ public class GlobalManage : MonoBehaviour
 		GlobalManage.m_globaManage = this;
 		this.m_gameClient = GameClient.GetConnectedGameClientFromDomain(GameClient.CENTER_ADDRESS, GameClient.CENTER_PORT, delegate
 		{
-			// On every reconnect the client notice is sent again with the version text and channel
-			// 35, so the server learns who the client is.
+			// Once connected (the first time only), the client notice is sent with the version text
+			// and channel 35, so the server learns who the client is.
 			GameClient.instance.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ("0.4.1", 35, string.Empty), true);
 		});
 		this.trai = UnityEngine.Object.Instantiate<GameObject>(this.trailer);
