@@ -69,6 +69,10 @@ public class TaskManager
     public Task loadTaskFromLocal(string taskKey)
     {
         List<Task> taskList = SerializeTool.Deserialize<Task>(taskFileName);
+        if (taskList == null)
+        {
+            return null;
+        }
         foreach (var task in taskList)
         {
             if (task.Name.Equals(taskKey))
@@ -95,7 +99,7 @@ public class TaskManager
         {
             taskList = new List<Task>();
         }
-        if (!taskList.Contains(task))
+        if (!taskList.Exists(t => t.Key == task.Key))
         {
             // addTask keeps an existing map entry, so a known key is not replaced on this path.
             addTask(task);
