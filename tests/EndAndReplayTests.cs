@@ -61,9 +61,10 @@ public class EndAndReplayTests
 		}
 	}
 
-	/// <summary>Back to the main menu while the reward ring still fills.</summary>
+	/// <summary>Back to the main menu while the reward ring still fills; the next pick lists the summoner skills once
+	/// and sends the default skill again.</summary>
 	[Fact]
-	public void BattleEndLeftWhileTheRingFills()
+	public void BattleEndLeftWhileTheRingFillsThenPickAgain()
 	{
 		using (var s = new Session())
 		{
@@ -73,7 +74,16 @@ public class EndAndReplayTests
 			s.Do("click UIRoot/TGameEndPanel/double Double");
 			s.UntilShown("UIRoot/TGameEndPanel", "n0 @\\S+ label=\"\\d");
 			s.Do("click UIRoot/TGameEndPanel/m_BtnBack");
-			s.Do("wait 5");
+			s.UntilShown(null, "scene loginScene\n[\\s\\S]*\n  MainMenu @");
+			s.Do("click UIRoot/MainMenu Send_Diep_Msg");
+			s.UntilShown("UIRoot/TSelectHeroPanel", "\n\\s*0 @\\S+ sprite=Tank0");
+			s.Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/heads/0");
+			s.Do("click UIRoot/TSelectHeroPanel/m_btnSelectHero");
+			string skills = s.UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
+			Assert.Single(Regex.Matches(skills, "\n\\s*0 @"));
+			s.Do("wait 1");
+			// Each pick: decide, the first skill picked by default, the second skill clicked (the first pick only).
+			Assert.Equal(5, Regex.Matches(s.ServerOutput, "SELECT_HERO_REQ").Count);
 			Assert.DoesNotContain("tween failed", s.PlayerOutput);
 		}
 	}

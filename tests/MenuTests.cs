@@ -136,29 +136,6 @@ public class MenuTests
 		File.Delete(accounts);
 	}
 
-	/// <summary>The next battle's pick lists the summoner skills once and sends the default skill again.</summary>
-	[Fact]
-	public void PickAHeroAgainAfterABattle()
-	{
-		using (var s = new Session())
-		{
-			s.EnterBattle();
-			s.Operator("end");
-			s.UntilShown("UIRoot/TGameEndPanel", "m_LblPointers @\\S+ label=\"\\S");
-			s.Do("click UIRoot/TGameEndPanel/m_BtnBack");
-			s.UntilShown(null, "scene loginScene\n[\\s\\S]*\n  MainMenu @");
-			s.Do("click UIRoot/MainMenu Send_Diep_Msg");
-			s.UntilShown("UIRoot/TSelectHeroPanel", "\n\\s*0 @\\S+ sprite=Tank0");
-			s.Do("click UIRoot/TSelectHeroPanel/heroZone/scroll/heads/0");
-			s.Do("click UIRoot/TSelectHeroPanel/m_btnSelectHero");
-			string skills = s.UntilShown("UIRoot/TSelectHeroPanel/heroZone/scroll/skills", "\n\\s*1 @");
-			Assert.Single(Regex.Matches(skills, "\n\\s*0 @"));
-			s.Do("wait 1");
-			// Each pick: decide, the first skill picked by default, the second skill clicked (the first pick only).
-			Assert.Equal(5, Regex.Matches(s.ServerOutput, "SELECT_HERO_REQ").Count);
-		}
-	}
-
 	[Fact]
 	public void LoadIntoTheBattle()
 	{
