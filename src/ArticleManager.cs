@@ -33,25 +33,25 @@ public class ArticleManager
 			XmlNode articleNode= articleLists[i];
 			// Only an exact 1 builds Equipment; a value with other bits set as well becomes a
 			// plain Article.
-			int articlType = byte.Parse(articleNode.Attributes ["ArticleType"].Value);
-			if (articlType == Article.EQUIPABLE) {
-				Equipment Equipment = new Equipment ();
-				Equipment.Id = int.Parse (articleNode.Attributes ["Id"].Value);
-				Equipment.Icon = short.Parse (articleNode.Attributes ["Icon"].Value);
-				Equipment.Otype = byte.Parse (articleNode.Attributes ["Otype"].Value);
-				Equipment.Material = byte.Parse (articleNode.Attributes ["Material"].Value);
+			int articleType = byte.Parse(articleNode.Attributes ["ArticleType"].Value);
+			if (articleType == Article.EQUIPABLE) {
+				Equipment equipment = new Equipment ();
+				equipment.Id = int.Parse (articleNode.Attributes ["Id"].Value);
+				equipment.Icon = short.Parse (articleNode.Attributes ["Icon"].Value);
+				equipment.Otype = byte.Parse (articleNode.Attributes ["Otype"].Value);
+				equipment.Material = byte.Parse (articleNode.Attributes ["Material"].Value);
 				// The item name is the element's text, not an attribute.
-				Equipment.Name = articleNode.InnerText;
-				Equipment.Description = articleNode.Attributes ["Description"].Value;
-				Equipment.SellPrice = int.Parse (articleNode.Attributes ["SellPrice"].Value);
-				Equipment.ArticleType = byte.Parse (articleNode.Attributes ["ArticleType"].Value);
-				Equipment.ColorType = byte.Parse (articleNode.Attributes ["ColorType"].Value);
-				Equipment.DropType = byte.Parse (articleNode.Attributes ["DropType"].Value);
-				Equipment.LevelLimit = short.Parse (articleNode.Attributes ["LevelLimit"].Value);
-				Equipment.EquipmentType = byte.Parse (articleNode.Attributes ["EquipmentType"].Value);
-				Equipment.EquipmentCell = int.Parse (articleNode.Attributes ["EquipmentCell"].Value);
+				equipment.Name = articleNode.InnerText;
+				equipment.Description = articleNode.Attributes ["Description"].Value;
+				equipment.SellPrice = int.Parse (articleNode.Attributes ["SellPrice"].Value);
+				equipment.ArticleType = byte.Parse (articleNode.Attributes ["ArticleType"].Value);
+				equipment.ColorType = byte.Parse (articleNode.Attributes ["ColorType"].Value);
+				equipment.DropType = byte.Parse (articleNode.Attributes ["DropType"].Value);
+				equipment.LevelLimit = short.Parse (articleNode.Attributes ["LevelLimit"].Value);
+				equipment.EquipmentType = byte.Parse (articleNode.Attributes ["EquipmentType"].Value);
+				equipment.EquipmentCell = int.Parse (articleNode.Attributes ["EquipmentCell"].Value);
 
-				m_articleDic.Add (Equipment.Id, Equipment);
+				m_articleDic.Add (equipment.Id, equipment);
 			} else {
 				Article article = new Article ();
 				article.Id = int.Parse (articleNode.Attributes ["Id"].Value);
@@ -133,13 +133,13 @@ public class ArticleManager
 		/// Unlike AddArticle, an existing id is replaced, but only in memory; AssetsManage is told
 		/// about new ids only.
 		/// </summary>
-		public void AddEquipment (Equipment equiment) {
-			if (m_articleDic.ContainsKey(equiment.Id)) {
-				m_articleDic [equiment.Id] = (Article)equiment;
+		public void AddEquipment (Equipment equipment) {
+			if (m_articleDic.ContainsKey(equipment.Id)) {
+				m_articleDic [equipment.Id] = (Article)equipment;
 			}
 			else {
-				AssetsManage.AddArticle (equiment);
-				m_articleDic.Add (equiment.Id, (Article)equiment);
+				AssetsManage.AddArticle (equipment);
+				m_articleDic.Add (equipment.Id, (Article)equipment);
 			}
 
 		}

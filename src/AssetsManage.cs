@@ -50,7 +50,7 @@ public static class AssetsManage
 	/// <summary>
 	/// Appends the article to the catalogue file in the form ArticleManager reads (name as the inner text).
 	/// </summary>
-	public static void AddArticle(Article a)
+	public static void AddArticle(Article article)
 	{
 		XmlDocument doc = GetArticles();
 		if (doc == null)
@@ -60,23 +60,23 @@ public static class AssetsManage
 			doc.AppendChild(doc.CreateElement("Articles"));
 		}
 		XmlElement node = doc.CreateElement("Article");
-		node.SetAttribute("Id", a.Id.ToString());
-		node.SetAttribute("Icon", a.Icon.ToString());
-		node.SetAttribute("Otype", a.Otype.ToString());
-		node.SetAttribute("Material", a.Material.ToString());
-		node.SetAttribute("Description", a.Description);
-		node.SetAttribute("SellPrice", a.SellPrice.ToString());
-		node.SetAttribute("ArticleType", a.ArticleType.ToString());
-		node.SetAttribute("ColorType", a.ColorType.ToString());
-		if (a.ArticleType == Article.EQUIPABLE)
+		node.SetAttribute("Id", article.Id.ToString());
+		node.SetAttribute("Icon", article.Icon.ToString());
+		node.SetAttribute("Otype", article.Otype.ToString());
+		node.SetAttribute("Material", article.Material.ToString());
+		node.SetAttribute("Description", article.Description);
+		node.SetAttribute("SellPrice", article.SellPrice.ToString());
+		node.SetAttribute("ArticleType", article.ArticleType.ToString());
+		node.SetAttribute("ColorType", article.ColorType.ToString());
+		if (article.ArticleType == Article.EQUIPABLE)
 		{
-			Equipment e = a as Equipment ?? new Equipment();
-			node.SetAttribute("DropType", e.DropType.ToString());
-			node.SetAttribute("LevelLimit", e.LevelLimit.ToString());
-			node.SetAttribute("EquipmentType", e.EquipmentType.ToString());
-			node.SetAttribute("EquipmentCell", e.EquipmentCell.ToString());
+			Equipment equipment = article as Equipment ?? new Equipment();
+			node.SetAttribute("DropType", equipment.DropType.ToString());
+			node.SetAttribute("LevelLimit", equipment.LevelLimit.ToString());
+			node.SetAttribute("EquipmentType", equipment.EquipmentType.ToString());
+			node.SetAttribute("EquipmentCell", equipment.EquipmentCell.ToString());
 		}
-		node.InnerText = a.Name;
+		node.InnerText = article.Name;
 		doc.ChildNodes[1].AppendChild(node);
 		doc.Save(Application.dataPath + ARTICLE_XML);
 	}
