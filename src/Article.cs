@@ -5,13 +5,13 @@
 public class Article
 {
 	/// <summary>
-	/// Values for Material; METERIAL_JEWEL continues the same numbering.
+	/// Values for Material; MATERIAL_JEWEL continues the same numbering.
 	/// </summary>
 	public const int MATERIAL_FABRIC = 0;//布料
 	public const int MATERIAL_METAL = 1; //金属
 	public const int MATERIAL_LIQUID = 2;//液态
 
-    public const int METERIAL_JEWEL = 3;//珠宝
+    public const int MATERIAL_JEWEL = 3;//珠宝
 
     /// <summary>
     /// Powers of two so they can be combined as bits, but ArticleManager treats only an ArticleType

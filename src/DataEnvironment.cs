@@ -116,7 +116,7 @@ public class DataEnvironment : MonoBehaviour
 
         // The child count is captured once and child 0 is always taken, since each StopParticle
         // call despawns and reparents that child, shrinking the list.
-        for (int i = BulletParent.transform.childCount, index = 0; index < i; index++)
+        for (int childCount = BulletParent.transform.childCount, index = 0; index < childCount; index++)
         {
             ResourceManager.StopParticle(BulletParent.transform.GetChild(0), true);
         }
@@ -124,7 +124,7 @@ public class DataEnvironment : MonoBehaviour
         // Nulling these makes the next getter access build new managers, so the next match starts
         // empty.
         m_playerManager = null;
-        m_spriteManager = null;
+        m_monsterManager = null;
         m_summonedManager = null;
         m_npcManager = null;
         m_mapManage = null;
@@ -169,7 +169,7 @@ public class DataEnvironment : MonoBehaviour
     #region data environment
     public static DataEnvironment m_instance;
     LivingObjectManager m_playerManager;
-    LivingObjectManager m_spriteManager;//fake one refer to monster
+    LivingObjectManager m_monsterManager;
     LivingObjectManager m_summonedManager;
 
     NpcManager m_npcManager;
@@ -236,15 +236,15 @@ public class DataEnvironment : MonoBehaviour
     {
         get
         {
-            if (m_spriteManager == null)
+            if (m_monsterManager == null)
             {
-                m_spriteManager = new LivingObjectManager();
+                m_monsterManager = new LivingObjectManager();
             }
-            return m_spriteManager;
+            return m_monsterManager;
         }
         set
         {
-            m_spriteManager = value;
+            m_monsterManager = value;
         }
     }
 
@@ -389,7 +389,7 @@ public class DataEnvironment : MonoBehaviour
     }
     #endregion
 
-    #region BattleFiled
+    #region BattleField
     BattleFieldManage m_BattleFieldManage;
     public BattleFieldManage BattleFieldManage
     {

@@ -45,10 +45,10 @@ public class GameScenceInit : MonoBehaviour
     /// </summary>
     void showMapInfo()
     {
-        List<MapPolygon> lst = DataEnvironment.m_instance.MapManage.m_allPolgyon[0];
-        foreach (MapPolygon pon in lst)
+        List<MapPolygon> polygons = DataEnvironment.m_instance.MapManage.m_allPolgyon[0];
+        foreach (MapPolygon polygon in polygons)
         {
-            Vector3[] points = pon.meshPoint;
+            Vector3[] points = polygon.meshPoint;
             if (points.Length > 1)
             {
                 for(int i=0; i<points.Length-1; i++)

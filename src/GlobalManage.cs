@@ -21,7 +21,7 @@ public class GlobalManage : MonoBehaviour
 
 	public GameObject trailer;
 
-	private GameObject trai;
+	private GameObject trailerInstance;
 
 	public short m_CurrentGameMode = GameConfig.DEFAULE_MODLE;
 
@@ -61,9 +61,9 @@ public class GlobalManage : MonoBehaviour
 	{
 		// Each frame's delta is rounded down to whole milliseconds and added to both clocks. The
 		// rounding loss builds up, for example 16.7 ms counts as 16.
-		long num = (long)(Time.deltaTime * 1000f);
-		GlobalManage.m_tickTimeMS += num;
-		TimeHelp.s_serverCurrentTime += num;
+		long deltaMs = (long)(Time.deltaTime * 1000f);
+		GlobalManage.m_tickTimeMS += deltaMs;
+		TimeHelp.s_serverCurrentTime += deltaMs;
 	}
 
 	private void InitData()
@@ -77,9 +77,9 @@ public class GlobalManage : MonoBehaviour
 			// and channel 35, so the server learns who the client is.
 			GameClient.instance.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ("0.4.1", 35, string.Empty), true);
 		});
-		this.trai = UnityEngine.Object.Instantiate<GameObject>(this.trailer);
+		this.trailerInstance = UnityEngine.Object.Instantiate<GameObject>(this.trailer);
 		// The trailer object outlives scene changes, so DisplayTrailer can toggle it in any scene.
-		UnityEngine.Object.DontDestroyOnLoad(this.trai);
+		UnityEngine.Object.DontDestroyOnLoad(this.trailerInstance);
 	}
 
 	private void OnDestroy()
@@ -117,6 +117,6 @@ public class GlobalManage : MonoBehaviour
 
 	public void DisplayTrailer(bool show)
 	{
-		this.trai.SetActive(show);
+		this.trailerInstance.SetActive(show);
 	}
 }

@@ -4,7 +4,7 @@ public class LoadingScenceInit : MonoBehaviour
 {
     public static LoadingScenceInit m_instance;
     // Use this for initialization
-    AsyncOperation async;
+    AsyncOperation loadOperation;
     void Awake()
     {
         m_instance = this;
@@ -28,20 +28,20 @@ public class LoadingScenceInit : MonoBehaviour
         // not held during the load.
         Resources.UnloadUnusedAssets();
 
-        async = Application.LoadLevelAsync(LoadManager.m_instance.loadingSceneName);
+        loadOperation = Application.LoadLevelAsync(LoadManager.m_instance.loadingSceneName);
         // The name is cleared so a later wake of this scene does not load it again.
         LoadManager.m_instance.loadingSceneName = null;
         // Activation is held back, so the load stops short of completion until something sets
         // allowSceneActivation; UpdateLoadingUI gets the operation every frame.
-        async.allowSceneActivation = false;
-        yield return async;
+        loadOperation.allowSceneActivation = false;
+        yield return loadOperation;
     }
 
     void Update()
     {
-        if (async != null)
+        if (loadOperation != null)
         {
-            LoadManager.m_instance.UpdateLoadingUI(async);
+            LoadManager.m_instance.UpdateLoadingUI(loadOperation);
         }
     }
 

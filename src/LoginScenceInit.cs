@@ -56,29 +56,29 @@ public class LoginScenceInit : MonoBehaviour
 	    }
         if (!Is_WeChatInit)
         {
-            GameObject WechatCallback = GameObject.Instantiate(m_wechatCallBack) as GameObject;
-            DontDestroyOnLoad(WechatCallback);
+            GameObject wechatCallback = GameObject.Instantiate(m_wechatCallBack) as GameObject;
+            DontDestroyOnLoad(wechatCallback);
             Is_WeChatInit = true;
-            WechatCallback.name = "WeChatCallBack";
+            wechatCallback.name = "WeChatCallBack";
         }
-        string ll = "English";
+        string language = "English";
 
         // Only Simplified Chinese changes the language; Traditional Chinese and every other
         // language get English.
         switch (Application.systemLanguage)
         {
             case SystemLanguage.ChineseSimplified:
-                ll = "Chinese (Simplified)";
+                language = "Chinese (Simplified)";
                 break;
             case SystemLanguage.ChineseTraditional:
                 break;
             case SystemLanguage.English:
                 break;
             default:
-                ll = "English";
+                language = "English";
                 break;
         }
-        LocalizationManager.CurrentLanguage = ll ;
+        LocalizationManager.CurrentLanguage = language ;
     }
 
 

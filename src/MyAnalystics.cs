@@ -94,7 +94,7 @@ public class MyAnalystics
 
 	public const string ana_userOperation = "OT161218";
 
-	private static int newUserSetp = 0;
+	private static int newUserStep = 0;
 
 	public static void LogCustomID(string userID)
 	{
@@ -119,17 +119,17 @@ public class MyAnalystics
 	{
 		// Only new passports are tracked, and only for the first 100 steps. The step counter is
 		// static, so it counts across the whole session.
-		if (DataEnvironment.m_instance.newPassport && MyAnalystics.newUserSetp < 100)
+		if (DataEnvironment.m_instance.newPassport && MyAnalystics.newUserStep < 100)
 		{
 			// The step number is padded to three digits, for example step 7 becomes "step007". It
 			// stays three digits because steps stop at 99.
-			string arg = "step" + MyAnalystics.newUserSetp.ToString("000");
+			string stepKey = "step" + MyAnalystics.newUserStep.ToString("000");
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
 			if (operation == MyAnalystics.op_Dead)
 			{
 				dictionary.Add("deadLevel", value);
 			}
-			else if (operation.StartsWith(MyAnalystics.op_NewUserLogin_) && MyAnalystics.newUserSetp > 0)
+			else if (operation.StartsWith(MyAnalystics.op_NewUserLogin_) && MyAnalystics.newUserStep > 0)
 			{
 				dictionary.Add(operation, 1);
 			}
@@ -139,11 +139,11 @@ public class MyAnalystics
 			}
 			else
 			{
-				dictionary.Add(arg, operation);
+				dictionary.Add(stepKey, operation);
 			}
 			Analytics.CustomEvent("OT161218", dictionary);
 			// The counter goes up for every step sent, whatever kind of entry it was.
-			MyAnalystics.newUserSetp++;
+			MyAnalystics.newUserStep++;
 		}
 	}
 

@@ -80,27 +80,27 @@ public class ResourceManager
             }
         }
         Transform target;
-        GameObject gmob = EffectManager.m_instance.GetEffectByKey(key);
-        if (gmob == null)
+        GameObject effectPrefab = EffectManager.m_instance.GetEffectByKey(key);
+        if (effectPrefab == null)
         {
             return null;
         }
 
-        target = gmob.transform;
+        target = effectPrefab.transform;
 
         if (target == null)
         {
             return null;
         }
 
-        Transform obj = m_GamePool.Spawn(target, pos, rot, null);
+        Transform spawned = m_GamePool.Spawn(target, pos, rot, null);
 
-        if (obj)
+        if (spawned)
         { 
             // The spawned clone is renamed to its key so it can be told apart in the hierarchy.
-            obj.name = key;
+            spawned.name = key;
         }
-        return obj;
+        return spawned;
     }
 
     public void DespawnObj(Transform prefab, float delayTime = 0)

@@ -27,7 +27,7 @@ public class TimeHelp
     /// </summary>
     public static string longToStr(long time)
     {
-        int ms = (int)(time / 1000);
-        return ms / 3600 + ":" + ms / (60) % 60 + ":" + ms % 60;
+        int seconds = (int)(time / 1000);
+        return seconds / 3600 + ":" + seconds / (60) % 60 + ":" + seconds % 60;
     }
 }
