@@ -135,11 +135,11 @@ public class ArticleManager
 		/// </summary>
 		public void AddEquipment (Equipment equipment) {
 			if (m_articleDic.ContainsKey(equipment.Id)) {
-				m_articleDic [equipment.Id] = (Article)equipment;
+				m_articleDic [equipment.Id] = equipment;
 			}
 			else {
 				AssetsManage.AddArticle (equipment);
-				m_articleDic.Add (equipment.Id, (Article)equipment);
+				m_articleDic.Add (equipment.Id, equipment);
 			}
 
 		}

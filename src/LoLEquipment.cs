@@ -61,23 +61,23 @@ public class LoLEquipment
 		// Maps property ids to their display labels; Add throws on a duplicate id, so each id
 		// appears only once.
 		propertyName = new Dictionary<byte, string>();
-		propertyName.Add((byte)3,"生命");
-		propertyName.Add((byte)108,"回血");
-		propertyName.Add((byte)6,"攻击");
-		propertyName.Add((byte)107,"吸血");
-		propertyName.Add((byte)110,"攻速");
-		propertyName.Add((byte)111,"暴击");
-		propertyName.Add((byte)15,"移速");
-		propertyName.Add((byte)19,"法力");
-		propertyName.Add((byte)112,"回蓝");
-		propertyName.Add((byte)22,"法强");
-		propertyName.Add((byte)115,"冷却");
-		propertyName.Add((byte)28,"物抗");
-		propertyName.Add((byte)31,"法抗");
-		propertyName.Add((byte)109,"穿甲");
-		propertyName.Add((byte)102,"疾步");
-		propertyName.Add((byte)113,"法穿");
-		propertyName.Add((byte)33,"工资");
-		propertyName.Add((byte)104,"灵体");
+		propertyName.Add(3,"生命");
+		propertyName.Add(108,"回血");
+		propertyName.Add(6,"攻击");
+		propertyName.Add(107,"吸血");
+		propertyName.Add(110,"攻速");
+		propertyName.Add(111,"暴击");
+		propertyName.Add(15,"移速");
+		propertyName.Add(19,"法力");
+		propertyName.Add(112,"回蓝");
+		propertyName.Add(22,"法强");
+		propertyName.Add(115,"冷却");
+		propertyName.Add(28,"物抗");
+		propertyName.Add(31,"法抗");
+		propertyName.Add(109,"穿甲");
+		propertyName.Add(102,"疾步");
+		propertyName.Add(113,"法穿");
+		propertyName.Add(33,"工资");
+		propertyName.Add(104,"灵体");
 	}
 }
