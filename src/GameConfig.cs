@@ -319,10 +319,6 @@ public class GameConfig
 	/// </summary>
 	public const int FPS = 25;
 
-	/// <summary>
-	/// GlobalManage sends this same version text as a literal in its reconnect notice. The two must
-	/// be changed together.
-	/// </summary>
 	public const string VERSION_CODE = "0.4.1";
 
 	public const string publisher = "taptap";
@@ -339,9 +335,6 @@ public class GameConfig
 
 	public const int USER_CHANNEL_OFFICIAL = 1;
 
-	/// <summary>
-	/// GlobalManage sends the literal 35 in its reconnect notice, which matches this channel code.
-	/// </summary>
 	public const int USER_CHANNEL_FACEBOOK = 35;
 
 	public const int USER_CHANNEL_WECHAT = 36;
@@ -705,12 +698,8 @@ public class GameConfig
 
 	public static string GA_B_CARTTYPE_WECHAT = "wechat";
 
-	/// <summary>
-	/// This adds the same prefix as DEBUG_MSG. The prefix is written out as a literal here, so
-	/// change both together.
-	/// </summary>
 	public static void Log(string msg)
 	{
-		Debug.Log("diep debugging =========> " + msg);
+		Debug.Log(DEBUG_MSG + msg);
 	}
 }

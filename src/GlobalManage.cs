@@ -53,8 +53,8 @@ public class GlobalManage : MonoBehaviour
 	private void InitTime()
 	{
 		GlobalManage.m_tickTimeMS = TimeHelp.GetSystemTime();
-		// This is long.MinValue and marks that no delta has been measured yet.
-		GlobalManage.m_deltaTime = -9223372036854775808L;
+		// long.MinValue marks that no delta has been measured yet.
+		GlobalManage.m_deltaTime = long.MinValue;
 	}
 
 	private void Update()
@@ -73,9 +73,9 @@ public class GlobalManage : MonoBehaviour
 		GlobalManage.m_globaManage = this;
 		this.m_gameClient = GameClient.GetConnectedGameClientFromDomain(GameClient.CENTER_ADDRESS, GameClient.CENTER_PORT, delegate
 		{
-			// Once connected (the first time only), the client notice is sent with the version text
-			// and channel 35, so the server learns who the client is.
-			GameClient.instance.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ("0.4.1", 35, string.Empty), true);
+			// Once connected (the first time only), the client notice is sent with the version code
+			// and channel, so the server learns who the client is.
+			GameClient.instance.Send(GameMessageFactory.Construct_CLIENT_NOTICE_REQ(GameConfig.VERSION_CODE, GameConfig.USER_CHANNEL_FACEBOOK, string.Empty), true);
 		});
 		this.trailerInstance = UnityEngine.Object.Instantiate<GameObject>(this.trailer);
 		// The trailer object outlives scene changes, so DisplayTrailer can toggle it in any scene.

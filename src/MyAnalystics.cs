@@ -105,14 +105,14 @@ public class MyAnalystics
 	{
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		dictionary.Add(action, num);
-		Analytics.CustomEvent("GC161104", dictionary);
+		Analytics.CustomEvent(ana_goldcoin, dictionary);
 	}
 
 	public static void RewardedVideo(string rewardAction, int result)
 	{
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		dictionary.Add(rewardAction, result);
-		Analytics.CustomEvent("RV161104", dictionary);
+		Analytics.CustomEvent(ana_rewarded, dictionary);
 	}
 
 	public static void TrackUserOperation(string operation, string value = null)
@@ -141,7 +141,7 @@ public class MyAnalystics
 			{
 				dictionary.Add(stepKey, operation);
 			}
-			Analytics.CustomEvent("OT161218", dictionary);
+			Analytics.CustomEvent(ana_userOperation, dictionary);
 			// The counter goes up for every step sent, whatever kind of entry it was.
 			MyAnalystics.newUserStep++;
 		}

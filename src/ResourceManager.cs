@@ -71,7 +71,7 @@ public class ResourceManager
                 if (effectEntry.auraMate != -1)
                 {
 
-                    DataEnvironment.m_instance.PlayerManager.GetLivingById(ownerID).GetComponent<LivingObjectEffectManager>().AddAroundFieldEffectToLivingObject(5, "AURA" + effectEntry.auraMate, false);
+                    DataEnvironment.m_instance.PlayerManager.GetLivingById(ownerID).GetComponent<LivingObjectEffectManager>().AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.AURA, "AURA" + effectEntry.auraMate, false);
                 }
                 if (effectEntry.isEmpty)
                 {

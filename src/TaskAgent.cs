@@ -126,12 +126,12 @@ public class TaskAgent
 
             if (mapName.Equals(taskConfig.EndMapName) && npcName.Equals(taskConfig.EndNPC))  //任务提交NPC
             {
-                if (taskEntity.Status == 1)   //可提交
+                if (taskEntity.Status == TaskStatus.DONE)   //可提交
                 {
                     // Nothing outranks a hand-in, so the rest of both lists is not scanned.
                     return 0;
                 }
-                else if (taskEntity.Status == 0)  //进行中
+                else if (taskEntity.Status == TaskStatus.RECEIVED_BUT_UNDONE)  //进行中
                 {
                     taskNote = 3;
                 }
@@ -279,7 +279,7 @@ public class TaskEntity
     /// </summary>
     public bool isTaskFailured()
     {
-        return Status == 2;
+        return Status == TaskStatus.FAILED;
     }
 }
 [System.Serializable]

@@ -5,8 +5,8 @@ using System;
 public class TimeHelp
 {
     public static long s_serverCurrentTime = GetSystemTime();
-    public static long s_networdDelay = -9223372036854775808L;
-    public static long s_timeAdjuster = -9223372036854775808L;
+    public static long s_networdDelay = long.MinValue;
+    public static long s_timeAdjuster = long.MinValue;
 
     /// <summary>
     /// Milliseconds since the Unix epoch, read from the UTC clock.
