@@ -15,8 +15,6 @@ public class FirstScenceInit : MonoBehaviour
 		// Loading waits one frame so this scene can finish drawing first.
 		yield return new WaitForEndOfFrame();
 
-		AsyncOperation async = Application.LoadLevelAsync(GameConfig.Scence_LoginScence);
-
-		yield return async;
+		yield return Application.LoadLevelAsync(GameConfig.Scence_LoginScence);
 	}
 }
