@@ -5,7 +5,7 @@ public class ImprovementStrategy   {
 
 
     /// <summary>
-    /// Display names for stats, shown in Chinese in the game's UI. The order appears to be indexed
+    /// Display names for stats, shown in Chinese in the game's UI. PropsInfoBox indexes them
     /// by PropertyId, so reordering the names would change which stat each id shows.
     /// </summary>
     public static  readonly  string[] propertyNames =new string[]{"伤害力下限",
