@@ -41,7 +41,7 @@ public class EditorBattleField : MonoBehaviour
 	public List<int> 蓝方目标的数量;
 
 	private int drawType = -1;
-	private GameObject tmp_battleLineItem;
+	private GameObject battleLineItem;
 
 	private VectorLine line;
 
@@ -78,8 +78,8 @@ public class EditorBattleField : MonoBehaviour
 			linePoints.Clear ();
 			line = null;
 			drawIndex = 0;
-			tmp_battleLineItem = GameObject.Instantiate<GameObject>(battleLineItemPrefab);
-			tmp_battleLineItem.transform.parent = battleLineParent.transform;
+			battleLineItem = GameObject.Instantiate<GameObject>(battleLineItemPrefab);
+			battleLineItem.transform.parent = battleLineParent.transform;
 		}
 		if (Input.GetKeyUp (KeyCode.F11))
 		{
@@ -140,18 +140,18 @@ public class EditorBattleField : MonoBehaviour
 
 	private GameObject CreatBornPoint(Vector3 pos)
 	{
-		GameObject obj = (GameObject)Instantiate(bornPlacePrefab,pos,Quaternion.identity);	
-		obj.transform.parent = battleLineBornPlaceParent.transform;
+		GameObject bornPlace = (GameObject)Instantiate(bornPlacePrefab,pos,Quaternion.identity);	
+		bornPlace.transform.parent = battleLineBornPlaceParent.transform;
 
 		GameObject lbl = GameObject.Instantiate<GameObject> (lblPrefab);
 		lbl.transform.parent = lblDes.transform.parent;
-		lbl.transform.position = obj.transform.position;
-		lbl.GetComponent<UIFollowTarget> ().target = obj.transform;
+		lbl.transform.position = bornPlace.transform.position;
+		lbl.GetComponent<UIFollowTarget> ().target = bornPlace.transform;
 		lbl.GetComponent<UIFollowTarget> ().uiCamera = UICamera.mainCamera;
 		lbl.GetComponent<UIFollowTarget> ().gameCamera = gameCamera;
-		obj.GetComponent<EditorBattleFieldBornPlace> ().SetUI (lbl.GetComponent<UILabel> ());
+		bornPlace.GetComponent<EditorBattleFieldBornPlace> ().SetUI (lbl.GetComponent<UILabel> ());
 
-		return obj;
+		return bornPlace;
 	}
 
 	/// <summary>
@@ -160,24 +160,24 @@ public class EditorBattleField : MonoBehaviour
 	/// </summary>
 	private void DrawCircle(Vector3 pos,int type)
 	{
-		var obj = GameObject.CreatePrimitive (PrimitiveType.Cylinder);
+		var marker = GameObject.CreatePrimitive (PrimitiveType.Cylinder);
 
 		if (drawIndex == 0)
 		{
-			obj.name = "battleLineFirst";
+			marker.name = "battleLineFirst";
 		}
 		else
 		{
-			obj.name = "battleLine";
+			marker.name = "battleLine";
 		}
-		obj.transform.parent = tmp_battleLineItem.transform;
-		obj.GetComponent<Renderer> ().material = editorBattleFieldLineMaterial [type];
-		obj.GetComponent<CapsuleCollider> ().enabled = false;
-		obj.transform.position = pos;
-		obj.transform.localScale = Vector3.one * 5;
+		marker.transform.parent = battleLineItem.transform;
+		marker.GetComponent<Renderer> ().material = editorBattleFieldLineMaterial [type];
+		marker.GetComponent<CapsuleCollider> ().enabled = false;
+		marker.transform.position = pos;
+		marker.transform.localScale = Vector3.one * 5;
 
 		// Read after parenting, so it counts the point just added.
-		int index = tmp_battleLineItem.transform.childCount;
+		int index = battleLineItem.transform.childCount;
 		lblDes.text = string.Format("进入画兵线状态，该条兵线有{0}个点",index);
 	}
 
@@ -264,8 +264,8 @@ public class EditorBattleField : MonoBehaviour
 				x /= 100;
 				y /= 100;
 
-				GameObject tmp = CreatBornPoint (new Vector3 (x, GameConfig.FLOOR_Y, y));
-				tmp.GetComponent<EditorBattleFieldBornPlace> ().SetCamp (camp);
+				GameObject bornPlace = CreatBornPoint (new Vector3 (x, GameConfig.FLOOR_Y, y));
+				bornPlace.GetComponent<EditorBattleFieldBornPlace> ().SetCamp (camp);
 			}
 		}
 	}

@@ -47,9 +47,9 @@ public class EditorBattleFieldBornPlace : MonoBehaviour
 		if (lblDescription != null) GameObject.Destroy(lblDescription.gameObject);
 	}
 
-	public void SetUI(UILabel go)
+	public void SetUI(UILabel label)
 	{
-		lblDescription = go;
+		lblDescription = label;
 	}
 
 	public void SetCamp(string value)
