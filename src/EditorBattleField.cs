@@ -218,7 +218,7 @@ public class EditorBattleField : MonoBehaviour
 			战场名称 = list [i].Attributes ["name"].Value;
 			描述 = list[i].Attributes["desc"].Value;
 			地图名称 = list[i].Attributes["map"].Value;
-			战场类型 = (EditorConfig.EditorBattleFieldType)(int)Enum.Parse(typeof(EditorConfig.EditorBattleFieldType),list[i].Attributes["type"].Value,true);
+			战场类型 = (EditorConfig.EditorBattleFieldType)Enum.Parse(typeof(EditorConfig.EditorBattleFieldType),list[i].Attributes["type"].Value,true);
 			gameLevel = int.Parse(list[i].Attributes["gameLevel"].Value);
 			amoutMax = int.Parse (list [i].Attributes ["amountMax"].Value);
 			levelMin = int.Parse (list [i].Attributes ["levelMin"].Value);
@@ -234,7 +234,7 @@ public class EditorBattleField : MonoBehaviour
 		list = doc.GetElementsByTagName ("offenseGoal");
 		for (int i = 0,count = list.Count; i < count; i++) 
 		{
-			红方胜利方式 = (EditorConfig.EditorBattleFieldOffenseGoalType)(int)Enum.Parse(typeof(EditorConfig.EditorBattleFieldOffenseGoalType),list[i].Attributes["type"].Value,true);
+			红方胜利方式 = (EditorConfig.EditorBattleFieldOffenseGoalType)Enum.Parse(typeof(EditorConfig.EditorBattleFieldOffenseGoalType),list[i].Attributes["type"].Value,true);
 			// Goals are appended, not cleared, so calling this twice duplicates targets.
 			红方目标.Add (list [i].Attributes ["target"].Value);
 			红方目标的数量.Add (int.Parse (list [i].Attributes ["amount"].Value));
@@ -242,7 +242,7 @@ public class EditorBattleField : MonoBehaviour
 		list = doc.GetElementsByTagName ("defenceGoal");
 		for (int i = 0,count = list.Count; i < count; i++) 
 		{
-			蓝方胜利方式 = (EditorConfig.EditorBattleFieldOffenseGoalType)(int)Enum.Parse(typeof(EditorConfig.EditorBattleFieldOffenseGoalType),list[i].Attributes["type"].Value,true);
+			蓝方胜利方式 = (EditorConfig.EditorBattleFieldOffenseGoalType)Enum.Parse(typeof(EditorConfig.EditorBattleFieldOffenseGoalType),list[i].Attributes["type"].Value,true);
 			蓝方目标.Add (list [i].Attributes ["target"].Value);
 			蓝方目标的数量.Add (int.Parse (list [i].Attributes ["amount"].Value));
 		}

@@ -55,6 +55,6 @@ public class EditorBattleFieldBornPlace : MonoBehaviour
 	public void SetCamp(string value)
 	{
 		// Parsed case-insensitively by enum name; an unknown value throws.
-		阵营 = (EditorConfig.EditorBattleFieldBornPlaceType)(int)Enum.Parse(typeof(EditorConfig.EditorBattleFieldBornPlaceType),value,true);
+		阵营 = (EditorConfig.EditorBattleFieldBornPlaceType)Enum.Parse(typeof(EditorConfig.EditorBattleFieldBornPlaceType),value,true);
 	}
 }
