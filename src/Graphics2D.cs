@@ -333,12 +333,10 @@ public class Graphics2D
 		// a is the squared length of p1p2. Because both axis-aligned cases returned earlier, a is
 		// never zero here.
 		int a = ((p2y-p1y)*(p2y-p1y)+(p2x-p1x)*(p2x-p1x));
-		// The terms are widened to long before multiplying to avoid int overflow. Note that k
-		// holds the y coordinate and the variable named y holds x, which is why the array returns
-		// { y, k } as {x, y}.
-		int k = (int)((1L * (p2y-p1y)*(p2y-p1y)*p3y + 1L * (p2y-p1y)*(p2x-p1x)*(p3x-p1x) + 1L * (p2x-p1x)*(p2x-p1x)*p1y)/a);
-		int y = (int)((1L * (p2y-p1y)*(p2y-p1y)*p1x + 1L * (p2y-p1y)*(p2x-p1x)*(p3y-p1y) + 1L * (p2x-p1x)*(p2x-p1x)*p3x )/a);
-		return new short[]{ (short)y, (short)k };
+		// The terms are widened to long before multiplying to avoid int overflow.
+		int footY = (int)((1L * (p2y-p1y)*(p2y-p1y)*p3y + 1L * (p2y-p1y)*(p2x-p1x)*(p3x-p1x) + 1L * (p2x-p1x)*(p2x-p1x)*p1y)/a);
+		int footX = (int)((1L * (p2y-p1y)*(p2y-p1y)*p1x + 1L * (p2y-p1y)*(p2x-p1x)*(p3y-p1y) + 1L * (p2x-p1x)*(p2x-p1x)*p3x )/a);
+		return new short[]{ (short)footX, (short)footY };
 	}
 	
 	/// <summary>
@@ -383,20 +381,20 @@ public class Graphics2D
 			return null;
 		}
 
-		float p1y_minus_p2y = p2y - p1y;
-		float p1x_minus_p2x = p2x - p1x;
-		float q1y_minus_q2y = q2y - q1y;
-		float q1x_minus_q2x = q2x - q1x;
-		float D = p1y_minus_p2y * q1x_minus_q2x - q1y_minus_q2y * p1x_minus_p2x;
-		float D2 = p1y_minus_p2y * q1y_minus_q2y + p1x_minus_p2x * q1x_minus_q2x;		
+		float pdy = p2y - p1y;
+		float pdx = p2x - p1x;
+		float qdy = q2y - q1y;
+		float qdx = q2x - q1x;
+		float D = pdy * qdx - qdy * pdx;
+		float D2 = pdy * qdy + pdx * qdx;		
 		// A zero D means the lines are parallel. A |D| smaller than 1/100 of the dot product D2
 		// means the angle between them is under about 0.6 degrees, and that is also treated as no
 		// intersection.
 		if( D == 0 || Mathf.Abs(D) * 100 < Mathf.Abs(D2)){
 			return null;
 		}
-		float pqx = ( p1y_minus_p2y*q1x_minus_q2x*p1x - q1y_minus_q2y*p1x_minus_p2x*q1x - p1x_minus_p2x*q1x_minus_q2x*p1y + p1x_minus_p2x*q1x_minus_q2x*q1y ) / D;
-		float pqy = (1f*p1x_minus_p2x*q1y_minus_q2y * p1y - 1f*q1x_minus_q2x*p1y_minus_p2y*q1y + 1f*p1y_minus_p2y*q1y_minus_q2y*q1x - 1f*p1y_minus_p2y*q1y_minus_q2y*p1x) / (-1*D);
+		float pqx = ( pdy*qdx*p1x - qdy*pdx*q1x - pdx*qdx*p1y + pdx*qdx*q1y ) / D;
+		float pqy = (1f*pdx*qdy * p1y - 1f*qdx*pdy*q1y + 1f*pdy*qdy*q1x - 1f*pdy*qdy*p1x) / (-1*D);
 		// A product of the x offsets to the two ends is negative when pqx lies strictly between
 		// them and zero at an end. A positive value means pqx falls outside that segment's x
 		// range.
