@@ -136,7 +136,7 @@ public class Graphics2D
 			return dx > 0 ? dx : -dx;
 		}
 		// dx*dx + dy*dy overflows int when either delta passes about 46340.
-		return (int)Mathf.Sqrt((float)(dx * dx + dy * dy));
+		return (int)Mathf.Sqrt(dx * dx + dy * dy);
 	}
 
 	/// <summary>
@@ -156,7 +156,7 @@ public class Graphics2D
 		if (dy == 0) {
 			return dx > 0 ? dx : -dx;
 		}
-		return Mathf.Sqrt(1.0f * dx * dx + dy * dy);
+		return Mathf.Sqrt(dx * dx + dy * dy);
 	}
 
 	/// <summary>
@@ -229,7 +229,7 @@ public class Graphics2D
 			}
 			// Every edge must put the point on the same positive side, so the vertex order decides
 			// which winding counts as inside.
-			if( leftRightMeasure( polyX[i], polyY[i], polyX[k], polyY[k], (float)x, (float)y ) < inc ) {
+			if( leftRightMeasure( polyX[i], polyY[i], polyX[k], polyY[k], x, y ) < inc ) {
 				return false;
 			}
 		}
@@ -394,12 +394,12 @@ public class Graphics2D
 			return null;
 		}
 		float pqx = ( pdy*qdx*p1x - qdy*pdx*q1x - pdx*qdx*p1y + pdx*qdx*q1y ) / D;
-		float pqy = (1f*pdx*qdy * p1y - 1f*qdx*pdy*q1y + 1f*pdy*qdy*q1x - 1f*pdy*qdy*p1x) / (-1*D);
+		float pqy = (pdx*qdy * p1y - qdx*pdy*q1y + pdy*qdy*q1x - pdy*qdy*p1x) / (-D);
 		// A product of the x offsets to the two ends is negative when pqx lies strictly between
 		// them and zero at an end. A positive value means pqx falls outside that segment's x
 		// range.
-		float x1 = 1f * (pqx - p1x) * (pqx - p2x);
-		float x2 =  1f * (pqx - q1x) * (pqx - q2x);
+		float x1 = (pqx - p1x) * (pqx - p2x);
+		float x2 =  (pqx - q1x) * (pqx - q2x);
 		if( x1 > 0 || x2 > 0 ) { 
 			// When the crossing falls outside one segment's x range, it is still accepted if it
 			// lies within precision (Manhattan distance) of an endpoint of the other segment and
@@ -408,7 +408,7 @@ public class Graphics2D
 			   (Mathf.Abs(pqx - q2x) + Mathf.Abs(pqy - q2y)) <= precision ) {
 				if( x1 < 0) {
 					return new float[]{pqx, pqy}; 
-				} else if( x1 == 0 && 1f * (pqy - p1y) * (pqy - p2y) <= 0) {
+				} else if( x1 == 0 && (pqy - p1y) * (pqy - p2y) <= 0) {
 					return new float[]{pqx, pqy}; 
 				}
 			}
@@ -416,26 +416,26 @@ public class Graphics2D
 			   (Mathf.Abs(pqx - p2x) + Mathf.Abs(pqy - p2y)) <= precision ) {
 				if( x2 < 0 ) {
 					return new float[]{pqx, pqy}; 
-				} else if( x2 == 0 && 1f * (pqy - q1y) * (pqy - q2y) <= 0 ) {
+				} else if( x2 == 0 && (pqy - q1y) * (pqy - q2y) <= 0 ) {
 					return new float[]{pqx, pqy}; 
 				}
 			}
 		} else if( x1 == 0 && x2 < 0 ) {
 			// A zero x1 means p is vertical, or the crossing is at an endpoint's x. In that case
 			// the y range decides.
-			if( 1f * (pqy - p1y) * (pqy - p2y) <= 0 || 
+			if( (pqy - p1y) * (pqy - p2y) <= 0 || 
 			   Mathf.Abs(pqy - p1y) <= precision || Mathf.Abs(pqy - p2y) <= precision ) {
 				return new float[]{pqx, pqy};
 			}
 		} else if( x1 < 0 && x2 == 0 ) {
-			if( 1f * (pqy - q1y) * (pqy - q2y) <= 0 || 
+			if( (pqy - q1y) * (pqy - q2y) <= 0 || 
 			   Mathf.Abs(pqy - q1y) <= precision || Mathf.Abs(pqy - q2y) <= precision ) {
 				return new float[]{pqx, pqy};
 			}
 		} else if( x1 == 0 && x2 == 0 ) {
-			if( 1f * (pqy - p1y) * (pqy - p2y) <= 0 || 
+			if( (pqy - p1y) * (pqy - p2y) <= 0 || 
 			   Mathf.Abs(pqy - p1y) <= precision || Mathf.Abs(pqy - p2y) <= precision) {
-				if( 1f * (pqy - q1y) * (pqy - q2y) <= 0 || 
+				if( (pqy - q1y) * (pqy - q2y) <= 0 || 
 				   Mathf.Abs(pqy - q1y) <= precision || Mathf.Abs(pqy - q2y) <= precision) {
 					return new float[]{pqx, pqy};
 				}
@@ -456,8 +456,7 @@ public class Graphics2D
 	public static float myIsLeft( Vector2 P0, Vector2 P1, Vector2 P2 ) { 
 		// This is twice the signed area of triangle P0 P1 P2. A positive value means P2 is left of
 		// P0->P1, and zero means the three points are collinear.
-		float r = (P1.x - P0.x) * (P2.y - P0.y) - (P2.x - P0.x) * (P1.y - P0.y); 
-		return r;
+		return (P1.x - P0.x) * (P2.y - P0.y) - (P2.x - P0.x) * (P1.y - P0.y); 
 	}
 
 
