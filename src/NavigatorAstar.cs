@@ -17,39 +17,35 @@ public class NavigatorAstar : IComparer
         OPEN.insert(start);
         start.inOPEN = true;
 
-        int n = 0;
-
         while (OPEN.size() > 0)
         {
-            ++n;
-
-            SignPost n1 = (SignPost)OPEN.extract();
-            n1.inOPEN = false;
+            SignPost current = (SignPost)OPEN.extract();
+            current.inOPEN = false;
 
             // Equals compares coordinates, so a waypoint copy with the same position as an end
             // connector counts as a match.
             for (int i = 0; i < endSPS.Count; i++)
             {
-                if (n1.Equals(endSPS[i]))
+                if (current.Equals(endSPS[i]))
                 {
-                    end.parent = n1;
+                    end.parent = current;
                     break;
                 }
             }
             if (end.parent != null)   // 找到终点,退出
                 break;
 
-            CLOSE.Add(n1);
-            n1.inCLOSE = true;
+            CLOSE.Add(current);
+            current.inCLOSE = true;
             // The start is not in the waypoint graph, so its outgoing edges are the visible
             // waypoints given in startSPS.
-            if (n1 == start)
+            if (current == start)
             {
                 for (int i = 0; i < startSPS.Count; i++)
                 {
-                    startSPS[i].G = n1.G + movecost(n1, startSPS[i]);  //取g(n)值
+                    startSPS[i].G = current.G + movecost(current, startSPS[i]);  //取g(n)值
                     startSPS[i].F = startSPS[i].G + movecost(startSPS[i], end); //取估价值f(n)
-                    startSPS[i].parent = n1;
+                    startSPS[i].parent = current;
                     OPEN.insert(startSPS[i]);
                     startSPS[i].inOPEN = true;
                 }
@@ -59,47 +55,47 @@ public class NavigatorAstar : IComparer
                 // Neighbours are separate objects with copied coordinates. Their state is copied
                 // in from the matching heap entry so that the cost checks below see the current
                 // values.
-                for (int i = 0; i < n1.neighbers.Count; i++)
+                for (int i = 0; i < current.neighbers.Count; i++)
                 {
-                    SignPost n2 = n1.neighbers[i];
+                    SignPost neighbor = current.neighbers[i];
 
-                    // n2可能是open中行成的不同路径节点，取g(n)最小值
-                    if (OPEN.contains(n2))
+                    // neighbor可能是open中行成的不同路径节点，取g(n)最小值
+                    if (OPEN.contains(neighbor))
                     {
                         for (int j = 0; j < OPEN.size(); j++)
                         {
-                            if (n2.Equals(OPEN.getItem(j)))
+                            if (neighbor.Equals(OPEN.getItem(j)))
                             {
-                                n2.G = ((SignPost)OPEN.getItem(j)).G;
-                                n2.F = ((SignPost)OPEN.getItem(j)).F;
-                                n2.parent = ((SignPost)OPEN.getItem(j)).parent;
-                                n2.inOPEN = ((SignPost)OPEN.getItem(j)).inOPEN;
+                                neighbor.G = ((SignPost)OPEN.getItem(j)).G;
+                                neighbor.F = ((SignPost)OPEN.getItem(j)).F;
+                                neighbor.parent = ((SignPost)OPEN.getItem(j)).parent;
+                                neighbor.inOPEN = ((SignPost)OPEN.getItem(j)).inOPEN;
                                 break;
                             }
                         }
                     }
 
-                    float new_g = n1.G + movecost(n1, n2);
+                    float new_g = current.G + movecost(current, neighbor);
 
                     // When a shorter route is found, the node is taken out of OPEN or CLOSE so it
                     // can be reinserted with the smaller G.
-                    if ((n2.inOPEN) && (new_g < n2.G))
+                    if ((neighbor.inOPEN) && (new_g < neighbor.G))
                     {
-                        OPEN.remove(n2);
-                        n2.inOPEN = false;
+                        OPEN.remove(neighbor);
+                        neighbor.inOPEN = false;
                     }
-                    if ((n2.inCLOSE) && (new_g < n2.G))
+                    if ((neighbor.inCLOSE) && (new_g < neighbor.G))
                     {
-                        CLOSE.Remove(n2);
-                        n2.inCLOSE = false;
+                        CLOSE.Remove(neighbor);
+                        neighbor.inCLOSE = false;
                     }
-                    if (!n2.inOPEN && !n2.inCLOSE)
+                    if (!neighbor.inOPEN && !neighbor.inCLOSE)
                     {
-                        n2.G = new_g;
-                        n2.F = n2.G + movecost(n2, end);
-                        n2.parent = n1;
-                        OPEN.insert(n2);
-                        n2.inOPEN = true;
+                        neighbor.G = new_g;
+                        neighbor.F = neighbor.G + movecost(neighbor, end);
+                        neighbor.parent = current;
+                        OPEN.insert(neighbor);
+                        neighbor.inOPEN = true;
                     }
 
                 }
