@@ -131,10 +131,10 @@ public class NavigatorHelp
     {
         pathIndex.Clear();
         // Starts as the upper bound on route length; every complete route found lowers it.
-        float maxDis = float.MaxValue;
+        float minDis = float.MaxValue;
         // 递归算法
         List<int> tempList = new List<int>();
-        Pathfinding(signpostList, cPos, endPos, tempList, 0, ref maxDis);
+        Pathfinding(signpostList, cPos, endPos, tempList, 0, ref minDis);
         // 设置寻路路线
         if (pathIndex.Count == 0)
         {
@@ -219,7 +219,7 @@ public class NavigatorHelp
         // endPoint when no edge is crossed.
         float boundOffset = 1;
         List<MapPolygon> polygonArray = DataEnvironment.m_instance.MapManage.m_allPolgyon[0];
-        List<Vector2> tempVs = new List<Vector2>();
+        List<Vector2> crossings = new List<Vector2>();
         // 判断和每个多边形每个边是否相交
         for (int i = 0; i < polygonArray.Count; i++)
         {
@@ -234,29 +234,29 @@ public class NavigatorHelp
                 float[] p = Graphics2D.intersectLine(startPoint.x, startPoint.y, endPoint.x, endPoint.y, p0.x, p0.y, p1.x, p1.y, boundOffset);
                 if (p != null)
                 {
-                    tempVs.Add(new Vector2(p[0], p[1]));
+                    crossings.Add(new Vector2(p[0], p[1]));
                 }
             }
         }
 
-        if (tempVs.Count == 0)
+        if (crossings.Count == 0)
         {
             return endPoint;
         }
 
         // 找到距离起点最近的交点
         float minDis = float.MaxValue;
-        int size = 0;
-        for (int i = 0; i < tempVs.Count; i++)
+        int nearest = 0;
+        for (int i = 0; i < crossings.Count; i++)
         {
-            float tempDis = Vector2.Distance(tempVs[i], startPoint);
+            float tempDis = Vector2.Distance(crossings[i], startPoint);
             if (tempDis < minDis)
             {
                 minDis = tempDis;
-                size = i;
+                nearest = i;
             }
         }
-        return tempVs[size];
+        return crossings[nearest];
     }
 
     public static bool MyIsPointInPloygon(Vector2 nextPos)
@@ -316,29 +316,29 @@ public class NavigatorHelp
         // 目的地没法和任何路点相连,找最近的路点备选目标点
         if (tps.Count == 0)
         {
-            SignPost temp = null;
+            SignPost nearest = null;
             // A replacement waypoint is taken only if it is nearer to the target than the start
             // is, by Manhattan distance.
             float minDis = Math.Abs(endx - crtx) + Math.Abs(endy - crty);
             for (int i = 0; i < signPosts.Count; i++)
             {
                 SignPost sp = signPosts[i];
-                float temp2 = Math.Abs(endx - sp.x) + Math.Abs(endy - sp.y);
+                float dis = Math.Abs(endx - sp.x) + Math.Abs(endy - sp.y);
                 // 存在更近的目标点
-                if (temp2 < minDis)
+                if (dis < minDis)
                 {
-                    minDis = temp2;
-                    temp = sp;
+                    minDis = dis;
+                    nearest = sp;
                 }
             }
             // 获得备选点
-            if (temp == null)
+            if (nearest == null)
             {
                 return new List<Vector2>();
             }
             // 设置目标点
-            endx = temp.x;
-            endy = temp.y;
+            endx = nearest.x;
+            endy = nearest.y;
             endPos.x = endx;
             endPos.y = endy;
 
