@@ -95,7 +95,7 @@ public class NavigatorHelp
     [Obsolete("用MyIsPointInPloygon代替")]
     public static bool IsPointInPolygon(Vector2 nextPos)
     {
-        List<MapPolygon> polygonArray = DataEnvironment.m_instance.MapManage.m_allPolgyon[0]; ;
+        List<MapPolygon> polygonArray = DataEnvironment.m_instance.MapManage.m_allPolgyon[0];
         int n = polygonArray.Count;
         for (int i = 0; i < n; i++)
         {
@@ -268,14 +268,10 @@ public class NavigatorHelp
             MapPolygon mp = polygonArray[i];
             int meshPointLength = mp.meshPoint.Length;
             List<Vector2> v2s = new List<Vector2>();
-            float[] x = new float[meshPointLength];
-            float[] z = new float[meshPointLength];
             for (int j = 0; j < meshPointLength; j++)
             {
                 Vector3 p = mp.meshPoint[j];
-                x[j] = p.x;
-                z[j] = p.z;
-                v2s.Add(new Vector2(x[j], z[j]));
+                v2s.Add(new Vector2(p.x, p.z));
             }
             // 判断点在多边形内
             if (Graphics2D.myIsInRegion(nextPos, v2s))
