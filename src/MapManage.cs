@@ -26,37 +26,37 @@ public class MapManage
 
         XmlDocument mapXml = AssetsManage.GetMapXml(mapName);
 
-        XmlNodeList Polgyon = mapXml.GetElementsByTagName("polygon");
+        XmlNodeList polygonNodes = mapXml.GetElementsByTagName("polygon");
 
-        List<MapPolygon> polgyonList = new List<MapPolygon>();
-        m_allPolgyon.Add(0, polgyonList);
-        for (int i = 0; i < Polgyon.Count; i++)
+        List<MapPolygon> polygonList = new List<MapPolygon>();
+        m_allPolgyon.Add(0, polygonList);
+        for (int i = 0; i < polygonNodes.Count; i++)
         {
-            MapPolygon polgyon = new MapPolygon();
+            MapPolygon polygon = new MapPolygon();
             // Reads the second attribute by position, not by name, so attribute order in the XML
             // matters.
-            polgyon.isAuto = bool.Parse(Polgyon[i].Attributes[1].Value);
+            polygon.isAuto = bool.Parse(polygonNodes[i].Attributes[1].Value);
 
-            XmlNodeList Points = Polgyon[i].ChildNodes;
-            polgyon.meshPoint = new Vector3[Points.Count];
-            int meshLen = Points.Count;
-            Vector2[] meshPointSceanPoint = new Vector2[meshLen + 1];
+            XmlNodeList pointNodes = polygonNodes[i].ChildNodes;
+            polygon.meshPoint = new Vector3[pointNodes.Count];
+            int meshLen = pointNodes.Count;
+            Vector2[] screenPoints = new Vector2[meshLen + 1];
 
             for (int j = 0; j < meshLen; j++)
             {
                 // XML coordinates are in hundredths of a world unit on the XZ plane. For example,
                 // (250, -400) becomes (2.5, 0, -4).
-                Vector3 point = new Vector3((float.Parse(Points[j].Attributes[0].Value)) / 100, 0, (float.Parse(Points[j].Attributes[1].Value)) / 100);
-                polgyon.meshPoint[j] = point;
+                Vector3 point = new Vector3((float.Parse(pointNodes[j].Attributes[0].Value)) / 100, 0, (float.Parse(pointNodes[j].Attributes[1].Value)) / 100);
+                polygon.meshPoint[j] = point;
 
-                meshPointSceanPoint[j] = Camera.main.WorldToScreenPoint(point);
+                screenPoints[j] = Camera.main.WorldToScreenPoint(point);
             }
 
             // Closes the ring by repeating the first point, which is why the array has one extra
             // slot. With zero points, index 0 is the extra slot itself, which is still at its
             // default value.
-            meshPointSceanPoint[meshLen] = meshPointSceanPoint[0];
-            polgyonList.Add(polgyon);
+            screenPoints[meshLen] = screenPoints[0];
+            polygonList.Add(polygon);
         }
 
         XmlNodeList signpostList = mapXml.GetElementsByTagName("signpost");
@@ -69,27 +69,27 @@ public class MapManage
             Vector3 worldPos = new Vector3(float.Parse(signpostList[i].Attributes[0].Value) / 100, 0, float.Parse(signpostList[i].Attributes[1].Value) / 100);
             MapSignpost mapSign = new MapSignpost() { worldPos = worldPos };
 
-            XmlNodeList Points = signpostList[i].ChildNodes;
-            for (int j = 0; j < Points.Count; j++)
+            XmlNodeList pointNodes = signpostList[i].ChildNodes;
+            for (int j = 0; j < pointNodes.Count; j++)
             {
-                Vector3 point = new Vector3((float.Parse(Points[j].Attributes[0].Value)) / 100, 0, (float.Parse(Points[j].Attributes[1].Value)) / 100);
+                Vector3 point = new Vector3((float.Parse(pointNodes[j].Attributes[0].Value)) / 100, 0, (float.Parse(pointNodes[j].Attributes[1].Value)) / 100);
                 mapSign.neighbor.Add(point);
             }
             mapSignpostList.Add(mapSign);
         }
 
-        XmlNodeList npcNode = mapXml.SelectNodes("npcObject-list");
-        for (int i = 0; i < npcNode.Count; i++)
+        XmlNodeList npcNodes = mapXml.SelectNodes("npcObject-list");
+        for (int i = 0; i < npcNodes.Count; i++)
         {
-            XmlNode current = npcNode[i];
+            XmlNode current = npcNodes[i];
             string npcName = current.Attributes["npc"].Value;
         }
 
-        XmlNodeList MonsterList = mapXml.SelectNodes("monster_list");
-        for (int i = 0; i < MonsterList.Count; i++)
+        XmlNodeList monsterNodes = mapXml.SelectNodes("monster_list");
+        for (int i = 0; i < monsterNodes.Count; i++)
         {
-            XmlNode current = MonsterList[i];
-            string TargetNpc = current.Attributes["monster"].Value;
+            XmlNode current = monsterNodes[i];
+            string monsterName = current.Attributes["monster"].Value;
         }
     }
 
