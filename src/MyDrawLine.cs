@@ -536,20 +536,20 @@ public class MyDrawLine : MonoBehaviour
 
 
 
-        List<Vector2> waight = new List<Vector2>();
+        List<Vector2> screenPoints = new List<Vector2>();
         List<Vector3> vers = new List<Vector3>();
         for (int i = 0; i < distanceList.Count; i++)
         {
             int row = int.Parse(distanceList[i].Split(',')[0]);
             int col = int.Parse(distanceList[i].Split(',')[2]);
-            waight.Add(crtCamera.WorldToScreenPoint(polygonList[row].meshPoint[col]));
+            screenPoints.Add(crtCamera.WorldToScreenPoint(polygonList[row].meshPoint[col]));
             vers.Add(polygonList[row].meshPoint[col]);
         }
 
         // Repeat the first point so the three-point outline closes. The stored meshPoint keeps
         // only the three real vertices.
-        waight.Add(waight[0]);
-        line = new VectorLine("auto", waight.ToArray(), lineMaterial3, 2.5f, LineType.Continuous, Joins.Fill);
+        screenPoints.Add(screenPoints[0]);
+        line = new VectorLine("auto", screenPoints.ToArray(), lineMaterial3, 2.5f, LineType.Continuous, Joins.Fill);
         line.Draw();
         var vo = new MapPolygon();
         vo.lineObj = line.vectorObject;
@@ -696,14 +696,14 @@ public class MyDrawLine : MonoBehaviour
     {
         // The line shares the linePoints array, so writing into linePoints changes what Draw
         // shows. The name is taken from the current time.
-        var go = new VectorLine("Line", linePoints, lineMaterial, 2.5f, LineType.Continuous, Joins.Fill);
-        go.name = Time.time + string.Empty;
-        this.line = go;
+        var newLine = new VectorLine("Line", linePoints, lineMaterial, 2.5f, LineType.Continuous, Joins.Fill);
+        newLine.name = Time.time + string.Empty;
+        this.line = newLine;
         endReached = false;
         drawIndex = 0;
 
 
-        lineList.Add(go.vectorObject);
+        lineList.Add(newLine.vectorObject);
     }
 
     /// <summary>
@@ -987,10 +987,10 @@ public class MyDrawLine : MonoBehaviour
                 sp.SetAttribute("y", (Mathf.RoundToInt(signpostList[i].worldPos.z * 100)).ToString());
                 for (int j = 0; j < signpostList[i].neighbor.Count; j++)
                 {
-                    var meshPoint = signpostList[i].neighbor[j];
+                    var neighbor = signpostList[i].neighbor[j];
                     var nb = doc.CreateElement("neighbor");
-                    nb.SetAttribute("x", (Mathf.RoundToInt(meshPoint.x * 100)).ToString());
-                    nb.SetAttribute("y", (Mathf.RoundToInt(meshPoint.z * 100)).ToString());
+                    nb.SetAttribute("x", (Mathf.RoundToInt(neighbor.x * 100)).ToString());
+                    nb.SetAttribute("y", (Mathf.RoundToInt(neighbor.z * 100)).ToString());
                     sp.AppendChild(nb);
                 }
             }
@@ -1004,12 +1004,12 @@ public class MyDrawLine : MonoBehaviour
             foreach (Transform item in NpcsParent.transform)
             {
                 var npc = doc.CreateElement("npcObject");
-                var clienPC = item.GetComponent<ClientNpc>();
-                npc.SetAttribute("npc", clienPC.name);
+                var clientNpc = item.GetComponent<ClientNpc>();
+                npc.SetAttribute("npc", clientNpc.name);
                 npc.SetAttribute("x", (Mathf.RoundToInt(item.position.x * 100)).ToString());
                 npc.SetAttribute("y", (Mathf.RoundToInt(item.position.z * 100)).ToString());
-                npc.SetAttribute("nickName", clienPC.nickName);
-                npc.SetAttribute("triggerKey", clienPC.TriggerKey);
+                npc.SetAttribute("nickName", clientNpc.nickName);
+                npc.SetAttribute("triggerKey", clientNpc.TriggerKey);
                 npcs.AppendChild(npc);
             }
         }
@@ -1122,12 +1122,12 @@ public class MyDrawLine : MonoBehaviour
         XmlNodeList polygonNode = doc.GetElementsByTagName("polygon");
         for (int i = 0; i < polygonNode.Count; i++)
         {
-            MapPolygon _mapPolygon = new MapPolygon();
+            MapPolygon mapPolygon = new MapPolygon();
             // Attributes are read by position. SaveXml writes skillPass first and isAuto second,
             // so index 1 is isAuto. Reordering the attributes there breaks this read.
-            _mapPolygon.isAuto = bool.Parse(polygonNode[i].Attributes[1].Value);
+            mapPolygon.isAuto = bool.Parse(polygonNode[i].Attributes[1].Value);
             XmlNodeList polygonPoint = polygonNode[i].ChildNodes;
-            _mapPolygon.meshPoint = new Vector3[polygonPoint.Count];
+            mapPolygon.meshPoint = new Vector3[polygonPoint.Count];
             int count = polygonPoint.Count;
             // One extra slot is kept so the outline can return to its first point.
             Vector2[] linePoints = new Vector2[count + 1];
@@ -1136,21 +1136,21 @@ public class MyDrawLine : MonoBehaviour
                 // Reverses the x100 rounding in SaveXml, for example world x 1.234 is saved as 123
                 // and read back as 1.23. Height is not stored, so y comes back as 0.
                 Vector3 vec = new Vector3(float.Parse(polygonPoint[j].Attributes[0].Value) / 100, 0, float.Parse(polygonPoint[j].Attributes[1].Value) / 100);
-                _mapPolygon.meshPoint[j] = vec;
+                mapPolygon.meshPoint[j] = vec;
                 linePoints[j] = crtCamera.WorldToScreenPoint(vec);// TO  Camera Point
             }
             linePoints[count] = linePoints[0];
 
             //重新生成画点
             var mater = lineMaterial;
-            if (_mapPolygon.isAuto)
+            if (mapPolygon.isAuto)
             {
                 mater = lineMaterial3;
             }
             VectorLine vline = new VectorLine("Line", linePoints, mater, 2.5f, LineType.Continuous, Joins.Weld);
             vline.Draw();
-            _mapPolygon.lineObj = vline.vectorObject;
-            polygonList.Add(_mapPolygon);
+            mapPolygon.lineObj = vline.vectorObject;
+            polygonList.Add(mapPolygon);
             vline.vectorObject.transform.parent = LineParent;
         }
         //路点 重建
@@ -1189,11 +1189,11 @@ public class MyDrawLine : MonoBehaviour
         {
 
             XmlNode rowNode = npcListNode[i];
-            string nickName1 = rowNode.Attributes["nickName"].Value;
+            string nickName = rowNode.Attributes["nickName"].Value;
             if (isEmptynpc)
             {
 
-                GameObject npc = MappingManage.CreateGameObject(2, nickName1);
+                GameObject npc = MappingManage.CreateGameObject(2, nickName);
                 npc.transform.position = new Vector3(float.Parse(rowNode.Attributes["x"].Value) / 100, GameConfig.FLOOR_Y, float.Parse(rowNode.Attributes["y"].Value) / 100);
                 npc.transform.parent = npcParent;
             }
@@ -1211,14 +1211,14 @@ public class MyDrawLine : MonoBehaviour
         {
 
             XmlNode rowNode = monsterListNode[i];
-            string nickName1 = rowNode.Attributes["nickName"].Value;
+            string nickName = rowNode.Attributes["nickName"].Value;
             if (isEmptynpc)
             {
 
-                GameObject npc = MappingManage.CreateGameObject(1, nickName1);//monster
-                if (npc != null)
+                GameObject monsterObject = MappingManage.CreateGameObject(1, nickName);//monster
+                if (monsterObject != null)
                 {
-                    Monster monster = npc.GetComponent<Monster>();
+                    Monster monster = monsterObject.GetComponent<Monster>();
                     // The monster component is disabled so it does not run while placed in the
                     // editor. Its position goes through NavigatorHelp.Gravity.
                     monster.enabled = false;
