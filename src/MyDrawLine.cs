@@ -307,7 +307,7 @@ public class MyDrawLine : MonoBehaviour
                     ResetDraw();
                     SaveXml();
                     line.vectorObject.transform.parent = LineParent;
-                    lblDes.text = string.Format("当前碰撞区绘制完成，仍然处于绘制碰撞区的状态");
+                    lblDes.text = "当前碰撞区绘制完成，仍然处于绘制碰撞区的状态";
                     return;
                 }
             }
@@ -408,7 +408,6 @@ public class MyDrawLine : MonoBehaviour
             for (int index = 0; index < signpostList.Count; index++)
             {
                 Vector2 crtPoint = crtCamera.WorldToScreenPoint(signpostList[index].worldPos);
-                JudgeArea(vers, typex, typey, ref crtPoint);
                 if (JudgeArea(vers, typex, typey, ref crtPoint))
                 {
                     selectedSignpostIndex.Add(index);
@@ -584,7 +583,7 @@ public class MyDrawLine : MonoBehaviour
 
         if (Input.GetKeyUp(KeyCode.F4))//切换删除集束状态
         {
-            lblDes.text = string.Format( "进入删除碰撞区的状态");
+            lblDes.text = "进入删除碰撞区的状态";
             ChangeDraw(1);
         }
         if (Input.GetKeyUp(KeyCode.F5))//添加导航路点
@@ -601,8 +600,7 @@ public class MyDrawLine : MonoBehaviour
             // A waypoint is only added where the mouse ray hits a collider.
             if (Physics.Raycast(ray, out hit))
             {
-                Vector3 meshPoints = hit.point;
-                GameObject go = CreateWayPointObject(meshPoints);
+                GameObject go = CreateWayPointObject(hit.point);
                 MapSignpost msp = new MapSignpost()
                 {
                     worldPos = go.transform.position,
@@ -678,7 +676,7 @@ public class MyDrawLine : MonoBehaviour
                     // Reloading from the file just written rebuilds all lines and waypoints from
                     // the saved state.
                     ReadXml();
-                    lblDes.text = string.Format("删除成功，仍然处于删除碰撞的状态");
+                    lblDes.text = "删除成功，仍然处于删除碰撞的状态";
                     break;
                 default:
                     break;
