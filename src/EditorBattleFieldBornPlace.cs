@@ -47,14 +47,14 @@ public class EditorBattleFieldBornPlace : MonoBehaviour
 		if (lblDescription != null) GameObject.Destroy(lblDescription.gameObject);
 	}
 
-	public void SetUI(UILabel go)
+	public void SetUI(UILabel label)
 	{
-		lblDescription = go;
+		lblDescription = label;
 	}
 
 	public void SetCamp(string value)
 	{
 		// Parsed case-insensitively by enum name; an unknown value throws.
-		阵营 = (EditorConfig.EditorBattleFieldBornPlaceType)(int)Enum.Parse(typeof(EditorConfig.EditorBattleFieldBornPlaceType),value,true);
+		阵营 = (EditorConfig.EditorBattleFieldBornPlaceType)Enum.Parse(typeof(EditorConfig.EditorBattleFieldBornPlaceType),value,true);
 	}
 }
