@@ -20,7 +20,7 @@ public class TInGamePanel : MonoBehaviour
     public GameObject m_ProcessBar;
     public List<GameObject> UpTank;
     private static int longPressSkillIndex = -1;
-    private static int longPresTimer;
+    private static int longPressTimer;
     private Transform skillDesc;
     private List<Transform> tankfaces;
     private int m_levelTime;//tmp, debug
@@ -37,7 +37,7 @@ public class TInGamePanel : MonoBehaviour
     float m_moveTime = 0.8f;
     private float SlowUpdateTime = 2f;
     List<TipObject> tipObjectList = new List<TipObject>();
-    float TimeSpan = 3f; 
+    float tipDuration = 3f; 
     private bool[] skillCDFlags;
     [HideInInspector]
     public SByte[] skillCDCut;
@@ -60,7 +60,7 @@ public class TInGamePanel : MonoBehaviour
     }
 
     void OnDisable() {
-        HideProecessBar();
+        HideProcessBar();
     }
 
     void Init() {
@@ -78,15 +78,15 @@ public class TInGamePanel : MonoBehaviour
         SetHudInfo(25, 0);
         SetHudInfo(26, 0);
         SetHudInfo(27, 0);
-        longPresTimer = 0;
+        longPressTimer = 0;
         longPressSkillIndex = -1;
 
         tankfaces = new List<Transform>();
         // Caches every tank face so ReturnTankFace can later put them back under allTankFace after
         // they were moved into the upTank slots.
-        Transform tankPoo = transform.Find("allTankFace");
-        for (int i= 0; i < tankPoo.childCount; i++) {
-            tankfaces.Add(tankPoo.GetChild(i));
+        Transform allTankFace = transform.Find("allTankFace");
+        for (int i= 0; i < allTankFace.childCount; i++) {
+            tankfaces.Add(allTankFace.GetChild(i));
         }
 
     }
@@ -239,7 +239,7 @@ public class TInGamePanel : MonoBehaviour
         m_ProcessBar.GetComponent<UIProcessBarManager>().StartProcess(time, what, looknFeel);
     }
 
-    public void HideProecessBar()
+    public void HideProcessBar()
     {
         
         m_ProcessBar.GetComponent<UIProcessBarManager>().EndProcess();
@@ -323,11 +323,11 @@ public class TInGamePanel : MonoBehaviour
     void ShowText(Transform targetTransform, String text, byte type, Vector3 targetPos)
     {
         // A HUD text over the target, offset by targetPos: hurts white, HP recovery green, score
-        // and gold yellow. It stays for TimeSpan; SlowUpdate then removes it.
+        // and gold yellow. It stays for tipDuration; SlowUpdate then removes it.
         GameObject go = NGUITools.AddChild(m_HudParent, Resources.Load("MappingAsset/Prefab/HudText") as GameObject);
         go.transform.position = WorldToUI(targetTransform.position + targetPos);
         Color color = type <= (byte)ShowTextType.Crit ? GameConfig.USED_COLOR.HURT_WHITE : type == GameConfig.HP_RECOVER ? Color.green : Color.yellow;
-        go.GetComponentInChildren<HUDText>().Add(text, color, TimeSpan);
+        go.GetComponentInChildren<HUDText>().Add(text, color, tipDuration);
         TipObject tip = new TipObject();
         tip.time = Time.time;
         tip.go = go;
@@ -341,7 +341,7 @@ public class TInGamePanel : MonoBehaviour
     }
     public bool IsOutOfTime(TipObject tipObject)
     {
-        return Time.time > tipObject.time + TimeSpan; 
+        return Time.time > tipObject.time + tipDuration; 
     }
     public void RemoveObject(TipObject tipObject)
     {
@@ -377,13 +377,13 @@ public class TInGamePanel : MonoBehaviour
         {
             MyAnalystics.TrackUserOperation("KillOtherPlayer");
             PlayerRole deadRole= dataCenter.PlayerManager.GetLivingById(deadId) as PlayerRole;
-            Transform killn = transform.Find("killNote");
-            killn.gameObject.SetActive(true);
-            killn.GetComponent<UILabel>().text = string.Format(ScriptLocalization.YOUKILL,(deadRole==null|| deadRole.LOLName==string.Empty)? ScriptLocalization.NONAME: deadRole.LOLName);
+            Transform banner = transform.Find("killNote");
+            banner.gameObject.SetActive(true);
+            banner.GetComponent<UILabel>().text = string.Format(ScriptLocalization.YOUKILL,(deadRole==null|| deadRole.LOLName==string.Empty)? ScriptLocalization.NONAME: deadRole.LOLName);
             Sequence ease = DOTween.Sequence();
-            ease.Append(killn.DOLocalMoveX(0, 1f).SetEase(Ease.InOutCubic)).AppendInterval(2f).Append(killn.DOLocalMoveX(-750, 1f).SetEase(Ease.InOutCubic)).AppendCallback(() => {
-                killn.localPosition = new Vector3(750, 270, 0);
-                killn.gameObject.SetActive(false);
+            ease.Append(banner.DOLocalMoveX(0, 1f).SetEase(Ease.InOutCubic)).AppendInterval(2f).Append(banner.DOLocalMoveX(-750, 1f).SetEase(Ease.InOutCubic)).AppendCallback(() => {
+                banner.localPosition = new Vector3(750, 270, 0);
+                banner.gameObject.SetActive(false);
             });
         }
         else
@@ -446,11 +446,11 @@ public class TInGamePanel : MonoBehaviour
     /// Colors are given in 0..255 and divided by 255; index 0 is off, 1 is auto fire, 2 is auto
     /// spin, matching m_autoSetting.
     /// </summary>
-    static readonly Color AotoFireOff = new Color(150,150,150,210)/255f;
-    static readonly Color AotoFireOn = new Color(144,209,250,210)/255f;
-    static readonly Color AotoSpinOn = new Color(102,218,148,210)/255f;
+    static readonly Color AutoFireOff = new Color(150,150,150,210)/255f;
+    static readonly Color AutoFireOn = new Color(144,209,250,210)/255f;
+    static readonly Color AutoSpinOn = new Color(102,218,148,210)/255f;
 
-    static readonly Color[] AutoColors ={ TInGamePanel.AotoFireOff, TInGamePanel.AotoFireOn, TInGamePanel.AotoSpinOn };
+    static readonly Color[] AutoColors ={ TInGamePanel.AutoFireOff, TInGamePanel.AutoFireOn, TInGamePanel.AutoSpinOn };
 
     static TInGamePanel()
     {
@@ -490,30 +490,30 @@ public class TInGamePanel : MonoBehaviour
         // The bar width runs from 20 px when empty to 300 px at the next level; e.g. 50 of 100
         // gives 160.
         float expValue = 20f + 280f * exp / nextLevelExp;
-        int wedth = 22;
-        transform.Find("expshell/exp").GetComponent<UISprite>().SetDimensions((int)expValue,wedth);
+        int height = 22;
+        transform.Find("expshell/exp").GetComponent<UISprite>().SetDimensions((int)expValue,height);
     }
 
-    int curScoreHanduad = 0;
+    int shownScoreK = 0;
 	int myScore;
     string scoreStr = string.Empty;
     public void SetScore(int score)
     {
 		myScore = score;
         // Width runs from 14 to 200 px, scaled to the largest of 1000, the leader score
-        // (champianScoreK*100) and the player's own score; e.g. 500 against 1000 gives 107.
-        float scoreValue = 14f + 186f * score / Mathf.Max(1000, champianScoreK * 100, score);
-        int wedth = 18;
-        transform.Find("scoreshell/score").GetComponent<UISprite>().SetDimensions((int)scoreValue, wedth);
-        int tmpK = score / 1000;
+        // (championScoreK*100) and the player's own score; e.g. 500 against 1000 gives 107.
+        float scoreValue = 14f + 186f * score / Mathf.Max(1000, championScoreK * 100, score);
+        int height = 18;
+        transform.Find("scoreshell/score").GetComponent<UISprite>().SetDimensions((int)scoreValue, height);
+        int scoreK = score / 1000;
         // At 10000 and above the text shows thousands with one decimal, e.g. 12345 shows "12.3k",
         // and it is only redrawn when the whole thousand changes.
         if (score < 10000) {
-            curScoreHanduad = tmpK;
+            shownScoreK = scoreK;
             scoreStr = score.ToString();
             transform.Find("scoreshell/value").GetComponent<UILabel>().text =scoreStr;
-        } else if (tmpK != curScoreHanduad) {
-            curScoreHanduad = tmpK;
+        } else if (scoreK != shownScoreK) {
+            shownScoreK = scoreK;
             scoreStr = (Math.Round(score / 1000f, 1)).ToString() + "k";
         transform.Find("scoreshell/value").GetComponent<UILabel>().text =scoreStr;
         }
@@ -525,29 +525,29 @@ public class TInGamePanel : MonoBehaviour
         
          levelStr=level.ToString();
         transform.Find("expshell/level").GetComponent<UILabel>().text = levelStr;
-        GameObject uptankZoon = transform.Find("upTank").gameObject;
+        GameObject upTankZone = transform.Find("upTank").gameObject;
         // The evolution panel is only offered when it is not already open, above level 1, and when
         // a tank face is given.
-        if (!uptankZoon.activeInHierarchy && level != 1 && curTankFace != null)
+        if (!upTankZone.activeInHierarchy && level != 1 && curTankFace != null)
         {
-            ShowUpTank(level, curTankFace, uptankZoon);
+            ShowUpTank(level, curTankFace, upTankZone);
         }
     }
 
     int Ignore_uptank = 1;
 
-    void ShowUpTank(short level, Career curTankFace, GameObject uptankZoon) {
+    void ShowUpTank(short level, Career curTankFace, GameObject upTankZone) {
         byte[] to = curTankFace.Upgrade;
         // Each "keep" raises Ignore_uptank, so the next offer needs 15 more levels beyond the
         // current tank's unlock level: 15, then 30, and so on.
-        int roleLevelGab = Ignore_uptank * 15;
-        if (to!= null && to.Length > 0 && (level - curTankFace.UpLevel) >= roleLevelGab)
+        int levelGap = Ignore_uptank * 15;
+        if (to!= null && to.Length > 0 && (level - curTankFace.UpLevel) >= levelGap)
         {
             Ignore_uptank = 1;
             ReturnTankFace();
 
-            uptankZoon.SetActive(true);
-            uptankZoon.transform.DOLocalMoveY(-160, 0.5f).SetEase(Ease.OutCirc);
+            upTankZone.SetActive(true);
+            upTankZone.transform.DOLocalMoveY(-160, 0.5f).SetEase(Ease.OutCirc);
             // The last UpTank entry is skipped by the loop; choice slots beyond the available
             // upgrades are hidden.
             for (int i = 0; i < UpTank.Count - 1; i++)
@@ -660,12 +660,12 @@ public class TInGamePanel : MonoBehaviour
     }
 
 	private GameObject kingGO;
-	private int champianScoreK=0;
+	private int championScoreK=0;
 	public void UpdateRank(DiepPointer[] pointers, Int16 kingid, Int16 kingx, Int16 kingy)		{
 		for (int i = 0; i < pointers.Length; ++i) {
 			// sortID 0 is the leader; its sortK drives the score bar's maximum.
 			if (pointers [i].sortID == 0) {
-				champianScoreK = pointers [i].sortK;
+				championScoreK = pointers [i].sortK;
 			}
 			// sortK is shown divided by 10 with a "k" suffix, e.g. 123 shows "12.3k".
 			transform.Find ("scoreBoard/" + pointers [i].sortID + "/name").GetComponent<UILabel> ().text = string.Format ("{1}k - {0}",pointers [i].name, Math.Round(pointers [i].sortK / 10f,1));

@@ -399,7 +399,7 @@ public class TUIManage : MonoBehaviour
 
 	public void Handle_READ_STH_STOP_REQ()
 	{
-		GetTInGamePanel().HideProecessBar();
+		GetTInGamePanel().HideProcessBar();
 		DataEnvironment.m_instance.ControlPlayer.IsReadingSth = false;
 	}
 
