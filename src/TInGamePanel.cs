@@ -265,7 +265,6 @@ public class TInGamePanel : MonoBehaviour
         }
         
         LivingObject lo = null;
-        string tip = String.Empty;
 		switch (targetType) {
 		case 0:
 			lo =   DataEnvironment.m_instance.PlayerManager.GetLivingById (targetId);
@@ -314,7 +313,7 @@ public class TInGamePanel : MonoBehaviour
         
         float x = 0;
         // The vector is built as (z, y, x): the random offset goes on the x axis.
-        ShowText(lo.GetComponent<LivingObjectEffectManager>().GetEncloseHook(), tip + number, numberType, new Vector3(z, y, x));
+        ShowText(lo.GetComponent<LivingObjectEffectManager>().GetEncloseHook(), number.ToString(), numberType, new Vector3(z, y, x));
         if (numberType == (byte)ShowTextType.Summoned) {
             ResourceManager.m_instance.InitEffectObj("TARGETEFFECTSUMMONED23",lo.transform.Find("HurtPoint").position,Quaternion.identity);
         }
@@ -380,8 +379,7 @@ public class TInGamePanel : MonoBehaviour
             Transform banner = transform.Find("killNote");
             banner.gameObject.SetActive(true);
             banner.GetComponent<UILabel>().text = string.Format(ScriptLocalization.YOUKILL,(deadRole==null|| deadRole.LOLName==string.Empty)? ScriptLocalization.NONAME: deadRole.LOLName);
-            Sequence ease = DOTween.Sequence();
-            ease.Append(banner.DOLocalMoveX(0, 1f).SetEase(Ease.InOutCubic)).AppendInterval(2f).Append(banner.DOLocalMoveX(-750, 1f).SetEase(Ease.InOutCubic)).AppendCallback(() => {
+            DOTween.Sequence().Append(banner.DOLocalMoveX(0, 1f).SetEase(Ease.InOutCubic)).AppendInterval(2f).Append(banner.DOLocalMoveX(-750, 1f).SetEase(Ease.InOutCubic)).AppendCallback(() => {
                 banner.localPosition = new Vector3(750, 270, 0);
                 banner.gameObject.SetActive(false);
             });
