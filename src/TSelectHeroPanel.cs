@@ -34,9 +34,9 @@ public class TSelectHeroPanel : MonoBehaviour {
         // indices run from 0 to Careers.Length.
         int total = list.Length + 1;
         availHero = new bool[total];
-        UIWidget sv = base.transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
+        UIWidget sv = transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
         sv.gameObject.SetActive(true);
-        base.transform.Find("heroZone/scroll/skills").gameObject.SetActive(false);
+        transform.Find("heroZone/scroll/skills").gameObject.SetActive(false);
         sv.transform.localPosition = Vector3.zero;
         // Rows are total/2 rounded up; with 7 careers, total is 8, giving 4 rows and a height of
         // 4*140+20 = 580.
@@ -44,7 +44,7 @@ public class TSelectHeroPanel : MonoBehaviour {
         sv.SetDimensions(300, height);
         for (int i = 0; i < total; i++)
         {
-            GameObject go = NGUITools.AddChild(base.transform.Find("heroZone/scroll/heads").gameObject, heroHeadPrefab);
+            GameObject go = NGUITools.AddChild(transform.Find("heroZone/scroll/heads").gameObject, heroHeadPrefab);
             UIEventListener.Get(go).onClick = this.ClickHeroHead;
             go.transform.Find("select").gameObject.SetActive(false);
             go.transform.localPosition = new Vector3(ox + i % 2 * 140, oy - i / 2 * 140, 0f);
@@ -130,7 +130,7 @@ public class TSelectHeroPanel : MonoBehaviour {
         if (!(selectedHero) && loname == DataEnvironment.m_instance.Summoner.LOLName)
         {
             selectedHero = true;
-            ClickHeroHead(base.transform.Find(SELECT_HERO_SCROLL + "heads/" + heroID.ToString()).gameObject);
+            ClickHeroHead(transform.Find(SELECT_HERO_SCROLL + "heads/" + heroID.ToString()).gameObject);
             ShowSummonSkill();
         }
     }
@@ -166,19 +166,19 @@ public class TSelectHeroPanel : MonoBehaviour {
         {
             if (!isRad)
             {
-                base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(true);
-                base.transform.Find("nameZone/heroName").GetComponent<UILabel>().text = c.Name;
-                base.transform.Find("nameZone/heroTitle").GetComponent<UILabel>().text = c.Title;
+                transform.Find(SELECT_HERO_NAME).gameObject.SetActive(true);
+                transform.Find("nameZone/heroName").GetComponent<UILabel>().text = c.Name;
+                transform.Find("nameZone/heroTitle").GetComponent<UILabel>().text = c.Title;
                 for (int j = 0; j < 5; j++)
                 {
                     // Icon names come from the head index and a slot from 0 to 4, e.g. head 3 slot
                     // 2 gives "skillIcon3_2".
-                    base.transform.Find("nameZone/skills/" + j.ToString()).GetComponent<UISprite>().spriteName = string.Format("skillIcon{0}_{1}", int.Parse(head.name), j);
+                    transform.Find("nameZone/skills/" + j.ToString()).GetComponent<UISprite>().spriteName = string.Format("skillIcon{0}_{1}", int.Parse(head.name), j);
                 }
             }
             else
             {
-                base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
+                transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
             }
 
             if (!selectedHero)
@@ -201,7 +201,7 @@ public class TSelectHeroPanel : MonoBehaviour {
         }
         else
         {
-            base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
+            transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
             m_btnSelectHero.gameObject.SetActive(false);
         }
     }
@@ -238,13 +238,13 @@ public class TSelectHeroPanel : MonoBehaviour {
                         m_btnSelectHero.gameObject.SetActive(false);
                     });
         }
-        s.Append(base.transform.Find("heroZone").DOLocalMoveX(-1000, 0.5f).SetEase(Ease.InQuint))
+        s.Append(transform.Find("heroZone").DOLocalMoveX(-1000, 0.5f).SetEase(Ease.InQuint))
                 .AppendCallback(() =>
                 {
-                    base.transform.Find("heroZone/scroll/heads").gameObject.SetActive(false);
-                    UIWidget sv = base.transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
+                    transform.Find("heroZone/scroll/heads").gameObject.SetActive(false);
+                    UIWidget sv = transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
                     sv.gameObject.SetActive(true);
-                    base.transform.Find(SELECT_HERO_SCROLL).localPosition = Vector3.zero;
+                    transform.Find(SELECT_HERO_SCROLL).localPosition = Vector3.zero;
                     sv.transform.localPosition = Vector3.zero;
                     SkillInfo[] list = DataEnvironment.m_instance.ActiveSkillManager.summonerSkillInfos;
                     // Height grows by 100 per entry while entries are 120 apart.
@@ -253,7 +253,7 @@ public class TSelectHeroPanel : MonoBehaviour {
                     for (int i = 0; i < list.Length; i++)
                     {
                         int y = -100 - i * 120;
-                        GameObject q = NGUITools.AddChild(base.transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
+                        GameObject q = NGUITools.AddChild(transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
                         UIEventListener.Get(q).onClick = this.SelectSummonSkill;
                         q.transform.Find("skill").GetComponent<UISprite>().spriteName = string.Format("s{0}", list[i].IconId);
                         q.transform.Find("desc").GetComponent<UILabel>().text = "[00bbf6]" + list[i].Name + "[-]\n" + list[i].Description;
@@ -264,7 +264,7 @@ public class TSelectHeroPanel : MonoBehaviour {
                     // Picks the first skill by default, which also sends a request with skill 0.
                     SelectSummonSkill(sv.transform.Find("0").gameObject);
 
-                }).Append(base.transform.Find("heroZone").DOLocalMoveX(-640, 0.5f).SetEase(Ease.OutQuint))
+                }).Append(transform.Find("heroZone").DOLocalMoveX(-640, 0.5f).SetEase(Ease.OutQuint))
                 .AppendCallback(() =>
                 {
                 }
@@ -309,8 +309,8 @@ public class TSelectHeroPanel : MonoBehaviour {
         }
         GameObject.Destroy(stage);
         // The heads and the skill entries added by ShowSummonSkill are cleared, so the next pick builds them afresh.
-        MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/heads"));
-        MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/skills"));
+        MainMenu.DestroyAllChildren(transform.Find("heroZone/scroll/heads"));
+        MainMenu.DestroyAllChildren(transform.Find("heroZone/scroll/skills"));
     }
 
     public void ResetTSelectHeroPanel()
@@ -326,7 +326,7 @@ public class TSelectHeroPanel : MonoBehaviour {
     {
         // Counts down from initTime, one step every 1 second (0.3s scale plus 0.7s pause).
         tenSec = initTime;
-        Transform time = base.transform.Find("nameZone/time");
+        Transform time = transform.Find("nameZone/time");
         time.gameObject.SetActive(true);
         time.GetComponent<UILabel>().text = tenSec.ToString();
         time.localScale = Vector3.one * 2f;
