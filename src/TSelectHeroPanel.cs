@@ -34,14 +34,14 @@ public class TSelectHeroPanel : MonoBehaviour {
         // indices run from 0 to Careers.Length.
         int total = list.Length + 1;
         availHero = new bool[total];
-        UIWidget sv = transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
-        sv.gameObject.SetActive(true);
+        UIWidget heads = transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
+        heads.gameObject.SetActive(true);
         transform.Find("heroZone/scroll/skills").gameObject.SetActive(false);
-        sv.transform.localPosition = Vector3.zero;
+        heads.transform.localPosition = Vector3.zero;
         // Rows are total/2 rounded up; with 7 careers, total is 8, giving 4 rows and a height of
         // 4*140+20 = 580.
         int height = (total / 2 + total % 2) * 140 + 20;    //140带边框的头像 ，20第一行上方的边框
-        sv.SetDimensions(300, height);
+        heads.SetDimensions(300, height);
         for (int i = 0; i < total; i++)
         {
             GameObject go = NGUITools.AddChild(transform.Find("heroZone/scroll/heads").gameObject, heroHeadPrefab);
@@ -108,21 +108,21 @@ public class TSelectHeroPanel : MonoBehaviour {
     /// </summary>
     public void ShowAnyPlayerChooseHero(short heroID, byte campPos, string loname, sbyte summonSkillID)
     {
-        GameObject q = selectedPrefab[campPos];
+        GameObject slot = selectedPrefab[campPos];
         // Portrait and name are set only the first time a slot turns on; the skill icon is updated
         // on every call.
-        if (!q.activeInHierarchy)
+        if (!slot.activeInHierarchy)
         {
-            q.SetActive(true);
-            q.GetComponent<UISprite>().spriteName = CareerManage.instance.Careers[heroID].Key;
-            UILabel nameLb = q.transform.Find("name").GetComponent<UILabel>();
+            slot.SetActive(true);
+            slot.GetComponent<UISprite>().spriteName = CareerManage.instance.Careers[heroID].Key;
+            UILabel nameLb = slot.transform.Find("name").GetComponent<UILabel>();
 
             //玩家名字颜色
-            string stringColor = loname == DataEnvironment.m_instance.Summoner.LOLName ? "[00ff00]" : "[00bbf6]";
+            string nameColor = loname == DataEnvironment.m_instance.Summoner.LOLName ? "[00ff00]" : "[00bbf6]";
 
-            nameLb.text = string.Format("{0}{1}[-]", stringColor, loname);
+            nameLb.text = string.Format("{0}{1}[-]", nameColor, loname);
         }
-        q.transform.Find("skill").GetComponent<UISprite>().spriteName = (summonSkillID >= 0) ? string.Format("s{0}", summonSkillID) : "s0";
+        slot.transform.Find("skill").GetComponent<UISprite>().spriteName = (summonSkillID >= 0) ? string.Format("s{0}", summonSkillID) : "s0";
         // A hero picked by anyone is marked taken for the select button checks.
         availHero[heroID] = false;
         // Only the first pick confirmed for the local player moves the screen on to the summoner
@@ -151,20 +151,20 @@ public class TSelectHeroPanel : MonoBehaviour {
         head.transform.Find("select").gameObject.SetActive(true);
         currentSelectedHero = head.transform;
         Career c = null;
-        bool isRad = false;
+        bool isRandom = false;
         if (i < CareerManage.instance.Careers.Length)
         {
             c = CareerManage.instance.Careers[i];
         }
         else
         {
-            isRad = true;
+            isRandom = true;
         }
         ShowHeroOnStage(c);
-        // c is non-null here whenever isRad is false, so c.Status is only read for a real career.
-        if (isRad || c.Status != 10)
+        // c is non-null here whenever isRandom is false, so c.Status is only read for a real career.
+        if (isRandom || c.Status != 10)
         {
-            if (!isRad)
+            if (!isRandom)
             {
                 transform.Find(SELECT_HERO_NAME).gameObject.SetActive(true);
                 transform.Find("nameZone/heroName").GetComponent<UILabel>().text = c.Name;
@@ -185,7 +185,7 @@ public class TSelectHeroPanel : MonoBehaviour {
             {
                 // When the button is already showing and the hero is free, it gets a punch instead
                 // of a visibility change.
-                if ((m_btnSelectHero.isActiveAndEnabled) && (isRad ||  availHero[i]) )
+                if ((m_btnSelectHero.isActiveAndEnabled) && (isRandom ||  availHero[i]) )
                 {
                     DOTween.Kill("selectHeroPunch");
                     m_btnSelectHero.transform.localRotation = Quaternion.identity;
@@ -193,10 +193,10 @@ public class TSelectHeroPanel : MonoBehaviour {
                 }
                 else
                 {
-                    m_btnSelectHero.gameObject.SetActive(isRad || ((CareerManage.instance.Careers[i].IsAvailable) && availHero[i]));
+                    m_btnSelectHero.gameObject.SetActive(isRandom || ((CareerManage.instance.Careers[i].IsAvailable) && availHero[i]));
                 }
 
-                m_btnSelectHero.transform.Find("lb").GetComponent<UILabel>().text = isRad ? "随便哪个" : "就选我啦！";
+                m_btnSelectHero.transform.Find("lb").GetComponent<UILabel>().text = isRandom ? "随便哪个" : "就选我啦！";
             } 
         }
         else
@@ -218,8 +218,8 @@ public class TSelectHeroPanel : MonoBehaviour {
         {
             // Sends slot 0 as the summoner skill; the confirmed pick comes back through
             // ShowAnyPlayerChooseHero.
-            short h = short.Parse(currentSelectedHero.name);
-            GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(h, AddBot, 0), true);
+            short heroIndex = short.Parse(currentSelectedHero.name);
+            GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(heroIndex, AddBot, 0), true);
         }
     }
 
@@ -242,27 +242,27 @@ public class TSelectHeroPanel : MonoBehaviour {
                 .AppendCallback(() =>
                 {
                     transform.Find("heroZone/scroll/heads").gameObject.SetActive(false);
-                    UIWidget sv = transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
-                    sv.gameObject.SetActive(true);
+                    UIWidget skills = transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
+                    skills.gameObject.SetActive(true);
                     transform.Find(SELECT_HERO_SCROLL).localPosition = Vector3.zero;
-                    sv.transform.localPosition = Vector3.zero;
+                    skills.transform.localPosition = Vector3.zero;
                     SkillInfo[] list = DataEnvironment.m_instance.ActiveSkillManager.summonerSkillInfos;
                     // Height grows by 100 per entry while entries are 120 apart.
                     int height = list.Length * 100;
-                    sv.SetDimensions(300, height);
+                    skills.SetDimensions(300, height);
                     for (int i = 0; i < list.Length; i++)
                     {
                         int y = -100 - i * 120;
-                        GameObject q = NGUITools.AddChild(transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
-                        UIEventListener.Get(q).onClick = this.SelectSummonSkill;
-                        q.transform.Find("skill").GetComponent<UISprite>().spriteName = string.Format("s{0}", list[i].IconId);
-                        q.transform.Find("desc").GetComponent<UILabel>().text = "[00bbf6]" + list[i].Name + "[-]\n" + list[i].Description;
-                        q.transform.Find("check").gameObject.SetActive(false);
-                        q.transform.localPosition = new Vector3(0f, y, 0f);
-                        q.name = i.ToString();
+                        GameObject entry = NGUITools.AddChild(transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
+                        UIEventListener.Get(entry).onClick = this.SelectSummonSkill;
+                        entry.transform.Find("skill").GetComponent<UISprite>().spriteName = string.Format("s{0}", list[i].IconId);
+                        entry.transform.Find("desc").GetComponent<UILabel>().text = "[00bbf6]" + list[i].Name + "[-]\n" + list[i].Description;
+                        entry.transform.Find("check").gameObject.SetActive(false);
+                        entry.transform.localPosition = new Vector3(0f, y, 0f);
+                        entry.name = i.ToString();
                     }
                     // Picks the first skill by default, which also sends a request with skill 0.
-                    SelectSummonSkill(sv.transform.Find("0").gameObject);
+                    SelectSummonSkill(skills.transform.Find("0").gameObject);
 
                 }).Append(transform.Find("heroZone").DOLocalMoveX(-640, 0.5f).SetEase(Ease.OutQuint))
                 .AppendCallback(() =>
@@ -284,9 +284,9 @@ public class TSelectHeroPanel : MonoBehaviour {
             currentSummonSkill.Find("check").gameObject.SetActive(false);
         }
         currentSummonSkill = btn.transform;
-        short h = short.Parse(currentSelectedHero.name);
+        short heroIndex = short.Parse(currentSelectedHero.name);
         // The skill index is the child's name, so it must fit an sbyte.
-        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(h, AddBot, sbyte.Parse(btn.name)), true);
+        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(heroIndex, AddBot, sbyte.Parse(btn.name)), true);
     }
 
 
