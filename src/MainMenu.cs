@@ -124,13 +124,13 @@ public class MainMenu : MonoBehaviour {
 		if(transform.Find("MM/infoPanel").GetComponent<UIScrollView>().isDragging){
 			// Lerp clamps to 0..1 while dragging; when the drag stops, the raw ratio is used and
 			// may go outside that range.
-			float a = Mathf.Lerp (0,1, transform.Find("MM/infoPanel").localPosition.y / (735 -375));
-			transform.Find("MM/mask").GetComponent<UISprite>().alpha = a;
+			float alpha = Mathf.Lerp (0,1, transform.Find("MM/infoPanel").localPosition.y / (735 -375));
+			transform.Find("MM/mask").GetComponent<UISprite>().alpha = alpha;
 		}
 		else{
-			float a = transform.Find("MM/infoPanel").localPosition.y / (735-375);
-			if(transform.Find("MM/mask").GetComponent<UISprite>().alpha!=a){
-				transform.Find("MM/mask").GetComponent<UISprite>().alpha = a;
+			float alpha = transform.Find("MM/infoPanel").localPosition.y / (735-375);
+			if(transform.Find("MM/mask").GetComponent<UISprite>().alpha!=alpha){
+				transform.Find("MM/mask").GetComponent<UISprite>().alpha = alpha;
 			}
 		}
 	}
@@ -188,11 +188,11 @@ public class MainMenu : MonoBehaviour {
 	/// refreshes the badges on heads already named by index.
 	/// </summary>
 	public void RenderHeroStore(bool isInitRender){
-		UIWidget heroTable=transform.Find(STORE_HERO_SCROLL+"heads/").GetComponent<UIWidget>();;
+		UIWidget heroTable=transform.Find(STORE_HERO_SCROLL+"heads/").GetComponent<UIWidget>();
 		int x = 20;
 		int y = -20;
 		Career[] careers = CareerManage.instance.Careers;
-		int cNum = careers.Length;
+		int careerCount = careers.Length;
 
 		if(isInitRender){
 			if(currentMMPart != null){
@@ -203,13 +203,13 @@ public class MainMenu : MonoBehaviour {
 			heroTable.transform.localPosition = Vector3.zero;
 			// Rows are the count halved and rounded up, 140 px each plus 20 px padding; e.g. 5
 			// heroes give 3 rows, 440 px.
-			int height = (cNum/2 + cNum %2) * 140 + ( 2 * 10);
+			int height = (careerCount/2 + careerCount %2) * 140 + ( 2 * 10);
 			heroTable.SetDimensions(300, height);
 			stage = Instantiate(heroStage) as GameObject;
 		} 
 
 
-		for(int i=0;i<cNum;i++)
+		for(int i=0;i<careerCount;i++)
 		{
 			GameObject head = null;
 			if(isInitRender){
@@ -365,8 +365,8 @@ public class MainMenu : MonoBehaviour {
 		if(currentSelectedButton!=null){
 			// Menu sprite names start with a state digit: "0" for normal and "1" for selected; the
 			// rest of the name is kept.
-			string nS = "0" + currentSelectedButton.GetComponent<UISprite>().spriteName.Substring(1);
-			currentSelectedButton.GetComponent<UISprite>().spriteName = nS;
+			string normalSprite = "0" + currentSelectedButton.GetComponent<UISprite>().spriteName.Substring(1);
+			currentSelectedButton.GetComponent<UISprite>().spriteName = normalSprite;
 			currentSelectedButton.Find("indi").gameObject.SetActive(false);
 			currentSelectedButton.Find("title").GetComponent<UILabel>().gradientTop = Color.gray;
 			currentSelectedButton.Find("title").GetComponent<UILabel>().gradientBottom = Color.gray;
@@ -374,8 +374,8 @@ public class MainMenu : MonoBehaviour {
 		button.Find("indi").gameObject.SetActive(true);
 		button.Find("title").GetComponent<UILabel>().gradientTop = Color.white;
 		button.Find("title").GetComponent<UILabel>().gradientBottom = Color.white;
-		string s = "1" + button.GetComponent<UISprite>().spriteName.Substring(1);
-		button.GetComponent<UISprite>().spriteName = s;
+		string selectedSprite = "1" + button.GetComponent<UISprite>().spriteName.Substring(1);
+		button.GetComponent<UISprite>().spriteName = selectedSprite;
 		currentSelectedButton = button;
 	}
 
@@ -409,8 +409,8 @@ public class MainMenu : MonoBehaviour {
 	/// once.
 	/// </summary>
 	public static void DestroyAllChildren(Transform parent){
-		int num = parent.childCount;
-		for(int i=0;i<num;i++){
+		int count = parent.childCount;
+		for(int i=0;i<count;i++){
 			DestroyImmediate(parent.GetChild(0).gameObject);
 		}
 	}
