@@ -305,9 +305,8 @@ public class MainMenu : MonoBehaviour {
 			hero.transform.parent = ResourceManager.m_instance.m_GamePool.transform;
 			ResourceManager.m_instance.m_GamePool.Despawn(hero.transform);
 		}
-		// Compared with HERO_STORE_SHOP_ID, whose value 10 matches the status for heroes not open
-		// yet, so those heroes get no model.
-		if(c.Status != HERO_STORE_SHOP_ID){
+		// Heroes not open yet (status 10) get no model.
+		if(c.Status != 10){
 			hero = MappingManage.Create("MappingAsset/Play/"+c.Key);
 			hero.transform.position = stage.transform.Find("stage").position;
 			hero.transform.localEulerAngles = new Vector3(0,180,0);
