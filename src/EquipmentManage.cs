@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class EquipmentManage : MonoBehaviour
 {
-	private PlayerRole m_playerModle;
+	private PlayerRole m_playerModel;
 	/// <summary>
 	/// Offset scaled from a 1280x800 layout. At 1920x1200 it is (-300, -465, -314). It is computed
 	/// once, in Awake, as Unity lets no constructor or field initializer read the screen size.
@@ -18,30 +18,30 @@ public class EquipmentManage : MonoBehaviour
     private Dictionary<int, int> m_equipmentHash = new Dictionary<int, int>();
     public List<PackgeItem> m_equipmentItems = new List<PackgeItem>();
 
-    public PlayerRole PlayerModle
+    public PlayerRole PlayerModel
     {
         get
         {
-            if (m_playerModle == null)
+            if (m_playerModel == null)
             {
                 // The model is created on first access. PlayerRole is disabled, so the model
                 // serves only as a scaled preview.
-                m_playerModle = MappingManage.CreateGameObject(
+                m_playerModel = MappingManage.CreateGameObject(
                     0,
                     DataEnvironment.m_instance.ControlPlayer.MyCareer + string.Empty).GetComponent<PlayerRole>();
-                PlayerRole pr = m_playerModle.GetComponent<PlayerRole>();
+                PlayerRole pr = m_playerModel.GetComponent<PlayerRole>();
                 pr.enabled = false;
-                m_playerModle.transform.parent = transform;
-                m_playerModle.transform.localPosition = playerPosition;
-                m_playerModle.transform.localScale = Vector3.one * 200;
-                m_playerModle.gameObject.AddComponent<ObservePlayRole>();
+                m_playerModel.transform.parent = transform;
+                m_playerModel.transform.localPosition = playerPosition;
+                m_playerModel.transform.localScale = Vector3.one * 200;
+                m_playerModel.gameObject.AddComponent<ObservePlayRole>();
             }
             // Every access resets the rotation, undoing any rotation applied since the last
             // access.
-            m_playerModle.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 180));
-            return m_playerModle;
+            m_playerModel.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 180));
+            return m_playerModel;
         }
-        set { m_playerModle = value; }
+        set { m_playerModel = value; }
     }
 
     public void FindEquipmentItem()
@@ -89,7 +89,7 @@ public class EquipmentManage : MonoBehaviour
 			for (int i = 0; i < 2; i++)
 			{
 				// avatarclothes needs at least two entries.
-				PlayerModle.m_replaceEquipments[i].Replace(avatarclothes[i]);
+				PlayerModel.m_replaceEquipments[i].Replace(avatarclothes[i]);
 			}		
 		}
 	}

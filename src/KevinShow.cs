@@ -133,15 +133,15 @@ public class KevinShow : MonoBehaviour
     {
         if (resetValue)
         {
-            bool flag = true;
+            bool allComplete = true;
             for (int i = 1; i < kids.Count; i++)
             {
                 // Each slice starts where the previous one's current fill ends, plus the gap. This
                 // repeats until every tween reports completion.
                 kids[i].transform.localEulerAngles = new Vector3(0, 0, kids[i - 1].transform.localEulerAngles.z + (kids[i - 1].fillAmount + DELTA_GAP) * 360);
-                flag = flag && mTweenComplete[i];
+                allComplete = allComplete && mTweenComplete[i];
             }
-            if (flag)
+            if (allComplete)
             {
                 mTweenComplete = new bool[kids.Count];
                 resetValue = false;

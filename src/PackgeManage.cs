@@ -178,8 +178,8 @@ public class PackgeManage : MonoBehaviour
 
     void AddPackgeItemEvent()
     {
-        int num = m_pageItemList.Count;
-        for (int i = 0; i < num; i++)
+        int count = m_pageItemList.Count;
+        for (int i = 0; i < count; i++)
         {
             // The old selection is dimmed before the clicked slot becomes the selection.
             UIEventListener.Get(m_pageItemList[i].gameObject).onClick = x =>

@@ -24,15 +24,15 @@ public class PropsInfoBox : MonoBehaviour
         m_describeTxt[0].text = pInfo.Description;
     }
 
-    public void ShowEquipment(Equipment leftInfo, Equipment rigthInfo)
+    public void ShowEquipment(Equipment leftInfo, Equipment rightInfo)
     {
-        bool hasRigth = rigthInfo != null;
-        if (hasRigth)
+        bool hasRight = rightInfo != null;
+        if (hasRight)
         {
             m_otherBox.SetActive(true);
-            m_icon[1].spriteName = rigthInfo.Icon + string.Empty;
+            m_icon[1].spriteName = rightInfo.Icon + string.Empty;
             m_icon[1].MakePixelPerfect();
-            m_describeTxt[1].text = rigthInfo.Description;
+            m_describeTxt[1].text = rightInfo.Description;
         }
         ShowBox(leftInfo);
         int length = m_bgBoxSprites.Length;
@@ -58,13 +58,13 @@ public class PropsInfoBox : MonoBehaviour
             // NGUI colour markup shows each value in green.
             artLables[i].text = ImprovementStrategy.propertyNames[leftInfo.Strategies[i].PropertyId] + " : [33CC00]" + leftInfo.Strategies[i].Values[0];
         }
-        if (hasRigth)
+        if (hasRight)
         {
-            length = rigthInfo.Strategies.Length;
+            length = rightInfo.Strategies.Length;
             length = length > 5 ? 5 : length;
             for (int i = 0; i < length; i++)
             {
-                artLables2[i].text = ImprovementStrategy.propertyNames[rigthInfo.Strategies[i].PropertyId] + " : [33CC00]" + rigthInfo.Strategies[i].Values[0];
+                artLables2[i].text = ImprovementStrategy.propertyNames[rightInfo.Strategies[i].PropertyId] + " : [33CC00]" + rightInfo.Strategies[i].Values[0];
             }
         }
     }
@@ -98,14 +98,14 @@ public class PropsInfoBox : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit))
         {
-            GameObject m_gameObject = hit.collider.gameObject;
-            string name = m_gameObject.name;
+            GameObject hitObject = hit.collider.gameObject;
+            string name = hitObject.name;
             if (name.Contains("item") || name.Contains("menu"))
             {
-                UIEventListener eventListener = m_gameObject.GetComponent<UIEventListener>();
+                UIEventListener eventListener = hitObject.GetComponent<UIEventListener>();
                 if (eventListener != null && eventListener.onClick != null)
                 {
-                    eventListener.onClick(m_gameObject);
+                    eventListener.onClick(hitObject);
                 }
             }
         }

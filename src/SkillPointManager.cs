@@ -23,11 +23,11 @@ public class SkillPointManager : MonoBehaviour {
 		for (int i = 0; i < skilllevels.Length; i++) {
 			for (int j = 1; j < SkillLevel_Max+1; j++) {
 				// Expects children named "i/1".."i/SkillLevel_Max"; Find returns null otherwise.
-				GameObject obj = transform.Find (i + "/" + j).gameObject;
+				GameObject levelMark = transform.Find (i + "/" + j).gameObject;
 				if (j <= skilllevels [i]) {
-					obj.SetActive (true);
+					levelMark.SetActive (true);
 				} else {
-					obj.SetActive (false);
+					levelMark.SetActive (false);
 				}
 			}
 			if(unusedPoint==0||skilllevels[i]==SkillLevel_Max){
@@ -60,14 +60,14 @@ public class SkillPointManager : MonoBehaviour {
 			show.InsertCallback(0.1f,()=>{gameObject.SetActive(unusedPoint>0);});
 			show.AppendInterval(move);
 			show.Append(transform.DOLocalMoveX(-620f,delay).SetEase(Ease.OutCirc));
-			int angel = 12;
-			int stept = 3;
+			int angle = 12;
+			int step = 3;
 			for(int i=skilllevels.Length-1;i>0;i--)
 			{
 
 				// Child i turns to 12-3i degrees, with a 0.1s stagger from the last child down;
 				// child 0 is never rotated.
-				show.Insert((skilllevels.Length-1-i)*0.1f+delay+move,transform.Find(i+"").DOLocalRotate(new Vector3(0,0,angel-i*stept),0.3f).SetEase(Ease.InOutBack));
+				show.Insert((skilllevels.Length-1-i)*0.1f+delay+move,transform.Find(i+"").DOLocalRotate(new Vector3(0,0,angle-i*step),0.3f).SetEase(Ease.InOutBack));
 			}
 		}
 		show.PlayForward();

@@ -365,16 +365,16 @@ public class TUIManage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// timmer is the time left to choose, in milliseconds.
+	/// chooseTimeMs is the time left to choose, in milliseconds.
 	/// </summary>
-	public void Handle_START_CHOOSE_HERO_REQ(long timmer, byte camp, byte campPos)
+	public void Handle_START_CHOOSE_HERO_REQ(long chooseTimeMs, byte camp, byte campPos)
 	{
 		Summoner s = DataEnvironment.m_instance.Summoner;
 		s.Camp = (sbyte)camp;
 		s.campPos = campPos;
 		GetMainPagePanel().ShowMatchCancel(false);
 		SwitchPanel("TSelectHeroPanel", true);
-		Panel<TSelectHeroPanel>().StartTenSecTimer((int)(timmer / 1000));
+		Panel<TSelectHeroPanel>().StartTenSecTimer((int)(chooseTimeMs / 1000));
 	}
 
 	public void Handle_SET_SKILL_LEVELS_REQ(byte unallocatedSkillPoint, byte[] skillLevels)

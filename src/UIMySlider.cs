@@ -23,7 +23,7 @@ public class UIMySlider : MonoBehaviour {
 		transform.position = worldPos;
 	}
 
-	public void SetTagTransfrom(Transform trans){
+	public void SetTagTransform(Transform trans){
 		m_tag = trans;
 		SetPosition ();
 	}

@@ -23,9 +23,9 @@ public class UIProcessBarManager : MonoBehaviour {
 
 	public void StartProcess(int time, string what, byte look){
 		// look names a child of this object; the bar shown is chosen by that number.
-		GameObject gameObject = transform.Find (look.ToString ()).gameObject;
-		gameObject.SetActive (true);
-		m_Slider = gameObject.GetComponent<UISlider> ();
+		GameObject bar = transform.Find (look.ToString ()).gameObject;
+		bar.SetActive (true);
+		m_Slider = bar.GetComponent<UISlider> ();
 		readWhat.text = what;
 		m_Slider.value = 1;
 		// time is in milliseconds, e.g. 2500 becomes 2.5 seconds.

@@ -12,9 +12,9 @@ public class UIShowTipManager{
 		this.target = target;
 		prefab = (GameObject) Resources.Load ("MappingAsset/Prefab/HudText");
 		GameObject ui = GameObject.Find ("UIRoot");
-		GameObject temp = NGUITools.AddChild (ui, prefab);
-		mText = temp.GetComponentInChildren<HUDText> ();
-		UIFollowTarget follow = temp.AddComponent<UIFollowTarget>();
+		GameObject hud = NGUITools.AddChild (ui, prefab);
+		mText = hud.GetComponentInChildren<HUDText> ();
+		UIFollowTarget follow = hud.AddComponent<UIFollowTarget>();
 		follow.target = target;;
 	}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 public class WaitPanel : MonoBehaviour
 {
     public UILabel m_lblCurrentTime;
-    private float currentTime;
+    private float startTime;
 
 	void Start ()
 	{
@@ -13,10 +13,10 @@ public class WaitPanel : MonoBehaviour
     {
         m_lblCurrentTime.text = "00:00";
         // Counting starts from the moment of enabling and is shown in whole seconds.
-        currentTime = Time.time;
+        startTime = Time.time;
     }
 	void Update () 
 	{
-        m_lblCurrentTime.text = string.Format("{0}秒", (int)(Time.time - currentTime));
+        m_lblCurrentTime.text = string.Format("{0}秒", (int)(Time.time - startTime));
 	}
 }
