@@ -29,8 +29,7 @@ public class EquipmentManage : MonoBehaviour
                 m_playerModel = MappingManage.CreateGameObject(
                     0,
                     DataEnvironment.m_instance.ControlPlayer.MyCareer + string.Empty).GetComponent<PlayerRole>();
-                PlayerRole pr = m_playerModel.GetComponent<PlayerRole>();
-                pr.enabled = false;
+                m_playerModel.enabled = false;
                 m_playerModel.transform.parent = transform;
                 m_playerModel.transform.localPosition = playerPosition;
                 m_playerModel.transform.localScale = Vector3.one * 200;

@@ -50,7 +50,7 @@ public class PackgeManage : MonoBehaviour
                 {
                     m_pageItemList[i].m_id = m_pageItemList[i + 1].m_id;
                     m_pageItemList[i].Num = m_pageItemList[i + 1].Num;
-                    m_pageItemList[i].m_foregroundSprite.spriteName = m_pageItemList[i + 1].m_foregroundSprite.spriteName.ToString();
+                    m_pageItemList[i].m_foregroundSprite.spriteName = m_pageItemList[i + 1].m_foregroundSprite.spriteName;
                     // A colour of 254 marks an unselected slot and 255 a selected one.
                     m_pageItemList[i].m_foregroundSprite.color = new Color32(254, 255, 255, 255);
                     // When the shift reaches the last slot, that slot is emptied, because nothing

@@ -78,7 +78,6 @@ public class PropsInfoBox : MonoBehaviour
         {
             m_bgBoxSprites[i].height = 330;
         }
-        length = m_describeTxt.Length;
         for (int i = 0; i < m_describeTxt.Length; i++)
         {
             m_describeTxt[i].transform.localPosition = new Vector3(-160, -40, 0);

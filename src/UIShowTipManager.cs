@@ -15,7 +15,7 @@ public class UIShowTipManager{
 		GameObject hud = NGUITools.AddChild (ui, prefab);
 		mText = hud.GetComponentInChildren<HUDText> ();
 		UIFollowTarget follow = hud.AddComponent<UIFollowTarget>();
-		follow.target = target;;
+		follow.target = target;
 	}
 
 	public void ShowTip(string tip){
