@@ -226,9 +226,9 @@ public class MainMenu : MonoBehaviour {
 			}
 			// Status 0 and 10 only switch their own badge on; badges already set are cleared only
 			// in the last branch.
-			if(careers[i].Status==0){
+			if(careers[i].Status==Career.FREE){
 				head.transform.Find("free").gameObject.SetActive(true);
-			}else if( careers[i].Status == 10){
+			}else if( careers[i].Status == Career.COMMING){
 				head.transform.Find("come").gameObject.SetActive(true);
 			}
 			else if(!careers[i].IsAvailable){
@@ -264,7 +264,7 @@ public class MainMenu : MonoBehaviour {
 
 		CleanSkillDesc();
 		// Status 10 heroes are not open yet, so their name and info panels are hidden.
-		if(c.Status != 10){
+		if(c.Status != Career.COMMING){
 			transform.Find(STORE_HERO_INFO).gameObject.SetActive(true);
 			transform.Find(STORE_HERO_NAME).gameObject.SetActive(true);
 
@@ -306,7 +306,7 @@ public class MainMenu : MonoBehaviour {
 			ResourceManager.m_instance.m_GamePool.Despawn(hero.transform);
 		}
 		// Heroes not open yet (status 10) get no model.
-		if(c.Status != 10){
+		if(c.Status != Career.COMMING){
 			hero = MappingManage.Create("MappingAsset/Play/"+c.Key);
 			hero.transform.position = stage.transform.Find("stage").position;
 			hero.transform.localEulerAngles = new Vector3(0,180,0);
@@ -348,7 +348,7 @@ public class MainMenu : MonoBehaviour {
 			GlobalManage.m_globaManage.m_uiModule.ShowPopInfo("已经拥有，操作非法",null,true);
 			return;
 		}
-		if(c.Status == 10){
+		if(c.Status == Career.COMMING){
 			GlobalManage.m_globaManage.m_uiModule.ShowPopInfo("尚未开放，操作非法",null,true);
 			return;
 		}

@@ -64,9 +64,9 @@ public class TInGamePanel : MonoBehaviour
     }
 
     void Init() {
-        // The skill cooldown arrays are only allocated in mode 0; in other modes IsInCD would
+        // The skill cooldown arrays are only allocated in battle mode; in replays IsInCD would
         // index a null array.
-        if (SceneModule.CurrentGameMode == 0) {
+        if (SceneModule.CurrentGameMode == SceneModule.GAME_MODE_BATTLE) {
             skillCDFlags = new bool[SKILL_ICON_NUM];
             skillCDCut = new SByte[SKILL_ICON_NUM];
         }
@@ -135,7 +135,7 @@ public class TInGamePanel : MonoBehaviour
         }
 
 
-        if (SceneModule.CurrentGameMode == 1)
+        if (SceneModule.CurrentGameMode == SceneModule.GAME_MODE_REPLAY)
         {
             //youke don't update skills.
             return;

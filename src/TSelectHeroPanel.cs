@@ -56,11 +56,11 @@ public class TSelectHeroPanel : MonoBehaviour {
                 go.GetComponent<UISprite>().spriteName = list[i].Key;
                 availHero[i] = list[i].IsAvailable;
                 //status
-                if (list[i].Status == 0)
+                if (list[i].Status == Career.FREE)
                 {
                     go.transform.Find("free").gameObject.SetActive(true);
                 }
-                else if (list[i].Status == 10)
+                else if (list[i].Status == Career.COMMING)
                 {
                     go.transform.Find("come").gameObject.SetActive(true);
                 }
@@ -93,7 +93,7 @@ public class TSelectHeroPanel : MonoBehaviour {
 
         }
         // A null career (random slot) or status 10 shows no model.
-        if (c != null && c.Status != 10)
+        if (c != null && c.Status != Career.COMMING)
         {
             hero = MappingManage.Create("MappingAsset/Play/" + c.Key, true);
             hero.transform.position = stage.transform.Find("stage").position;
@@ -162,7 +162,7 @@ public class TSelectHeroPanel : MonoBehaviour {
         }
         ShowHeroOnStage(c);
         // c is non-null here whenever isRandom is false, so c.Status is only read for a real career.
-        if (isRandom || c.Status != 10)
+        if (isRandom || c.Status != Career.COMMING)
         {
             if (!isRandom)
             {
