@@ -34,17 +34,17 @@ public class TSelectHeroPanel : MonoBehaviour {
         // indices run from 0 to Careers.Length.
         int total = list.Length + 1;
         availHero = new bool[total];
-        UIWidget sv = base.transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
-        sv.gameObject.SetActive(true);
-        base.transform.Find("heroZone/scroll/skills").gameObject.SetActive(false);
-        sv.transform.localPosition = Vector3.zero;
+        UIWidget heads = transform.Find("heroZone/scroll/heads").GetComponent<UIWidget>();
+        heads.gameObject.SetActive(true);
+        transform.Find("heroZone/scroll/skills").gameObject.SetActive(false);
+        heads.transform.localPosition = Vector3.zero;
         // Rows are total/2 rounded up; with 7 careers, total is 8, giving 4 rows and a height of
         // 4*140+20 = 580.
         int height = (total / 2 + total % 2) * 140 + 20;    //140带边框的头像 ，20第一行上方的边框
-        sv.SetDimensions(300, height);
+        heads.SetDimensions(300, height);
         for (int i = 0; i < total; i++)
         {
-            GameObject go = NGUITools.AddChild(base.transform.Find("heroZone/scroll/heads").gameObject, heroHeadPrefab);
+            GameObject go = NGUITools.AddChild(transform.Find("heroZone/scroll/heads").gameObject, heroHeadPrefab);
             UIEventListener.Get(go).onClick = this.ClickHeroHead;
             go.transform.Find("select").gameObject.SetActive(false);
             go.transform.localPosition = new Vector3(ox + i % 2 * 140, oy - i / 2 * 140, 0f);
@@ -56,11 +56,11 @@ public class TSelectHeroPanel : MonoBehaviour {
                 go.GetComponent<UISprite>().spriteName = list[i].Key;
                 availHero[i] = list[i].IsAvailable;
                 //status
-                if (list[i].Status == 0)
+                if (list[i].Status == Career.FREE)
                 {
                     go.transform.Find("free").gameObject.SetActive(true);
                 }
-                else if (list[i].Status == 10)
+                else if (list[i].Status == Career.COMMING)
                 {
                     go.transform.Find("come").gameObject.SetActive(true);
                 }
@@ -93,7 +93,7 @@ public class TSelectHeroPanel : MonoBehaviour {
 
         }
         // A null career (random slot) or status 10 shows no model.
-        if (c != null && c.Status != 10)
+        if (c != null && c.Status != Career.COMMING)
         {
             hero = MappingManage.Create("MappingAsset/Play/" + c.Key, true);
             hero.transform.position = stage.transform.Find("stage").position;
@@ -108,21 +108,21 @@ public class TSelectHeroPanel : MonoBehaviour {
     /// </summary>
     public void ShowAnyPlayerChooseHero(short heroID, byte campPos, string loname, sbyte summonSkillID)
     {
-        GameObject q = selectedPrefab[campPos];
+        GameObject slot = selectedPrefab[campPos];
         // Portrait and name are set only the first time a slot turns on; the skill icon is updated
         // on every call.
-        if (!q.activeInHierarchy)
+        if (!slot.activeInHierarchy)
         {
-            q.SetActive(true);
-            q.GetComponent<UISprite>().spriteName = CareerManage.instance.Careers[heroID].Key;
-            UILabel nameLb = q.transform.Find("name").GetComponent<UILabel>();
+            slot.SetActive(true);
+            slot.GetComponent<UISprite>().spriteName = CareerManage.instance.Careers[heroID].Key;
+            UILabel nameLb = slot.transform.Find("name").GetComponent<UILabel>();
 
             //玩家名字颜色
-            string stringColor = loname == DataEnvironment.m_instance.Summoner.LOLName ? "[00ff00]" : "[00bbf6]";
+            string nameColor = loname == DataEnvironment.m_instance.Summoner.LOLName ? "[00ff00]" : "[00bbf6]";
 
-            nameLb.text = string.Format("{0}{1}[-]", stringColor, loname);
+            nameLb.text = string.Format("{0}{1}[-]", nameColor, loname);
         }
-        q.transform.Find("skill").GetComponent<UISprite>().spriteName = (summonSkillID >= 0) ? string.Format("s{0}", summonSkillID) : "s0";
+        slot.transform.Find("skill").GetComponent<UISprite>().spriteName = (summonSkillID >= 0) ? string.Format("s{0}", summonSkillID) : "s0";
         // A hero picked by anyone is marked taken for the select button checks.
         availHero[heroID] = false;
         // Only the first pick confirmed for the local player moves the screen on to the summoner
@@ -130,7 +130,7 @@ public class TSelectHeroPanel : MonoBehaviour {
         if (!(selectedHero) && loname == DataEnvironment.m_instance.Summoner.LOLName)
         {
             selectedHero = true;
-            ClickHeroHead(base.transform.Find(SELECT_HERO_SCROLL + "heads/" + heroID.ToString()).gameObject);
+            ClickHeroHead(transform.Find(SELECT_HERO_SCROLL + "heads/" + heroID.ToString()).gameObject);
             ShowSummonSkill();
         }
     }
@@ -151,41 +151,41 @@ public class TSelectHeroPanel : MonoBehaviour {
         head.transform.Find("select").gameObject.SetActive(true);
         currentSelectedHero = head.transform;
         Career c = null;
-        bool isRad = false;
+        bool isRandom = false;
         if (i < CareerManage.instance.Careers.Length)
         {
             c = CareerManage.instance.Careers[i];
         }
         else
         {
-            isRad = true;
+            isRandom = true;
         }
         ShowHeroOnStage(c);
-        // c is non-null here whenever isRad is false, so c.Status is only read for a real career.
-        if (isRad || c.Status != 10)
+        // c is non-null here whenever isRandom is false, so c.Status is only read for a real career.
+        if (isRandom || c.Status != Career.COMMING)
         {
-            if (!isRad)
+            if (!isRandom)
             {
-                base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(true);
-                base.transform.Find("nameZone/heroName").GetComponent<UILabel>().text = c.Name;
-                base.transform.Find("nameZone/heroTitle").GetComponent<UILabel>().text = c.Title;
+                transform.Find(SELECT_HERO_NAME).gameObject.SetActive(true);
+                transform.Find("nameZone/heroName").GetComponent<UILabel>().text = c.Name;
+                transform.Find("nameZone/heroTitle").GetComponent<UILabel>().text = c.Title;
                 for (int j = 0; j < 5; j++)
                 {
                     // Icon names come from the head index and a slot from 0 to 4, e.g. head 3 slot
                     // 2 gives "skillIcon3_2".
-                    base.transform.Find("nameZone/skills/" + j.ToString()).GetComponent<UISprite>().spriteName = string.Format("skillIcon{0}_{1}", int.Parse(head.name), j);
+                    transform.Find("nameZone/skills/" + j.ToString()).GetComponent<UISprite>().spriteName = string.Format("skillIcon{0}_{1}", int.Parse(head.name), j);
                 }
             }
             else
             {
-                base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
+                transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
             }
 
             if (!selectedHero)
             {
                 // When the button is already showing and the hero is free, it gets a punch instead
                 // of a visibility change.
-                if ((m_btnSelectHero.isActiveAndEnabled) && (isRad ||  availHero[i]) )
+                if ((m_btnSelectHero.isActiveAndEnabled) && (isRandom ||  availHero[i]) )
                 {
                     DOTween.Kill("selectHeroPunch");
                     m_btnSelectHero.transform.localRotation = Quaternion.identity;
@@ -193,15 +193,15 @@ public class TSelectHeroPanel : MonoBehaviour {
                 }
                 else
                 {
-                    m_btnSelectHero.gameObject.SetActive(isRad || ((CareerManage.instance.Careers[i].IsAvailable) && availHero[i]));
+                    m_btnSelectHero.gameObject.SetActive(isRandom || ((CareerManage.instance.Careers[i].IsAvailable) && availHero[i]));
                 }
 
-                m_btnSelectHero.transform.Find("lb").GetComponent<UILabel>().text = isRad ? "随便哪个" : "就选我啦！";
+                m_btnSelectHero.transform.Find("lb").GetComponent<UILabel>().text = isRandom ? "随便哪个" : "就选我啦！";
             } 
         }
         else
         {
-            base.transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
+            transform.Find(SELECT_HERO_NAME).gameObject.SetActive(false);
             m_btnSelectHero.gameObject.SetActive(false);
         }
     }
@@ -218,8 +218,8 @@ public class TSelectHeroPanel : MonoBehaviour {
         {
             // Sends slot 0 as the summoner skill; the confirmed pick comes back through
             // ShowAnyPlayerChooseHero.
-            short h = short.Parse(currentSelectedHero.name);
-            GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(h, AddBot, 0), true);
+            short heroIndex = short.Parse(currentSelectedHero.name);
+            GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(heroIndex, AddBot, 0), true);
         }
     }
 
@@ -238,33 +238,33 @@ public class TSelectHeroPanel : MonoBehaviour {
                         m_btnSelectHero.gameObject.SetActive(false);
                     });
         }
-        s.Append(base.transform.Find("heroZone").DOLocalMoveX(-1000, 0.5f).SetEase(Ease.InQuint))
+        s.Append(transform.Find("heroZone").DOLocalMoveX(-1000, 0.5f).SetEase(Ease.InQuint))
                 .AppendCallback(() =>
                 {
-                    base.transform.Find("heroZone/scroll/heads").gameObject.SetActive(false);
-                    UIWidget sv = base.transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
-                    sv.gameObject.SetActive(true);
-                    base.transform.Find(SELECT_HERO_SCROLL).localPosition = Vector3.zero;
-                    sv.transform.localPosition = Vector3.zero;
+                    transform.Find("heroZone/scroll/heads").gameObject.SetActive(false);
+                    UIWidget skills = transform.Find("heroZone/scroll/skills").GetComponent<UIWidget>();
+                    skills.gameObject.SetActive(true);
+                    transform.Find(SELECT_HERO_SCROLL).localPosition = Vector3.zero;
+                    skills.transform.localPosition = Vector3.zero;
                     SkillInfo[] list = DataEnvironment.m_instance.ActiveSkillManager.summonerSkillInfos;
                     // Height grows by 100 per entry while entries are 120 apart.
                     int height = list.Length * 100;
-                    sv.SetDimensions(300, height);
+                    skills.SetDimensions(300, height);
                     for (int i = 0; i < list.Length; i++)
                     {
                         int y = -100 - i * 120;
-                        GameObject q = NGUITools.AddChild(base.transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
-                        UIEventListener.Get(q).onClick = this.SelectSummonSkill;
-                        q.transform.Find("skill").GetComponent<UISprite>().spriteName = string.Format("s{0}", list[i].IconId);
-                        q.transform.Find("desc").GetComponent<UILabel>().text = "[00bbf6]" + list[i].Name + "[-]\n" + list[i].Description;
-                        q.transform.Find("check").gameObject.SetActive(false);
-                        q.transform.localPosition = new Vector3(0f, y, 0f);
-                        q.name = i.ToString();
+                        GameObject entry = NGUITools.AddChild(transform.Find("heroZone/scroll/skills").gameObject, summonSkillPrefab);
+                        UIEventListener.Get(entry).onClick = this.SelectSummonSkill;
+                        entry.transform.Find("skill").GetComponent<UISprite>().spriteName = string.Format("s{0}", list[i].IconId);
+                        entry.transform.Find("desc").GetComponent<UILabel>().text = "[00bbf6]" + list[i].Name + "[-]\n" + list[i].Description;
+                        entry.transform.Find("check").gameObject.SetActive(false);
+                        entry.transform.localPosition = new Vector3(0f, y, 0f);
+                        entry.name = i.ToString();
                     }
                     // Picks the first skill by default, which also sends a request with skill 0.
-                    SelectSummonSkill(sv.transform.Find("0").gameObject);
+                    SelectSummonSkill(skills.transform.Find("0").gameObject);
 
-                }).Append(base.transform.Find("heroZone").DOLocalMoveX(-640, 0.5f).SetEase(Ease.OutQuint))
+                }).Append(transform.Find("heroZone").DOLocalMoveX(-640, 0.5f).SetEase(Ease.OutQuint))
                 .AppendCallback(() =>
                 {
                 }
@@ -284,9 +284,9 @@ public class TSelectHeroPanel : MonoBehaviour {
             currentSummonSkill.Find("check").gameObject.SetActive(false);
         }
         currentSummonSkill = btn.transform;
-        short h = short.Parse(currentSelectedHero.name);
+        short heroIndex = short.Parse(currentSelectedHero.name);
         // The skill index is the child's name, so it must fit an sbyte.
-        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(h, AddBot, sbyte.Parse(btn.name)), true);
+        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_SELECT_HERO_REQ(heroIndex, AddBot, sbyte.Parse(btn.name)), true);
     }
 
 
@@ -309,8 +309,8 @@ public class TSelectHeroPanel : MonoBehaviour {
         }
         GameObject.Destroy(stage);
         // The heads and the skill entries added by ShowSummonSkill are cleared, so the next pick builds them afresh.
-        MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/heads"));
-        MainMenu.DestroyAllChildren(base.transform.Find("heroZone/scroll/skills"));
+        MainMenu.DestroyAllChildren(transform.Find("heroZone/scroll/heads"));
+        MainMenu.DestroyAllChildren(transform.Find("heroZone/scroll/skills"));
     }
 
     public void ResetTSelectHeroPanel()
@@ -326,7 +326,7 @@ public class TSelectHeroPanel : MonoBehaviour {
     {
         // Counts down from initTime, one step every 1 second (0.3s scale plus 0.7s pause).
         tenSec = initTime;
-        Transform time = base.transform.Find("nameZone/time");
+        Transform time = transform.Find("nameZone/time");
         time.gameObject.SetActive(true);
         time.GetComponent<UILabel>().text = tenSec.ToString();
         time.localScale = Vector3.one * 2f;
