@@ -41,7 +41,7 @@ public class GameClient {
     private static IPAddress currentServerAddress;
     private static int currentServerPort;
 
-    private byte[] nbuffer = new byte[40 * 1024];
+    private byte[] m_receiveBuffer = new byte[40 * 1024];
 
 	readonly object sendLock = new object();
 	bool socketConnected = true;
@@ -146,12 +146,12 @@ public class GameClient {
 						lock (sendLock)
                         {
                             Message msg = m_queue[0];
-                            byte m = (byte) new System.Random().Next(0, 9999);
-                            m_sendbuffer[0] = m;
+                            byte magicNum = (byte) new System.Random().Next(0, 9999);
+                            m_sendbuffer[0] = magicNum;
                             GameConfig.lastSendMsgType = msg.m_type.ToString("x");
                             Array.Copy(msg.m_buffer, 0, m_sendbuffer, 1, msg.m_buffer.Length);
                             // the copy is scrambled, so a message left queued by a failed send goes out intact after the reconnect
-                            GameMessageFactory.Magic(m, m_sendbuffer, 1, msg.m_buffer.Length);
+                            GameMessageFactory.Magic(magicNum, m_sendbuffer, 1, msg.m_buffer.Length);
                             try
                             {
                                 m_clientSocket.Send(m_sendbuffer, msg.m_buffer.Length + 1, SocketFlags.None);
@@ -175,17 +175,17 @@ public class GameClient {
             receiveThread = new Thread(() =>
             {
                 int readResult = 0;
-                long r = 0;
-                long l = 0;
+                long receiveTime = 0;
+                long lastReceiveTime = 0;
                 try
                 {
                     List<Message> result = new List<Message>();
                     int searchLoopCount = 0;
                     while (true)
                     {
-                        int length = m_clientSocket.Receive(nbuffer, readResult ,GameClient.VALID_MESSAGE_LENGTH_LIMIT -readResult , SocketFlags.None);
-                        l = r;
-                        r = TimeHelp.GetSystemTime();
+                        int length = m_clientSocket.Receive(m_receiveBuffer, readResult ,GameClient.VALID_MESSAGE_LENGTH_LIMIT -readResult , SocketFlags.None);
+                        lastReceiveTime = receiveTime;
+                        receiveTime = TimeHelp.GetSystemTime();
                         searchLoopCount++;
                         if (length == 0)
                         {
@@ -193,12 +193,12 @@ public class GameClient {
                             OnDisconnect();
                             return;
                         }
-                        readResult = GameMessageFactory.ParsingByte(nbuffer, result, length + readResult);
+                        readResult = GameMessageFactory.ParsingByte(m_receiveBuffer, result, length + readResult);
                         if (readResult > 0)
                         {
                             Debug.LogError("===========================MsgDataNotFinish:" + searchLoopCount
                             + "MsgCount:" + result.Count
-                            + ",Length:" + length + ",readResult:" + readResult + ",span:" + (r - l));
+                            + ",Length:" + length + ",readResult:" + readResult + ",span:" + (receiveTime - lastReceiveTime));
                             Thread.Sleep(10);
                         }
                         if (readResult == -10)
