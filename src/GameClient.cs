@@ -41,7 +41,7 @@ public class GameClient {
     private static IPAddress currentServerAddress;
     private static int currentServerPort;
 
-    private byte[] m_receiveBuffer = new byte[40 * 1024];
+    private byte[] m_receiveBuffer = new byte[VALID_MESSAGE_LENGTH_LIMIT];
 
 	readonly object sendLock = new object();
 	bool socketConnected = true;
@@ -201,7 +201,7 @@ public class GameClient {
                             + ",Length:" + length + ",readResult:" + readResult + ",span:" + (receiveTime - lastReceiveTime));
                             Thread.Sleep(10);
                         }
-                        if (readResult == -10)
+                        if (readResult == GameMessageFactory.MESSAGE_LENGTH_OVERFLOW)
                         {
                             Debug.Log("客户端出错");
                             ReleaseSocket();
