@@ -23,7 +23,6 @@ public class GameClient {
     public NetworkHandle m_networkHandle;
     private int m_maxReceiveLength = 1024 * 10;
     private byte[] m_sendbuffer = new byte[16384];
-    Exception ex;
 
     public static readonly string REPLAY_SERVER_ADDRESS = "replay.example";
     public static readonly string NEWS_SERVER_ADDRESS = "news.example";
@@ -89,7 +88,7 @@ public class GameClient {
             return;
         }
 
-        GameConfig.GameConfigSend = string.Empty + msg.m_type.ToString("x");
+        GameConfig.GameConfigSend = msg.m_type.ToString("x");
         if (waitResponse)
         {
             AddWaitSequence(msg.m_seqNum);
@@ -276,8 +275,7 @@ public class GameClient {
             m_iarSend = null;
             iar.AsyncWaitHandle.Close();
             Message msg = (Message)iar.AsyncState;
-            Socket clientSocket = m_clientSocket;
-            clientSocket.EndSend(iar);
+            m_clientSocket.EndSend(iar);
 
             if (m_queue.Contains(msg))
             {
@@ -332,8 +330,7 @@ public class GameClient {
         int length = 0;
         try
         {
-            Socket clientSocket = state.m_socket;
-            length = clientSocket.EndReceive(iar, out socketError);
+            length = state.m_socket.EndReceive(iar, out socketError);
         }
         catch (SocketException e)
         {
@@ -425,9 +422,8 @@ public class GameClient {
                 }
                 catch (Exception e)
                 {
-                    ex = e;
-                    GameConfig.GameConfigRelease = ex.Message + "  client 383";
-                    Debug.LogError(ex.Message + "  client 383");
+                    GameConfig.GameConfigRelease = e.Message + "  client 383";
+                    Debug.LogError(e.Message + "  client 383");
                 }
                 finally
                 {
@@ -514,7 +510,6 @@ public class GameClient {
     }
 
     public static int reconectiontime = 0;
-    private static Action ks;
     private void ReConnect(object sender, System.Timers.ElapsedEventArgs e)
     {
         Debug.Log("reconnecting!!!!!!!!!!!!!!!" + (reconectiontime ++));
