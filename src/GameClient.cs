@@ -509,10 +509,10 @@ public class GameClient {
         MyAnalystics.TrackUserOperation (MyAnalystics.op_StartReconnect);
     }
 
-    public static int reconectiontime = 0;
+    public static int reconnectAttempts = 0;
     private void ReConnect(object sender, System.Timers.ElapsedEventArgs e)
     {
-        Debug.Log("reconnecting!!!!!!!!!!!!!!!" + (reconectiontime ++));
+        Debug.Log("reconnecting!!!!!!!!!!!!!!!" + (reconnectAttempts ++));
         if (instance.m_clientSocket != null && instance.m_clientSocket.Connected)
         {
             Debug.Log ("                              reconnected!!!!!!!");
@@ -520,16 +520,16 @@ public class GameClient {
             instance.reconnectTimer.Stop();
             instance.reconnectTimer.Dispose();
 
-            reconectiontime = 0;
+            reconnectAttempts = 0;
             MyAnalystics.TrackUserOperation (MyAnalystics.op_Reconnected);
         }
-        else if (reconectiontime > 4)
+        else if (reconnectAttempts > 4)
         {
             instance.socketConnected = true;
             reconnectTimer.Elapsed -= reconnectHandle;
             instance.reconnectTimer.Stop();
             instance.reconnectTimer.Dispose();
-            reconectiontime = 0;
+            reconnectAttempts = 0;
 
             instance.m_networkHandle.DoHandle_Inner_Fail (I2.Loc.ScriptLocalization.RECONNECTFAIL);
         }
