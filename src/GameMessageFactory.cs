@@ -543,7 +543,7 @@ public class GameMessageFactory {
     }
 
 
-    public static Message Construct_CLIENT_REGISTER_REQ(String version, String userName, String userPwd, int channleId, byte gameid)
+    public static Message Construct_CLIENT_REGISTER_REQ(String version, String userName, String userPwd, int channelId, byte gameid)
     {
         Message message = new Message();
 
@@ -558,7 +558,7 @@ public class GameMessageFactory {
             bw.Write(ConvertUTFByte(version));
             bw.Write(ConvertUTFByte(userName));
             bw.Write(ConvertUTFByte(userPwd));
-            bw.Write(IPAddress.HostToNetworkOrder(channleId));
+            bw.Write(IPAddress.HostToNetworkOrder(channelId));
             bw.Write(ConvertUTFByte(SystemInfo.deviceUniqueIdentifier));
             bw.Write(gameid);
 
@@ -609,7 +609,7 @@ public class GameMessageFactory {
         return message;
     }
 
-    public static Message Construct_TIME_SYNC_RES(int seqNum, long currentTime, long clientTimePassed)
+    public static Message Construct_TIME_SYNC_RES(int seqNum, long clientTime, long serverTime)
     {
         Message message = new Message();
         using (MemoryStream ms = new MemoryStream())
@@ -622,8 +622,8 @@ public class GameMessageFactory {
                 typeBytesList.AddRange(typeBytes);
                 bw.Write(typeBytesList.ToArray().Reverse().ToArray());
                 bw.Write(IPAddress.HostToNetworkOrder(seqNum));
-                bw.Write(IPAddress.HostToNetworkOrder(currentTime));
-                bw.Write(IPAddress.HostToNetworkOrder(clientTimePassed));
+                bw.Write(IPAddress.HostToNetworkOrder(clientTime));
+                bw.Write(IPAddress.HostToNetworkOrder(serverTime));
                 byte[] buffer = ms.ToArray();
 
                 Array.Copy(NumberToByteArray(buffer.Length, 4), 0, buffer, 0, 4);
