@@ -618,9 +618,7 @@ public class GameMessageFactory {
             {
                 bw.Write(IPAddress.HostToNetworkOrder(0));
                 byte[] typeBytes = BitConverter.GetBytes(0x80000000u);
-                List<byte> typeBytesList = new List<byte>();
-                typeBytesList.AddRange(typeBytes);
-                bw.Write(typeBytesList.ToArray().Reverse().ToArray());
+                bw.Write(typeBytes.Reverse().ToArray());
                 bw.Write(IPAddress.HostToNetworkOrder(seqNum));
                 bw.Write(IPAddress.HostToNetworkOrder(clientTime));
                 bw.Write(IPAddress.HostToNetworkOrder(serverTime));
