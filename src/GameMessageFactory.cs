@@ -15,9 +15,9 @@ public class GameMessageFactory {
     public static int s_sequnceNum = 0;
 
     private static readonly int NUM_BYTES_OF_MESSAGE_LEN = 4;  //描述包长的字号长数（）
-    public static Dictionary<string, int> networkInfoDic = new Dictionary<string, int>();
-    public static Dictionary<string, NetWorkInfo> networkInfoDic2 = new Dictionary<string, NetWorkInfo>();
-    public static List<string> networkInfo3 = new List<string>();
+    public static Dictionary<string, int> messageCounts = new Dictionary<string, int>();
+    public static Dictionary<string, NetWorkInfo> messageTimes = new Dictionary<string, NetWorkInfo>();
+    public static List<string> networkInfoLines = new List<string>();
 
     /**
     * 根据协议头，解析收到的协议，将其分发到NetworkHandle中处理
@@ -2119,42 +2119,42 @@ public class GameMessageFactory {
 
     #region 网络统计信息
     //统计各协议产生次数
-    static void AddNetworkInfo(string msgType)
+    static void AddMessageCount(string msgType)
     {
-        if (networkInfoDic.ContainsKey(msgType))
+        if (messageCounts.ContainsKey(msgType))
         {
-            networkInfoDic[msgType]++;
+            messageCounts[msgType]++;
 
         }
         else
         {
-            networkInfoDic.Add(msgType, 1);
+            messageCounts.Add(msgType, 1);
         }
     }
     //统计各协议产生次数,产生时间
-    static void AddNetworkInfo2(string msgType)
+    static void AddMessageTime(string msgType)
     {
-        if (networkInfoDic2.ContainsKey(msgType))
+        if (messageTimes.ContainsKey(msgType))
         {
-            networkInfoDic2[msgType].count += 1;
+            messageTimes[msgType].count += 1;
 
-            networkInfoDic2[msgType].time.Add(TimeHelp.GetSystemTime());
+            messageTimes[msgType].time.Add(TimeHelp.GetSystemTime());
 
         }
         else
         {
-            networkInfoDic2.Add(msgType, new NetWorkInfo());
-            networkInfoDic2[msgType].count += 1;
+            messageTimes.Add(msgType, new NetWorkInfo());
+            messageTimes[msgType].count += 1;
 
-            networkInfoDic2[msgType].time.Add(TimeHelp.GetSystemTime());
+            messageTimes[msgType].time.Add(TimeHelp.GetSystemTime());
         }
     }
 
 
-    public static string GetPrintNetworkInfo()
+    public static string GetPrintMessageCounts()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfoDic)
+        foreach (var dit in messageCounts)
         {
             str.Append("MsgType:" + dit.Key +
                 ",MsgNum:" + dit.Value);
@@ -2163,10 +2163,10 @@ public class GameMessageFactory {
         return str.ToString();
     }
 
-    public static string GetPrintNetworkInfo2()
+    public static string GetPrintMessageTimes()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfoDic2)
+        foreach (var dit in messageTimes)
         {
             str.Append("MsgType:" + dit.Key +
                 ",MsgNum:" + dit.Value.count + ",");
@@ -2181,10 +2181,10 @@ public class GameMessageFactory {
     }
 
 
-    public static string GetPrintNetworkInfo3()
+    public static string GetPrintNetworkInfoLines()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfo3)
+        foreach (var dit in networkInfoLines)
         {
             str.Append(dit);
 
