@@ -293,8 +293,8 @@ public class GameMessageFactory {
      */
     public static int ParsingByte(byte[] buffer, List<Message> messageList, int infoLength)
     {
-        MemoryStream arr = new MemoryStream(buffer);
-        BinaryReader br = new BinaryReader(arr);
+        MemoryStream stream = new MemoryStream(buffer);
+        BinaryReader br = new BinaryReader(stream);
         int offset = 0;
 
         while (infoLength - offset > 5)
@@ -315,7 +315,7 @@ public class GameMessageFactory {
                 if (messageLen > buffer.Length || messageLen < NUM_BYTES_OF_MESSAGE_LEN + 8)
                 {
                     br.Close();
-                    arr.Dispose();
+                    stream.Dispose();
                     return MESSAGE_LENGTH_OVERFLOW;
                 }
                 int length = messageLen - NUM_BYTES_OF_MESSAGE_LEN;
@@ -344,12 +344,12 @@ public class GameMessageFactory {
             catch
             {
                 br.Close();
-                arr.Dispose();
+                stream.Dispose();
                 break;
             }
         }
         br.Close();
-        arr.Dispose();
+        stream.Dispose();
         // 把剩余的字节拷贝到缓冲区的开始位置，以待下次读取
         if (infoLength - offset <= 5)
         {
@@ -2154,10 +2154,10 @@ public class GameMessageFactory {
     public static string GetPrintMessageCounts()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in messageCounts)
+        foreach (var entry in messageCounts)
         {
-            str.Append("MsgType:" + dit.Key +
-                ",MsgNum:" + dit.Value);
+            str.Append("MsgType:" + entry.Key +
+                ",MsgNum:" + entry.Value);
             str.Append("\r\n");
         }
         return str.ToString();
@@ -2166,13 +2166,13 @@ public class GameMessageFactory {
     public static string GetPrintMessageTimes()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in messageTimes)
+        foreach (var entry in messageTimes)
         {
-            str.Append("MsgType:" + dit.Key +
-                ",MsgNum:" + dit.Value.count + ",");
-            foreach (var ditt in dit.Value.time)
+            str.Append("MsgType:" + entry.Key +
+                ",MsgNum:" + entry.Value.count + ",");
+            foreach (var time in entry.Value.time)
             {
-                str.Append(ditt.ToString() + ",");
+                str.Append(time.ToString() + ",");
             }
 
             str.Append("\r\n");
@@ -2184,9 +2184,9 @@ public class GameMessageFactory {
     public static string GetPrintNetworkInfoLines()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfoLines)
+        foreach (var line in networkInfoLines)
         {
-            str.Append(dit);
+            str.Append(line);
 
             str.Append("\r\n");
         }
