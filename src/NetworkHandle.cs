@@ -409,22 +409,22 @@ public class NetworkHandle
 		for (int i = 0; i < moveLivings.Length; ++i)
 		{
 			moveLivings[i] = new MoveTrace4Client();
-			MoveTrace4Client mt4c = moveLivings[i];
+			MoveTrace4Client moveTrace = moveLivings[i];
 			
-			mt4c.Type = reader.ReadByte();
-			mt4c.Id = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
+			moveTrace.Type = reader.ReadByte();
+			moveTrace.Id = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 			short delayTimestamp = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
-			mt4c.DestineTimestamp = timestamp + delayTimestamp;
-			if(TimeHelp.s_serverCurrentTime >= mt4c.DestineTimestamp){
-				long delay1 = TimeHelp.s_serverCurrentTime - mt4c.DestineTimestamp;
-				if(delay1 > 100) GameConfig.Log("心跳差" + (TimeHelp.s_serverCurrentTime - timestamp) + "type " + mt4c.Type + "etc: " + delayTimestamp + "到达延迟:" + delay1 + "aroundchange");
+			moveTrace.DestineTimestamp = timestamp + delayTimestamp;
+			if(TimeHelp.s_serverCurrentTime >= moveTrace.DestineTimestamp){
+				long delay = TimeHelp.s_serverCurrentTime - moveTrace.DestineTimestamp;
+				if(delay > 100) GameConfig.Log("心跳差" + (TimeHelp.s_serverCurrentTime - timestamp) + "type " + moveTrace.Type + "etc: " + delayTimestamp + "到达延迟:" + delay + "aroundchange");
 			}else if(delayTimestamp < 0){
 				Debug.LogError(delayTimestamp);
 			}
 			short x = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 			short y = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 			Vector2 point = new Vector2((float)x, (float)y) / 100f;
-			mt4c.points = point;
+			moveTrace.points = point;
 		}
 		
 		reader.Close ();
@@ -506,8 +506,8 @@ public class NetworkHandle
 					short delayTimestamp = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 					moveTraces[i].DestineTimestamp = timestamp + delayTimestamp;
 					if(TimeHelp.s_serverCurrentTime >= moveTraces[i].DestineTimestamp){
-						long delay1 = TimeHelp.s_serverCurrentTime - moveTraces[i].DestineTimestamp;
-						if(delay1 > 100) GameConfig.Log("心跳差" + (TimeHelp.s_serverCurrentTime - timestamp) + "type " + moveTraces[i].Type + "etc: " + delayTimestamp + "到达延迟:" + delay1 + "movetracenotify");
+						long delay = TimeHelp.s_serverCurrentTime - moveTraces[i].DestineTimestamp;
+						if(delay > 100) GameConfig.Log("心跳差" + (TimeHelp.s_serverCurrentTime - timestamp) + "type " + moveTraces[i].Type + "etc: " + delayTimestamp + "到达延迟:" + delay + "movetracenotify");
 					}
 					short x = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 					short y = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
@@ -1094,29 +1094,29 @@ public class NetworkHandle
 	/// <param name="msg"></param>
 	public void DoHandle_QUERY_USEABLEITEM_RES(Message msg)
 	{
-	    Article  atcN = null ;
+	    Article  article = null ;
 		using (MemoryStream stream = new MemoryStream(msg.m_buffer))
 		{
 			using (BinaryReader reader = new BinaryReader(stream))
 			{
-                atcN = new Article();
-                atcN.Id = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt32());
-                atcN.Otype = reader.ReadByte();
-                atcN.Icon = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
-                atcN.ColorType = reader.ReadByte();
-                atcN.Name = GameMessageFactory.ReadUTF8String(reader);
-                atcN.Description = GameMessageFactory.ReadUTF8String(reader);
+                article = new Article();
+                article.Id = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                article.Otype = reader.ReadByte();
+                article.Icon = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
+                article.ColorType = reader.ReadByte();
+                article.Name = GameMessageFactory.ReadUTF8String(reader);
+                article.Description = GameMessageFactory.ReadUTF8String(reader);
                 System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
                 GameMessageFactory.ReadUTF8String(reader);
                 System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt64());
-                atcN.Material = reader.ReadByte();
-                atcN.ArticleType = reader.ReadByte();
-                atcN.SellPrice = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt32());
+                article.Material = reader.ReadByte();
+                article.ArticleType = reader.ReadByte();
+                article.SellPrice = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt32());
 			}
 		}
 
 		m_eventProcessor.QueueEvent(() => {
-			GlobalManage.m_globaManage.m_uiModule.Handle_QUERY_ARTICLE_RES(atcN);
+			GlobalManage.m_globaManage.m_uiModule.Handle_QUERY_ARTICLE_RES(article);
 		});
 
 	}
@@ -1687,9 +1687,9 @@ public class NetworkHandle
 				{
 					taskEntitys[i] = new TaskEntity();
 					taskEntitys[i].TaskKey = GameMessageFactory.ReadUTF8String(reader);
-					int len1 = IPAddress.NetworkToHostOrder(reader.ReadInt32());
-					taskEntitys[i].GoalProcessAmount = new short[len1];
-					for (int j = 0; j < len1; ++j)
+					int amountLen = IPAddress.NetworkToHostOrder(reader.ReadInt32());
+					taskEntitys[i].GoalProcessAmount = new short[amountLen];
+					for (int j = 0; j < amountLen; ++j)
 					{
 						taskEntitys[i].GoalProcessAmount[j] = IPAddress.NetworkToHostOrder(reader.ReadInt16());
 					}
@@ -1780,14 +1780,14 @@ public class NetworkHandle
 					defNames[i] = GameMessageFactory.ReadUTF8String(reader);
 				}
 				len = IPAddress.NetworkToHostOrder(reader.ReadInt32());
-				string[] des = new string[len];
-				for (int i = 0; i < des.Length; ++i)
+				string[] descriptions = new string[len];
+				for (int i = 0; i < descriptions.Length; ++i)
 				{
-					des[i] = GameMessageFactory.ReadUTF8String(reader);
+					descriptions[i] = GameMessageFactory.ReadUTF8String(reader);
 				}
 				
 				m_eventProcessor.QueueEvent(() => {
-					GlobalManage.m_globaManage.m_sceneModule.Handle_QUERY_BATTLEFIELDS_RES(bfNames, levelLimits, soldiers, atkNames, defNames, des);
+					GlobalManage.m_globaManage.m_sceneModule.Handle_QUERY_BATTLEFIELDS_RES(bfNames, levelLimits, soldiers, atkNames, defNames, descriptions);
 				});
 			}
 		}
@@ -1864,8 +1864,8 @@ public class NetworkHandle
                 UnityEngine.Debug.Log("TEAM_HERO_OCQUPY_UPDATE_REQ:msg.seqNum:" + msg.m_seqNum);
 				
 				m_eventProcessor.QueueEvent(() => {
-					Summoner s = DataEnvironment.m_instance.Summoner;
-					GlobalManage.m_globaManage.m_uiModule.GetTSelectHeroPanel().ShowAnyPlayerChooseHero(heroType, position, position == s.campPos ? s.LOLName : playerId.ToString(), -1);
+					Summoner summoner = DataEnvironment.m_instance.Summoner;
+					GlobalManage.m_globaManage.m_uiModule.GetTSelectHeroPanel().ShowAnyPlayerChooseHero(heroType, position, position == summoner.campPos ? summoner.LOLName : playerId.ToString(), -1);
 				});
 			}
 		}
