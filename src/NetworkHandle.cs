@@ -308,8 +308,8 @@ public class NetworkHandle
 					npcs[i].Camp = reader.ReadByte();
 					npcs[i].ShowStyle = reader.ReadByte();
 					npcs[i].Wait = reader.ReadByte();
-					npcs[i].X = (float)(IPAddress.NetworkToHostOrder(reader.ReadInt32())) / 100f;
-					npcs[i].Y = (float)(IPAddress.NetworkToHostOrder(reader.ReadInt32())) / 100f;
+					npcs[i].X = IPAddress.NetworkToHostOrder(reader.ReadInt32()) / 100f;
+					npcs[i].Y = IPAddress.NetworkToHostOrder(reader.ReadInt32()) / 100f;
                     npcs[i].Hide = reader.ReadBoolean();
 				}
 			}
@@ -349,10 +349,10 @@ public class NetworkHandle
 			enterPlayers [i].NationCode = IPAddress.NetworkToHostOrder (reader.ReadInt16());
 			short vx = IPAddress.NetworkToHostOrder (reader.ReadInt16 ());
 			short vy = IPAddress.NetworkToHostOrder (reader.ReadInt16 ());
-			enterPlayers [i].SetVelocity (new Vector2 ((float)vx, (float)vy) / 100f);
+			enterPlayers [i].SetVelocity (new Vector2 (vx, vy) / 100f);
 			enterPlayers [i].SetInvisible (reader.ReadSByte ());
 			enterPlayers [i].Level = reader.ReadByte ();
-			enterPlayers [i].BulletSpeed = (float)(IPAddress.NetworkToHostOrder (reader.ReadInt16 ())) / 100f;
+			enterPlayers [i].BulletSpeed = IPAddress.NetworkToHostOrder (reader.ReadInt16 ()) / 100f;
 			enterPlayers [i].TransformType = reader.ReadSByte ();
 		}
 
@@ -372,9 +372,9 @@ public class NetworkHandle
 			enterMonsters[i].Camp = reader.ReadSByte();
 			short vx = IPAddress.NetworkToHostOrder(reader.ReadInt16());
 			short vy = IPAddress.NetworkToHostOrder(reader.ReadInt16());
-			enterMonsters[i].SetVelocity(new Vector2((float)vx, (float)vy) / 100f);
+			enterMonsters[i].SetVelocity(new Vector2(vx, vy) / 100f);
 			enterMonsters[i].Level = reader.ReadByte ();
-			enterMonsters[i].BulletSpeed = (float)(IPAddress.NetworkToHostOrder (reader.ReadInt16 ())) / 100f;
+			enterMonsters[i].BulletSpeed = IPAddress.NetworkToHostOrder (reader.ReadInt16 ()) / 100f;
 		}
 		
 		len = IPAddress.NetworkToHostOrder(reader.ReadInt32());
@@ -423,7 +423,7 @@ public class NetworkHandle
 			}
 			short x = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 			short y = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
-			Vector2 point = new Vector2((float)x, (float)y) / 100f;
+			Vector2 point = new Vector2(x, y) / 100f;
 			moveTrace.points = point;
 		}
 		
@@ -511,7 +511,7 @@ public class NetworkHandle
 					}
 					short x = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
 					short y = System.Net.IPAddress.NetworkToHostOrder(reader.ReadInt16());
-					Vector2 point = new Vector2((float)x, (float)y) / 100f;
+					Vector2 point = new Vector2(x, y) / 100f;
 					moveTraces[i].points = point;
 				}
 				
@@ -785,7 +785,7 @@ public class NetworkHandle
 			}
 		}
 		m_eventProcessor.QueueEvent(() => {
-			GlobalManage.m_globaManage.m_sceneModule.Handle_GROUND_EFFECT_BROADCAST_REQ(ownerID, (float)targetX / 100f, (float)targetY / 100f, effect);
+			GlobalManage.m_globaManage.m_sceneModule.Handle_GROUND_EFFECT_BROADCAST_REQ(ownerID, targetX / 100f, targetY / 100f, effect);
 		});
 	}
 	
@@ -902,7 +902,7 @@ public class NetworkHandle
 				player.CriticalHit = System.Net.IPAddress.NetworkToHostOrder (reader.ReadInt16());
 				player.Firm = System.Net.IPAddress.NetworkToHostOrder (reader.ReadInt16());
 				reader.ReadInt16();
-				player.SetSpeed((float)(IPAddress.NetworkToHostOrder (reader.ReadInt16()))/100f);
+				player.SetSpeed(IPAddress.NetworkToHostOrder (reader.ReadInt16())/100f);
 				player.Aura = System.Net.IPAddress.NetworkToHostOrder (reader.ReadInt32());
 				player.EncloseEffect = System.Net.IPAddress.NetworkToHostOrder (reader.ReadInt32());
 				player.HeadEffect = IPAddress.NetworkToHostOrder(reader.ReadInt16());
@@ -917,7 +917,7 @@ public class NetworkHandle
 				player.Level = reader.ReadByte ();
 				player.Energy = IPAddress.NetworkToHostOrder (reader.ReadInt16 ());
 				player.TotalEnergy = IPAddress.NetworkToHostOrder (reader.ReadInt16 ());
-				player.AttackFps = (float)(IPAddress.NetworkToHostOrder (reader.ReadInt16 ()))/1000f;
+				player.AttackFps = IPAddress.NetworkToHostOrder (reader.ReadInt16 ())/1000f;
 				player.Camp = camp;
 			}
 		}
