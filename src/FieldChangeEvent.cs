@@ -40,11 +40,11 @@ public class FieldChangeEvent
     /// <summary>
     /// Leaves ValueType at 0 and ValueData null, so GetObjectValue cannot decode this instance.
     /// </summary>
-    public FieldChangeEvent(LivingObject lo, byte fid, UnityEngine.Object value)
+    public FieldChangeEvent(LivingObject living, byte fieldId, UnityEngine.Object value)
     {
-        this.objectType = lo.GetClassType();
-        this.objectId = lo.Id;
-        this.fieldId = fid;
+        this.objectType = living.GetClassType();
+        this.objectId = living.Id;
+        this.fieldId = fieldId;
         this.value = value;
     }
 
@@ -118,13 +118,13 @@ public class FieldChangeEvent
                         break;
                     case SHORTARRAY:
                         length = valueData.Length / 2;
-                        List<Int16> shotList = new List<Int16>();
+                        List<Int16> shortList = new List<Int16>();
                         for (int i = 0; i < length; i++)
                         {
                             Int16 value = IPAddress.NetworkToHostOrder(br.ReadInt16());
-                            shotList.Add(value);
+                            shortList.Add(value);
                         }
-                        Value = shotList;
+                        Value = shortList;
                         break;
                     case BYTE:
                         // Signed, so 0xFF becomes -1.
