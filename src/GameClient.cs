@@ -23,7 +23,6 @@ public class GameClient {
     public NetworkHandle m_networkHandle;
     private int m_maxReceiveLength = 1024 * 10;
     private byte[] m_sendbuffer = new byte[16384];
-    Exception ex;
 
     public static readonly string REPLAY_SERVER_ADDRESS = "replay.example";
     public static readonly string NEWS_SERVER_ADDRESS = "news.example";
@@ -41,7 +40,7 @@ public class GameClient {
     private static IPAddress currentServerAddress;
     private static int currentServerPort;
 
-    private byte[] nbuffer = new byte[40 * 1024];
+    private byte[] m_receiveBuffer = new byte[VALID_MESSAGE_LENGTH_LIMIT];
 
 	readonly object sendLock = new object();
 	bool socketConnected = true;
@@ -89,7 +88,7 @@ public class GameClient {
             return;
         }
 
-        GameConfig.GameConfigSend = string.Empty + msg.m_type.ToString("x");
+        GameConfig.GameConfigSend = msg.m_type.ToString("x");
         if (waitResponse)
         {
             AddWaitSequence(msg.m_seqNum);
@@ -146,12 +145,12 @@ public class GameClient {
 						lock (sendLock)
                         {
                             Message msg = m_queue[0];
-                            byte m = (byte) new System.Random().Next(0, 9999);
-                            m_sendbuffer[0] = m;
+                            byte magicNum = (byte) new System.Random().Next(0, 9999);
+                            m_sendbuffer[0] = magicNum;
                             GameConfig.lastSendMsgType = msg.m_type.ToString("x");
                             Array.Copy(msg.m_buffer, 0, m_sendbuffer, 1, msg.m_buffer.Length);
                             // the copy is scrambled, so a message left queued by a failed send goes out intact after the reconnect
-                            GameMessageFactory.Magic(m, m_sendbuffer, 1, msg.m_buffer.Length);
+                            GameMessageFactory.Magic(magicNum, m_sendbuffer, 1, msg.m_buffer.Length);
                             try
                             {
                                 m_clientSocket.Send(m_sendbuffer, msg.m_buffer.Length + 1, SocketFlags.None);
@@ -175,17 +174,17 @@ public class GameClient {
             receiveThread = new Thread(() =>
             {
                 int readResult = 0;
-                long r = 0;
-                long l = 0;
+                long receiveTime = 0;
+                long lastReceiveTime = 0;
                 try
                 {
                     List<Message> result = new List<Message>();
                     int searchLoopCount = 0;
                     while (true)
                     {
-                        int length = m_clientSocket.Receive(nbuffer, readResult ,GameClient.VALID_MESSAGE_LENGTH_LIMIT -readResult , SocketFlags.None);
-                        l = r;
-                        r = TimeHelp.GetSystemTime();
+                        int length = m_clientSocket.Receive(m_receiveBuffer, readResult ,GameClient.VALID_MESSAGE_LENGTH_LIMIT -readResult , SocketFlags.None);
+                        lastReceiveTime = receiveTime;
+                        receiveTime = TimeHelp.GetSystemTime();
                         searchLoopCount++;
                         if (length == 0)
                         {
@@ -193,15 +192,15 @@ public class GameClient {
                             OnDisconnect();
                             return;
                         }
-                        readResult = GameMessageFactory.ParsingByte(nbuffer, result, length + readResult);
+                        readResult = GameMessageFactory.ParsingByte(m_receiveBuffer, result, length + readResult);
                         if (readResult > 0)
                         {
                             Debug.LogError("===========================MsgDataNotFinish:" + searchLoopCount
                             + "MsgCount:" + result.Count
-                            + ",Length:" + length + ",readResult:" + readResult + ",span:" + (r - l));
+                            + ",Length:" + length + ",readResult:" + readResult + ",span:" + (receiveTime - lastReceiveTime));
                             Thread.Sleep(10);
                         }
-                        if (readResult == -10)
+                        if (readResult == GameMessageFactory.MESSAGE_LENGTH_OVERFLOW)
                         {
                             Debug.Log("客户端出错");
                             ReleaseSocket();
@@ -276,8 +275,7 @@ public class GameClient {
             m_iarSend = null;
             iar.AsyncWaitHandle.Close();
             Message msg = (Message)iar.AsyncState;
-            Socket clientSocket = m_clientSocket;
-            clientSocket.EndSend(iar);
+            m_clientSocket.EndSend(iar);
 
             if (m_queue.Contains(msg))
             {
@@ -332,8 +330,7 @@ public class GameClient {
         int length = 0;
         try
         {
-            Socket clientSocket = state.m_socket;
-            length = clientSocket.EndReceive(iar, out socketError);
+            length = state.m_socket.EndReceive(iar, out socketError);
         }
         catch (SocketException e)
         {
@@ -425,9 +422,8 @@ public class GameClient {
                 }
                 catch (Exception e)
                 {
-                    ex = e;
-                    GameConfig.GameConfigRelease = ex.Message + "  client 383";
-                    Debug.LogError(ex.Message + "  client 383");
+                    GameConfig.GameConfigRelease = e.Message + "  client 383";
+                    Debug.LogError(e.Message + "  client 383");
                 }
                 finally
                 {
@@ -513,11 +509,10 @@ public class GameClient {
         MyAnalystics.TrackUserOperation (MyAnalystics.op_StartReconnect);
     }
 
-    public static int reconectiontime = 0;
-    private static Action ks;
+    public static int reconnectAttempts = 0;
     private void ReConnect(object sender, System.Timers.ElapsedEventArgs e)
     {
-        Debug.Log("reconnecting!!!!!!!!!!!!!!!" + (reconectiontime ++));
+        Debug.Log("reconnecting!!!!!!!!!!!!!!!" + (reconnectAttempts ++));
         if (instance.m_clientSocket != null && instance.m_clientSocket.Connected)
         {
             Debug.Log ("                              reconnected!!!!!!!");
@@ -525,16 +520,16 @@ public class GameClient {
             instance.reconnectTimer.Stop();
             instance.reconnectTimer.Dispose();
 
-            reconectiontime = 0;
+            reconnectAttempts = 0;
             MyAnalystics.TrackUserOperation (MyAnalystics.op_Reconnected);
         }
-        else if (reconectiontime > 4)
+        else if (reconnectAttempts > 4)
         {
             instance.socketConnected = true;
             reconnectTimer.Elapsed -= reconnectHandle;
             instance.reconnectTimer.Stop();
             instance.reconnectTimer.Dispose();
-            reconectiontime = 0;
+            reconnectAttempts = 0;
 
             instance.m_networkHandle.DoHandle_Inner_Fail (I2.Loc.ScriptLocalization.RECONNECTFAIL);
         }

@@ -15,9 +15,9 @@ public class GameMessageFactory {
     public static int s_sequnceNum = 0;
 
     private static readonly int NUM_BYTES_OF_MESSAGE_LEN = 4;  //描述包长的字号长数（）
-    public static Dictionary<string, int> networkInfoDic = new Dictionary<string, int>();
-    public static Dictionary<string, NetWorkInfo> networkInfoDic2 = new Dictionary<string, NetWorkInfo>();
-    public static List<string> networkInfo3 = new List<string>();
+    public static Dictionary<string, int> messageCounts = new Dictionary<string, int>();
+    public static Dictionary<string, NetWorkInfo> messageTimes = new Dictionary<string, NetWorkInfo>();
+    public static List<string> networkInfoLines = new List<string>();
 
     /**
     * 根据协议头，解析收到的协议，将其分发到NetworkHandle中处理
@@ -293,8 +293,8 @@ public class GameMessageFactory {
      */
     public static int ParsingByte(byte[] buffer, List<Message> messageList, int infoLength)
     {
-        MemoryStream arr = new MemoryStream(buffer);
-        BinaryReader br = new BinaryReader(arr);
+        MemoryStream stream = new MemoryStream(buffer);
+        BinaryReader br = new BinaryReader(stream);
         int offset = 0;
 
         while (infoLength - offset > 5)
@@ -315,7 +315,7 @@ public class GameMessageFactory {
                 if (messageLen > buffer.Length || messageLen < NUM_BYTES_OF_MESSAGE_LEN + 8)
                 {
                     br.Close();
-                    arr.Dispose();
+                    stream.Dispose();
                     return MESSAGE_LENGTH_OVERFLOW;
                 }
                 int length = messageLen - NUM_BYTES_OF_MESSAGE_LEN;
@@ -344,12 +344,12 @@ public class GameMessageFactory {
             catch
             {
                 br.Close();
-                arr.Dispose();
+                stream.Dispose();
                 break;
             }
         }
         br.Close();
-        arr.Dispose();
+        stream.Dispose();
         // 把剩余的字节拷贝到缓冲区的开始位置，以待下次读取
         if (infoLength - offset <= 5)
         {
@@ -543,7 +543,7 @@ public class GameMessageFactory {
     }
 
 
-    public static Message Construct_CLIENT_REGISTER_REQ(String version, String userName, String userPwd, int channleId, byte gameid)
+    public static Message Construct_CLIENT_REGISTER_REQ(String version, String userName, String userPwd, int channelId, byte gameid)
     {
         Message message = new Message();
 
@@ -558,7 +558,7 @@ public class GameMessageFactory {
             bw.Write(ConvertUTFByte(version));
             bw.Write(ConvertUTFByte(userName));
             bw.Write(ConvertUTFByte(userPwd));
-            bw.Write(IPAddress.HostToNetworkOrder(channleId));
+            bw.Write(IPAddress.HostToNetworkOrder(channelId));
             bw.Write(ConvertUTFByte(SystemInfo.deviceUniqueIdentifier));
             bw.Write(gameid);
 
@@ -609,7 +609,7 @@ public class GameMessageFactory {
         return message;
     }
 
-    public static Message Construct_TIME_SYNC_RES(int seqNum, long currentTime, long clientTimePassed)
+    public static Message Construct_TIME_SYNC_RES(int seqNum, long clientTime, long serverTime)
     {
         Message message = new Message();
         using (MemoryStream ms = new MemoryStream())
@@ -618,12 +618,10 @@ public class GameMessageFactory {
             {
                 bw.Write(IPAddress.HostToNetworkOrder(0));
                 byte[] typeBytes = BitConverter.GetBytes(0x80000000u);
-                List<byte> typeBytesList = new List<byte>();
-                typeBytesList.AddRange(typeBytes);
-                bw.Write(typeBytesList.ToArray().Reverse().ToArray());
+                bw.Write(typeBytes.Reverse().ToArray());
                 bw.Write(IPAddress.HostToNetworkOrder(seqNum));
-                bw.Write(IPAddress.HostToNetworkOrder(currentTime));
-                bw.Write(IPAddress.HostToNetworkOrder(clientTimePassed));
+                bw.Write(IPAddress.HostToNetworkOrder(clientTime));
+                bw.Write(IPAddress.HostToNetworkOrder(serverTime));
                 byte[] buffer = ms.ToArray();
 
                 Array.Copy(NumberToByteArray(buffer.Length, 4), 0, buffer, 0, 4);
@@ -2121,60 +2119,60 @@ public class GameMessageFactory {
 
     #region 网络统计信息
     //统计各协议产生次数
-    static void AddNetworkInfo(string msgType)
+    static void AddMessageCount(string msgType)
     {
-        if (networkInfoDic.ContainsKey(msgType))
+        if (messageCounts.ContainsKey(msgType))
         {
-            networkInfoDic[msgType]++;
+            messageCounts[msgType]++;
 
         }
         else
         {
-            networkInfoDic.Add(msgType, 1);
+            messageCounts.Add(msgType, 1);
         }
     }
     //统计各协议产生次数,产生时间
-    static void AddNetworkInfo2(string msgType)
+    static void AddMessageTime(string msgType)
     {
-        if (networkInfoDic2.ContainsKey(msgType))
+        if (messageTimes.ContainsKey(msgType))
         {
-            networkInfoDic2[msgType].count += 1;
+            messageTimes[msgType].count += 1;
 
-            networkInfoDic2[msgType].time.Add(TimeHelp.GetSystemTime());
+            messageTimes[msgType].time.Add(TimeHelp.GetSystemTime());
 
         }
         else
         {
-            networkInfoDic2.Add(msgType, new NetWorkInfo());
-            networkInfoDic2[msgType].count += 1;
+            messageTimes.Add(msgType, new NetWorkInfo());
+            messageTimes[msgType].count += 1;
 
-            networkInfoDic2[msgType].time.Add(TimeHelp.GetSystemTime());
+            messageTimes[msgType].time.Add(TimeHelp.GetSystemTime());
         }
     }
 
 
-    public static string GetPrintNetworkInfo()
+    public static string GetPrintMessageCounts()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfoDic)
+        foreach (var entry in messageCounts)
         {
-            str.Append("MsgType:" + dit.Key +
-                ",MsgNum:" + dit.Value);
+            str.Append("MsgType:" + entry.Key +
+                ",MsgNum:" + entry.Value);
             str.Append("\r\n");
         }
         return str.ToString();
     }
 
-    public static string GetPrintNetworkInfo2()
+    public static string GetPrintMessageTimes()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfoDic2)
+        foreach (var entry in messageTimes)
         {
-            str.Append("MsgType:" + dit.Key +
-                ",MsgNum:" + dit.Value.count + ",");
-            foreach (var ditt in dit.Value.time)
+            str.Append("MsgType:" + entry.Key +
+                ",MsgNum:" + entry.Value.count + ",");
+            foreach (var time in entry.Value.time)
             {
-                str.Append(ditt.ToString() + ",");
+                str.Append(time.ToString() + ",");
             }
 
             str.Append("\r\n");
@@ -2183,12 +2181,12 @@ public class GameMessageFactory {
     }
 
 
-    public static string GetPrintNetworkInfo3()
+    public static string GetPrintNetworkInfoLines()
     {
         StringBuilder str = new StringBuilder();
-        foreach (var dit in networkInfo3)
+        foreach (var line in networkInfoLines)
         {
-            str.Append(dit);
+            str.Append(line);
 
             str.Append("\r\n");
         }
