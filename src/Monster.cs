@@ -64,41 +64,41 @@ public class Monster : LivingObject {
         int temp = 0;
         switch (fieldId)
         {
-            case 0:
+            case CommonField.Dead:
                 SetDead((bool)value, false);
                 break;
-            case 2:     // 光环特效 
+            case CommonField.AuraId:     // 光环特效 
                 temp = Convert.ToInt32(value.ToString());
                 SetAura(temp, 0);
                 break;
-            case 27:// 部分功能光环特效
+            case CommonField.BodyAuraId:// 部分功能光环特效
                 temp = Convert.ToInt32(value.ToString());
                 SetAura(temp, 1);
                 break;
-            case 3://隔离地带;
+            case CommonField.EffectID://隔离地带;
                 temp = Convert.ToInt32(value.ToString());
                 SetEncloseEffect(temp, 0);
                 break;
 
-            case 9:
+            case CommonField.Direction:
                 temp = Convert.ToInt32(value.ToString());
                 Direction = (short)temp;
                 break;
-            case 10:
+            case CommonField.Velocity:
                 List<short> fadeParams = (List<short>)value;
                 // Velocity arrives as shorts scaled by 100; a value of 250 means 2.5 units.
                 Vector2 velocity = new Vector2(fadeParams[(int)Velocity_id.TRUMBLING_X], fadeParams[(int)Velocity_id.TRUMBLING_Y]) / 100;
                 AddVelocity(velocity, true);
                 break;
-            case 4:     // 头顶特效
+            case CommonField.HeadEffectID:     // 头顶特效
                 temp = Convert.ToInt32(value.ToString());
                 SetHeadEffect((short)temp, 0);
                 break;
-            case 28:    // 部分功能头顶特效
+            case CommonField.BodyEffectID:    // 部分功能头顶特效
                 temp = Convert.ToInt32(value.ToString());
                 SetHeadEffect((short)temp, 1);
                 break;
-            case 5:
+            case CommonField.HP:
                 SetHp((int)value);
                 // The hud is shown only while damaged but alive; this needs m_hud to be set.
                 if (HP < totalHP && HP > 0)
@@ -106,22 +106,22 @@ public class Monster : LivingObject {
                     m_hud.SetActive(true);
                 }
                 break;
-            case 6:
+            case CommonField.TotalHP:
                 // The total is written to the field directly, so TotalHPChangeEvent is not raised.
                 totalHP = (int)value;
                 break;
-            case 11:
+            case CommonField.MoveSpeed:
                 temp = Convert.ToInt32(value.ToString());
                 float speed = temp;
                 // Speed arrives times 100, so 150 gives 1.5.
                 speed /= 100; SetSpeed(speed);
                 break;
-            case 7:
+            case CommonField.Invisible:
                 // Setting the field directly skips the fade and hud updates in the Invisible
                 // setter.
                 SetInvisible((sbyte)value);
                 break;
-            case 8:
+            case CommonField.BulletVelocity:
                 List<short> fadeParamers = (List<short>)value;
                 // Element 0 is the bullet's name under BulletParent, so the velocity components
                 // are read one slot further along.
@@ -132,7 +132,7 @@ public class Monster : LivingObject {
                     bullet.GetComponent<MovingObject>().AddVelocity(velocity2, false);
                 }
                 break;
-            case 1:
+            case CommonField.ConnectPlayerId:
                 temp = Convert.ToInt32(value.ToString());
                 ConnectPlayerId = temp;
                 break;
