@@ -104,8 +104,8 @@ public class CharacterAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Buildings never play idle. For class type 0 the state name is prefixed with the tank face
-	/// key, for example key "3" gives "3Idle".
+	/// Buildings never play idle. For a player the state name is prefixed with the tank face key,
+	/// for example key "3" gives "3Idle".
 	/// </summary>
 	public void PlayIdleClip ()
 	{
@@ -114,7 +114,7 @@ public class CharacterAnimation : MonoBehaviour
 			return;
 		}
 
-		if (living.GetClassType () == 0)
+		if (living.GetClassType () == LivingObject.PLAYER)
 		{
 			MyCrossFade (((PlayerRole)living).tankFace.Key + "Idle");
 		}
@@ -177,7 +177,7 @@ public class CharacterAnimation : MonoBehaviour
 				return;
 			}
 			MyCrossFade ("Dead");
-			if (living.GetClassType () == 0)
+			if (living.GetClassType () == LivingObject.PLAYER)
 			{ 
 				// The shake lookup key is the career plus the current state name, which is "Dead"
 				// here because MyCrossFade has just set it.
@@ -292,7 +292,7 @@ public class CharacterAnimation : MonoBehaviour
 	{
 		LivingObject livingObj = GetComponent<LivingObject>();
 		string result = null;
-		if (livingObj.GetClassType () == 0)
+		if (livingObj.GetClassType () == LivingObject.PLAYER)
 		{
 			ShakeInfo info = DataEnvironment.m_instance.CameraShakeManager.GetShakeInfo (((PlayerRole)livingObj).MyCareer + m_currentAnimateName);
 			if (info != null) 

@@ -600,7 +600,7 @@ public class PlayerRole : LivingObject
     #region 方法
     public override Byte GetClassType()
     {
-        return 0;
+        return PLAYER;
     }
     /// <summary>
     /// Applies a field update for this object by CommonField id; unknown ids are ignored.

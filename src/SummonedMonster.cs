@@ -27,8 +27,7 @@ public class SummonedMonster : Monster
     #region   方法
     public override byte GetClassType()
     {
-        // Class type code 5; PlayerRole returns 0.
-        return 5;
+        return SUMMONED_MONSTER;
     }
     #endregion
 }
