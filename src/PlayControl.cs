@@ -55,7 +55,7 @@ public class PlayControl : PlayerRole
         if (Physics.Raycast(ray, out hit))
         {
  
-            if (hit.collider.gameObject.layer == 5)
+            if (hit.collider.gameObject.layer == GameConfig.LAYER_UI)
             {
                 return true;
             }
@@ -86,7 +86,7 @@ public class PlayControl : PlayerRole
         }
         // Only the latest pending move and the final facing are sent per window, so many joystick
         // events collapse into at most two messages every 0.2 s.
-        if (m_moveMsgInterval > 0.2f)	// 每隔0.2秒向服务器上报位置
+        if (m_moveMsgInterval > GameConfig.MOVE_MSG_INTERVAL)	// 每隔0.2秒向服务器上报位置
         {
             if (m_moveMsg != null)
             {

@@ -826,12 +826,12 @@ public class PlayerRole : LivingObject
                 SetNextLevelExp(iValue);
                 break;
             case PlayerField.GamecoinCount:     //设置角色金币
-            // These raw ids share the HUD path with the coin count; only the coin count is also
+            // These ids share the HUD path with the coin count; only the coin count is also
             // stored on the player.
-            case 24:
-            case 25:
-            case 26:
-            case 27:
+            case GameConfig.SpriteConstant.SELF_MARK_KILLHERO:
+            case GameConfig.SpriteConstant.SELF_MARK_KILLED:
+            case GameConfig.SpriteConstant.SELF_MARK_ASSIT:
+            case GameConfig.SpriteConstant.SELF_MARK_KILLMONSTER:
                 {
                     iValue = Convert.ToInt32(objValue.ToString());
                     SetHudInfo(fieldId, iValue);

@@ -121,7 +121,7 @@ public class SceneModule : MonoBehaviour {
                 // down, once the career is known.
                 GameObject pg00 = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, 0 + String.Empty);
                 player = pg00.AddComponent<PlayerRole>();
-				pg00.layer = 9;
+				pg00.layer = GameConfig.LAYER_GAMEOBJECT;
             }
 			else {
 				player = manager.GetLivingById(protoPlayer.Id) as PlayerRole;
@@ -232,7 +232,7 @@ public class SceneModule : MonoBehaviour {
 				monster.name = "monster" + monster.Id;
 				DataEnvironment.m_instance.MonsterManager.Add(monster);
 				monster.transform.parent = DataEnvironment.m_instance.MonsterParent.transform;
-				monster.gameObject.layer = 9;
+				monster.gameObject.layer = GameConfig.LAYER_GAMEOBJECT;
 				GlobalManage.m_globaManage.m_uiModule.CreateMonsterHud(monster, GetHudType(monster.Camp), false);
 			}else { //处理已有怪物
 				monster = DataEnvironment.m_instance.MonsterManager.GetLivingByIndex(index) as Monster;
@@ -343,7 +343,7 @@ public class SceneModule : MonoBehaviour {
 			control.AttackFps = player.AttackFps;
 			DataEnvironment.m_instance.ControlPlayer = control;
 			control.name = "crtPlay";
-			control.gameObject.layer = 10;
+			control.gameObject.layer = GameConfig.LAYER_MAIN_PLAYER;
 
 			Camera.main.GetComponent<CSmoothFollow>().StartFollow();
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel ("InGamePanel", true);
@@ -456,11 +456,11 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 
-		// If the last message is not type 20489, the next numbered chunk is fetched 30 s later and
-		// appended to the same timeline.
-		if (msgLine[msgLine.Count - 1].m_type != 20489) {
+		// If the last message is not the replay's finish, the next numbered chunk is fetched 30 s
+		// later and appended to the same timeline.
+		if (msgLine[msgLine.Count - 1].m_type != GameConfig.REPLAY_FINISH_REQ_TYPE) {
 			curReplayIndex ++;
-			Invoke("DownloadNextReplay", 30);
+			Invoke("DownloadNextReplay", GameConfig.DOWNLOAD_REPLAY_INTERVAL);
 		}
 	}
 
@@ -863,14 +863,14 @@ public class SceneModule : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Distance test on the x–y play plane: |dx| + |dy| must be over 20. With no camera target, nothing
-	/// counts as far.
+	/// Distance test on the x–y play plane: |dx| + |dy| must be over the view distance (20). With no
+	/// camera target, nothing counts as far.
 	/// </summary>
 	public static bool isFarFromCameraTarget (Vector3 pos) {
 			if (!Camera.main.GetComponent<CSmoothFollow>().target)
 				return false;
 		Vector3 subPos = pos - Camera.main.GetComponent<CSmoothFollow>().target.position;
-		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.y)) > 20;
+		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.y)) > GameConfig.VIEW_DISTANCE;
 	}
 
 	public void Handle_TARGET_EFFECT_BROADCAST_REQ (byte targetType, int targetId, byte effect, int skillID, short direction, int ownerID) {
