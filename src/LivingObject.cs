@@ -592,12 +592,12 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
         if (add)
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.AddAroundFieldEffectToLivingObject(5, "AURA" + aura, false);
+            livingManager.AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.AURA, "AURA" + aura, false);
         }
         else
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.RemoveAroundFieldEffectFromLivingObject(5, "AURA" + aura);
+            livingManager.RemoveAroundFieldEffectFromLivingObject(LivingObjectEffectManager.AURA, "AURA" + aura);
         }
     }
 
@@ -615,12 +615,12 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
         if (add)
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.AddAroundFieldEffectToLivingObject(6, "ENHANCE" + enhanceEffect, false);
+            livingManager.AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.EFFECT_ENHANCE, "ENHANCE" + enhanceEffect, false);
         }
         else
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.RemoveAroundFieldEffectFromLivingObject(6, "ENHANCE" + enhanceEffect);
+            livingManager.RemoveAroundFieldEffectFromLivingObject(LivingObjectEffectManager.EFFECT_ENHANCE, "ENHANCE" + enhanceEffect);
         }
     }
 
@@ -629,12 +629,12 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
         if (add)
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.AddAroundFieldEffectToLivingObject(0, "HEADTOP" + headEffect, false);
+            livingManager.AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.HEADTOP, "HEADTOP" + headEffect, false);
         }
         else
         {
             LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
-            livingManager.RemoveAroundFieldEffectFromLivingObject(0, "HEADTOP" + headEffect);
+            livingManager.RemoveAroundFieldEffectFromLivingObject(LivingObjectEffectManager.HEADTOP, "HEADTOP" + headEffect);
         }
     }
 
@@ -754,7 +754,7 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
                 HandEffect2 = value;
                 break;
         }
-        // Hand flags are 8 bits per word; each hand effect is attached to both slot 2 and slot 3.
+        // Hand flags are 8 bits per word; each hand effect is attached to both hands.
         for (int i = 0; i < 8; i++)
         {
             if ((previousValue & 1 << i) != 0 && (value & 1 << i) == 0)
@@ -772,13 +772,13 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
         LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
         if (add)
         {
-            livingManager.AddAroundFieldEffectToLivingObject(2, "HAND" + effectID, false);
-            livingManager.AddAroundFieldEffectToLivingObject(3, "HAND" + effectID, false);
+            livingManager.AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.LEFT_HAND, "HAND" + effectID, false);
+            livingManager.AddAroundFieldEffectToLivingObject(LivingObjectEffectManager.RIGHT_HAND, "HAND" + effectID, false);
         }
         else
         {
-            livingManager.RemoveAroundFieldEffectFromLivingObject(2, "HAND" + effectID);
-            livingManager.RemoveAroundFieldEffectFromLivingObject(3, "HAND" + effectID);
+            livingManager.RemoveAroundFieldEffectFromLivingObject(LivingObjectEffectManager.LEFT_HAND, "HAND" + effectID);
+            livingManager.RemoveAroundFieldEffectFromLivingObject(LivingObjectEffectManager.RIGHT_HAND, "HAND" + effectID);
         }
 
     }

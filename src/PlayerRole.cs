@@ -745,10 +745,10 @@ public class PlayerRole : LivingObject
         LivingObjectEffectManager em = GetComponent<LivingObjectEffectManager>();
         if (weaponEffect == WEAPON_EFFECT_ALL_OFF)
         {
-            transform.Find(em.effectHooks[4] + "/1").gameObject.SetActive(false);
-            transform.Find(em.effectHooks[4] + "/2").gameObject.SetActive(false);
-            if (transform.Find(em.effectHooks[4] + "/1/trigger")){
-                string effectKey = transform.Find(em.effectHooks[4] + "/1/trigger").GetChild(0).name;
+            transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1").gameObject.SetActive(false);
+            transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/2").gameObject.SetActive(false);
+            if (transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1/trigger")){
+                string effectKey = transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1/trigger").GetChild(0).name;
                 EffectEntry effect = EffectManager.m_instance.GetEffectEntryByKey(effectKey);
                 if(effect.skillCDIndex>=0 && (UnityEngine.Object)this == DataEnvironment.m_instance.ControlPlayer)
                 {
@@ -757,11 +757,11 @@ public class PlayerRole : LivingObject
         }
         else if (weaponEffect == WEAPON_EFFECT_1_ON || weaponEffect == WEAPON_EFFECT_1_OFF)
         {
-            transform.Find(em.effectHooks[4] + "/1").gameObject.SetActive(weaponEffect == WEAPON_EFFECT_1_ON);
+            transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1").gameObject.SetActive(weaponEffect == WEAPON_EFFECT_1_ON);
         }
         else
         {
-            transform.Find(em.effectHooks[4] + "/2").gameObject.SetActive(weaponEffect == WEAPON_EFFECT_2_ON);
+            transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/2").gameObject.SetActive(weaponEffect == WEAPON_EFFECT_2_ON);
         }
     }
     public void SetDisappear(bool bDisappear)
