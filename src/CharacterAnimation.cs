@@ -141,7 +141,7 @@ public class CharacterAnimation : MonoBehaviour
 	{
 		LivingObject living = GetComponent<LivingObject>();
 		// The sign of the run motion index is dropped, so -2 and 2 both give "2Run".
-		string ret = Mathf.Abs((int)living.RunMotionIndex) + "Run";
+		string ret = Mathf.Abs(living.RunMotionIndex) + "Run";
 		if (m_currentAnimateName != ret)
 		{
 			MyCrossFade(ret);
@@ -184,8 +184,7 @@ public class CharacterAnimation : MonoBehaviour
 				ShakeInfo info = DataEnvironment.m_instance.CameraShakeManager.GetShakeInfo (((PlayerRole)living).MyCareer + m_currentAnimateName);
 				if (info != null && !string.IsNullOrEmpty(info.Effect))
 				{
-					string effId = info.Effect;
-					ResourceManager.m_instance.InitEffectObj(effId, transform.position, transform.rotation, living.Id);
+					ResourceManager.m_instance.InitEffectObj(info.Effect, transform.position, transform.rotation, living.Id);
 				}
 			}
 		}

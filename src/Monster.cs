@@ -126,7 +126,7 @@ public class Monster : LivingObject {
                 // Element 0 is the bullet's name under BulletParent, so the velocity components
                 // are read one slot further along.
                 Vector2 velocity2 = new Vector2(fadeParamers[(int)Velocity_id.TRUMBLING_X + 1], fadeParamers[(int)Velocity_id.TRUMBLING_Y + 1]) / 100;
-                Transform bullet = DataEnvironment.m_instance.BulletParent.transform.Find(((List<short>)value)[0].ToString());
+                Transform bullet = DataEnvironment.m_instance.BulletParent.transform.Find(fadeParamers[0].ToString());
                 if (bullet)
                 {
                     bullet.GetComponent<MovingObject>().AddVelocity(velocity2, false);

@@ -361,8 +361,7 @@ public class PlayControl : PlayerRole
 
     public Vector2 DealEndPoint(Vector2 startPosition ,Vector2 targetPosition)
     {
-       Vector2 nextTargetPosition =  GetTowardsVector(targetPosition, startPosition - targetPosition);
-        return nextTargetPosition;
+        return GetTowardsVector(targetPosition, startPosition - targetPosition);
     }
 	/// <summary>
 	/// Returns the point one unit from endPosition along direction; direction.x of 0 divides by

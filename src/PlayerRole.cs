@@ -750,7 +750,7 @@ public class PlayerRole : LivingObject
             if (transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1/trigger")){
                 string effectKey = transform.Find(em.effectHooks[LivingObjectEffectManager.WEAPON] + "/1/trigger").GetChild(0).name;
                 EffectEntry effect = EffectManager.m_instance.GetEffectEntryByKey(effectKey);
-                if(effect.skillCDIndex>=0 && (UnityEngine.Object)this == DataEnvironment.m_instance.ControlPlayer)
+                if(effect.skillCDIndex>=0 && this == DataEnvironment.m_instance.ControlPlayer)
                 {
                 }
             }
@@ -853,19 +853,16 @@ public class PlayerRole : LivingObject
             case PlayerField.AttackFps:
                 iValue = Convert.ToInt32(objValue.ToString());
 
-                float value2 = (float)iValue;
                 // Sent in milliseconds; 1500 becomes 1.5 seconds.
-                SetAttackFps(value2 / 1000);
+                SetAttackFps(iValue / 1000f);
                 break;
             case PlayerField.CurrentTowerIDList:
                 // The tower id list is only stored here; the effects update when the status list
                 // arrives, so ids must be sent first.
-                List<int> iValue2 = (List < int >)objValue;
-                m_CurrentTowerIDList = iValue2;
+                m_CurrentTowerIDList = (List<int>)objValue;
                 break;
             case PlayerField.CurrentTowerStatus:
-                List<sbyte> iValue3 = (List<sbyte>)objValue;
-                m_CurrentTowerStatus = iValue3;
+                m_CurrentTowerStatus = (List<sbyte>)objValue;
                 ShowTowerAttackRangeEffect();
                 break;
             case PlayerField.CDReducePercent:

@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using Assets.Scripts.Game.UI;
 using System;
-using System.Linq;
 using Assets.Scripts.Game;
 using Game.Config;
 
@@ -119,7 +118,7 @@ public class SceneModule : MonoBehaviour {
 			} else if (index == -1) {
                 // New remote players get a generic object. The career model is switched on further
                 // down, once the career is known.
-                GameObject pg00 = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, 0 + String.Empty);
+                GameObject pg00 = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, "0");
                 player = pg00.AddComponent<PlayerRole>();
 				pg00.layer = GameConfig.LAYER_GAMEOBJECT;
             }
@@ -193,7 +192,7 @@ public class SceneModule : MonoBehaviour {
 		for (int i = 0; i < effectID.Length; i++) {
 			var bulletParent = DataEnvironment.m_instance.BulletParent.transform;
 			string objName = effectID[i].ToString();
-			Transform bt = bulletParent.Find(objName.ToString());
+			Transform bt = bulletParent.Find(objName);
 			if (bt) {//寻找对应子弹
 				ResourceManager.StopParticle(bt, true, 0.3f);
 			}
@@ -547,7 +546,7 @@ public class SceneModule : MonoBehaviour {
 		if (CurrentGameMode == GAME_MODE_BATTLE) {
 			return camp == DataEnvironment.m_instance.Summoner.Camp ? 1 : 2;
 		}
-		return (int) camp; //阵营信息
+		return camp; //阵营信息
 	}
 	
 	public void Handle_SET_POSITION_REQ(byte objectType, int id, long stoptime, short currentX, short currentY) {
@@ -983,7 +982,7 @@ public class SceneModule : MonoBehaviour {
 		attackHeroList.Clear();
 		for (int i = 0; i < _attackHeroList.Length; ++i)
 		{
-			attackHeroList.Add(System.Convert.ToInt32(_attackHeroList[i]));
+			attackHeroList.Add(_attackHeroList[i]);
 		}
 	}
 
@@ -992,7 +991,7 @@ public class SceneModule : MonoBehaviour {
 		defendHeroList.Clear();
 		for (int i = 0; i < _defendHeroList.Length; ++i)
 		{
-			defendHeroList.Add(System.Convert.ToInt32(_defendHeroList[i]));
+			defendHeroList.Add(_defendHeroList[i]);
 		}
 	}
 
@@ -1043,7 +1042,7 @@ public class SceneModule : MonoBehaviour {
 	public static void DisableAllCollider()
 	{
 		LivingObject[] Livings = DataEnvironment.m_instance.PlayerManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1051,7 +1050,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.SummonedManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1060,7 +1059,7 @@ public class SceneModule : MonoBehaviour {
 		}
 
 		Livings = DataEnvironment.m_instance.MonsterManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1075,7 +1074,7 @@ public class SceneModule : MonoBehaviour {
 	public static void EnableAllCollider()
 	{
 		LivingObject[] Livings = DataEnvironment.m_instance.PlayerManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1083,7 +1082,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.SummonedManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1091,7 +1090,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.MonsterManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
