@@ -283,7 +283,7 @@ public class CharacterAnimation : MonoBehaviour
 			// both the start and the aim point.
 			Vector3 bulletOffset = attackPoint.position - transform.position;
 			DataEnvironment.m_instance.SkillEffectAgent.ShowEffect(livingObj.Id, firePos + bulletOffset, realBulletDirPos + bulletOffset, activeSkill, 
-				target, livingObj.IsSecond_Attack_Motion, i, livingObj.getInGameBullId(),livingObj.Level, livingObj.BulletSpeed);
+				target, livingObj.IsSecond_Attack_Motion, i, livingObj.GetInGameBulletId(),livingObj.Level, livingObj.BulletSpeed);
 		}
 	}
 

@@ -288,7 +288,7 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
     }
 
     sbyte bulletId;
-    public short getInGameBullId()
+    public short GetInGameBulletId()
     {
 
         // The id fills the high byte and the counter the low byte, so one entity gets 256 distinct
@@ -454,7 +454,7 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
         LivingStatus = STATE_STAND;
     }
 
-    public virtual void SetAroundFIeldValue(int fieldId, object value)
+    public virtual void SetAroundFieldValue(int fieldId, object value)
     {
 
     }
@@ -1025,7 +1025,7 @@ public class LivingObjectManager
         return m_livingList;
     }
 
-    public LivingObject Orderby(Transform trans)
+    public LivingObject GetNearest(Transform trans)
     {
         Vector3 pos = trans.position;
         if (m_livingList.Count == 0)

@@ -59,7 +59,7 @@ public class Monster : LivingObject {
         // Categories 0, 3 and 5 are buildings.
         return Category == 5 || Category == 0 || Category == 3;
     }
-    public override void SetAroundFIeldValue(int fieldId, object value)
+    public override void SetAroundFieldValue(int fieldId, object value)
     {
         int temp = 0;
         switch (fieldId)
@@ -87,7 +87,7 @@ public class Monster : LivingObject {
             case CommonField.Velocity:
                 List<short> fadeParams = (List<short>)value;
                 // Velocity arrives as shorts scaled by 100; a value of 250 means 2.5 units.
-                Vector2 velocity = new Vector2(fadeParams[(int)Velocity_id.TRUMBLING_X], fadeParams[(int)Velocity_id.TRUMBLING_Y]) / 100;
+                Vector2 velocity = new Vector2(fadeParams[(int)Velocity_id.TUMBLING_X], fadeParams[(int)Velocity_id.TUMBLING_Y]) / 100;
                 AddVelocity(velocity, true);
                 break;
             case CommonField.HeadEffectID:     // 头顶特效
@@ -125,7 +125,7 @@ public class Monster : LivingObject {
                 List<short> fadeParamers = (List<short>)value;
                 // Element 0 is the bullet's name under BulletParent, so the velocity components
                 // are read one slot further along.
-                Vector2 velocity2 = new Vector2(fadeParamers[(int)Velocity_id.TRUMBLING_X + 1], fadeParamers[(int)Velocity_id.TRUMBLING_Y + 1]) / 100;
+                Vector2 velocity2 = new Vector2(fadeParamers[(int)Velocity_id.TUMBLING_X + 1], fadeParamers[(int)Velocity_id.TUMBLING_Y + 1]) / 100;
                 Transform bullet = DataEnvironment.m_instance.BulletParent.transform.Find(fadeParamers[0].ToString());
                 if (bullet)
                 {

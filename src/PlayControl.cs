@@ -237,10 +237,10 @@ public class PlayControl : PlayerRole
 
     private void OnDisable()
     {
-        CancleJoystickEvent();
+        CancelJoystickEvent();
     }
 
-    public void CancleJoystickEvent()
+    public void CancelJoystickEvent()
     {
         EasyJoystick joyStickMove = DataEnvironment.m_instance.MoveJoyStick;
         joyStickMove.On_JoystickMoveStart -= new EasyJoystick.JoystickMoveStartHandler(this.LeftJSMoveStart);
@@ -306,7 +306,7 @@ public class PlayControl : PlayerRole
     /// <summary>
     /// Angle from +x measured counter-clockwise in 0..360; (0,-1) gives 270.
     /// </summary>
-    public static float GetAngelFromVector2(Vector2 pos)
+    public static float GetAngleFromVector2(Vector2 pos)
     {
         float angle = Vector2.Angle(pos, Vector2.right);
         if (pos.y < 0) angle = 360 - angle;
@@ -314,7 +314,7 @@ public class PlayControl : PlayerRole
     }
     short NextRotate(MovingJoystick move)
     {
-        float val = GetAngelFromVector2(move.joystickAxis);
+        float val = GetAngleFromVector2(move.joystickAxis);
         // Snaps to multiples of m_sensitivity: 47° becomes 50 and 44° becomes 40; 359° becomes
         // 360, not 0.
         int newAngle = (int)(val / m_sensitivity) * m_sensitivity + XRoundToY(val % m_sensitivity , m_sensitivity);
@@ -324,7 +324,7 @@ public class PlayControl : PlayerRole
     /// <summary>
     /// 清理切换目标技能上次选中的对象
     /// </summary>
-    public void Close2TargeClear()
+    public void ClearCloseToTarget()
     {
         CloseToTargetEvent = null;
         DataEnvironment.m_instance.m_ActiveSkillAgent.ResetSelect();
@@ -433,7 +433,7 @@ public class PlayControl : PlayerRole
         if (value)
         {
             m_IsJoystickControl = false;
-            Close2TargeClear();
+            ClearCloseToTarget();
             m_moveMsg = null;
         }
         else

@@ -605,7 +605,7 @@ public class PlayerRole : LivingObject
     /// <summary>
     /// Applies a field update for this object by CommonField id; unknown ids are ignored.
     /// </summary>
-    public override void SetAroundFIeldValue(int fieldId, object objValue)
+    public override void SetAroundFieldValue(int fieldId, object objValue)
     {
         int iValue = 0;
         bool bValue = false;

@@ -630,7 +630,7 @@ public class SceneModule : MonoBehaviour {
 			}
 			var value = change.GetObjectValue();
 			if (living != null && value != null) {
-				living.SetAroundFIeldValue (change.FieldId, value);
+				living.SetAroundFieldValue (change.FieldId, value);
 			}
 		}
 	}
@@ -798,7 +798,7 @@ public class SceneModule : MonoBehaviour {
 				return;
 			}
 
-			if (isFarFromCameraTarget(casterObj.transform.position)) {
+			if (IsFarFromCameraTarget(casterObj.transform.position)) {
 				return;
 			}
 
@@ -849,7 +849,7 @@ public class SceneModule : MonoBehaviour {
         case (byte)EnumTargetType.OwnRole:
             casterObj = DataEnvironment.m_instance.PlayerManager.GetLivingById(casterId);
             // Nothing is shown for casters that are missing or far from the camera target.
-            if (!casterObj || isFarFromCameraTarget(casterObj.transform.position)) {
+            if (!casterObj || IsFarFromCameraTarget(casterObj.transform.position)) {
                 return;
             }
 
@@ -865,7 +865,7 @@ public class SceneModule : MonoBehaviour {
 	/// Distance test on the x–y play plane: |dx| + |dy| must be over the view distance (20). With no
 	/// camera target, nothing counts as far.
 	/// </summary>
-	public static bool isFarFromCameraTarget (Vector3 pos) {
+	public static bool IsFarFromCameraTarget (Vector3 pos) {
 			if (!Camera.main.GetComponent<CSmoothFollow>().target)
 				return false;
 		Vector3 subPos = pos - Camera.main.GetComponent<CSmoothFollow>().target.position;
@@ -884,7 +884,7 @@ public class SceneModule : MonoBehaviour {
 			break;
 		}
 		// An Invisible value of 2 hides hit effects.
-		if (targetObj == null || isFarFromCameraTarget(targetObj.transform.position) || targetObj.Invisible == 2) { //不可见
+		if (targetObj == null || IsFarFromCameraTarget(targetObj.transform.position) || targetObj.Invisible == 2) { //不可见
 			return;
 		}
 
@@ -898,7 +898,7 @@ public class SceneModule : MonoBehaviour {
 
 	public void Handle_GROUND_EFFECT_BROADCAST_REQ (int ownerID, float targetX, float targetY, byte effect) {
 		Vector3 position = new Vector3 (targetX, GameConfig.FLOOR_Y, targetY);
-		if (isFarFromCameraTarget(new Vector3 (targetX, targetY, 0))) {
+		if (IsFarFromCameraTarget(new Vector3 (targetX, targetY, 0))) {
 			return;
 		}
 		// The effect name is the fixed prefix followed by the effect number.

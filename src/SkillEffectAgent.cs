@@ -121,7 +121,7 @@ public class SkillEffectAgent : MonoBehaviour
 		// follow SetTargetPostion so distance uses the new point.
 		ai.ClearMove ();
 		
-		float srcDegree = PlayControl.GetAngelFromVector2 (tarPosition - srcPosition);
+		float srcDegree = PlayControl.GetAngleFromVector2 (tarPosition - srcPosition);
 		
 		float degree = Mathf.Deg2Rad * srcDegree;
 		// fireSpeed is a percentage: 150 gives 1.5 times the bullet speed along the firing angle.

@@ -23,7 +23,7 @@ public class Summoner : PlayerRole
         set 
         { 
             availableHeros = value;
-            updateCareersAvailablility();
+            UpdateCareersAvailability();
         }
     }
     public short[] AvailableSkins
@@ -48,7 +48,7 @@ public class Summoner : PlayerRole
     /// Only sets flags to true, so careers unlocked earlier stay unlocked. Hero ids index the
     /// career array, and careers with status 0 are always available.
     /// </summary>
-    private void updateCareersAvailablility()
+    private void UpdateCareersAvailability()
     {
         Career[] careers = CareerManage.instance.Careers;
         if (AvailableHeros != null && AvailableHeros.Length > 0)

@@ -3,6 +3,6 @@
 /// </summary>
 public enum Velocity_id
 {
-	TRUMBLING_X = 0,
-	TRUMBLING_Y = 1
+	TUMBLING_X = 0,
+	TUMBLING_Y = 1
 }
