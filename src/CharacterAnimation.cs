@@ -12,7 +12,7 @@ public class CharacterAnimation : MonoBehaviour
 	public bool hasRunEffect = false;
 	public Transform runEffectHook;
 
-	static readonly char[] pathSpliter = new char[] { '$' };
+	static readonly char[] pathSeparator = new char[] { '$' };
 	string[] effectPaths;
 
     // Use this for initialization
@@ -60,7 +60,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 
 		// Several child paths can be packed into one string, separated by '$'.
-		effectPaths = effectPathString.Split (pathSpliter);
+		effectPaths = effectPathString.Split (pathSeparator);
 		if (effectPaths == null || effectPaths.Length == 0)
 		{
 			return;
@@ -78,9 +78,9 @@ public class CharacterAnimation : MonoBehaviour
 		bool isActive = false;
 		for (int i = 0; i < effectPaths.Length; i++) 
 		{
-			Transform AttackEffect = transform.Find (effectPaths [i]);
-			isActive = !AttackEffect.gameObject.activeInHierarchy;
-			AttackEffect.gameObject.SetActive (isActive);
+			Transform attackEffect = transform.Find (effectPaths [i]);
+			isActive = !attackEffect.gameObject.activeInHierarchy;
+			attackEffect.gameObject.SetActive (isActive);
 		}
 
 		// The result of the last path decides whether the stored list is dropped.
@@ -141,10 +141,10 @@ public class CharacterAnimation : MonoBehaviour
 	{
 		LivingObject living = GetComponent<LivingObject>();
 		// The sign of the run motion index is dropped, so -2 and 2 both give "2Run".
-		string ret = Mathf.Abs(living.RunMotionIndex) + "Run";
-		if (m_currentAnimateName != ret)
+		string runClip = Mathf.Abs(living.RunMotionIndex) + "Run";
+		if (m_currentAnimateName != runClip)
 		{
-			MyCrossFade(ret);
+			MyCrossFade(runClip);
 		}
 	}
 
@@ -251,11 +251,11 @@ public class CharacterAnimation : MonoBehaviour
 	/// Volume falls off in steps by horizontal distance from the main camera: under 10 gives 1,
 	/// under 15 gives 0.7, under 20 gives 0.4, and anything farther gives 0.
 	/// </summary>
-	float GetVolumn(Vector3 pos)
+	float GetVolume(Vector3 pos)
 	{
-		Vector3 mianCameraPos = Camera.main.transform.position;
-		pos = new Vector3 (pos.x, mianCameraPos.y, pos.z);
-		float dis = Vector3.Distance(pos, mianCameraPos);
+		Vector3 mainCameraPos = Camera.main.transform.position;
+		pos = new Vector3 (pos.x, mainCameraPos.y, pos.z);
+		float dis = Vector3.Distance(pos, mainCameraPos);
 		if (dis < 10)
 			return 1f;
 		else if (dis >= 10 && dis < 15)
@@ -311,8 +311,8 @@ public class CharacterAnimation : MonoBehaviour
 		return effectType == EFFECT_TYPE_MOTIONGFX ? "MOTIONGFX" + activeSkill.MotionGFX : "TARGETEFFECTSUMMONED" + activeSkill.HitEffect;
 	}
 
-	public void PlayTransform(string transform)
+	public void PlayTransform(string clipName)
 	{
-		MyCrossFade(transform);
+		MyCrossFade(clipName);
 	}
 }

@@ -17,8 +17,8 @@ public class CharacterTrail : MonoBehaviour
     // animator reference
     Animator _animator;
 
-    float tempT = 0;
-    float t = 0.033f;
+    float sampleTime = 0;
+    float frameTime = 0.033f;
 
     void Start()
     {
@@ -59,29 +59,29 @@ public class CharacterTrail : MonoBehaviour
     void LateUpdate()
     {
         // Clamped to 66 ms so that one long frame cannot run hundreds of trail steps.
-        t = Mathf.Clamp(Time.deltaTime, 0, 66f/1000);
+        frameTime = Mathf.Clamp(Time.deltaTime, 0, 66f/1000);
 
         // A paused game, with zero delta time, skips all trail work.
-        if (t > 0)
+        if (frameTime > 0)
         {
-            // Steps of 3 ms spread the samples across the frame. At t = 0.033 this runs about 11
+            // Steps of 3 ms spread the samples across the frame. At frameTime = 0.033 this runs about 11
             // times, stamping Time.time - 0.033 + 0.003, then + 0.006, and so on.
-            while (tempT < t)
+            while (sampleTime < frameTime)
             {
-                tempT += animationIncrement;
+                sampleTime += animationIncrement;
 
                 if (myTrail.time > 0)
-                    myTrail.Itterate(Time.time - t + tempT);
+                    myTrail.Itterate(Time.time - frameTime + sampleTime);
                 else
                     myTrail.ClearTrail();
             }
 			
 			// Carries the overshoot into the next frame so that step spacing stays even across
 			// frames.
-			tempT -= t;
+			sampleTime -= frameTime;
 			
 			if (myTrail.time > 0){
-                myTrail.UpdateTrail(Time.time, t);
+                myTrail.UpdateTrail(Time.time, frameTime);
             }
         }
     }

@@ -12,7 +12,7 @@ public class DiepMapManager : MonoBehaviour
 	int minX, minY;
 	GameObject mapParent;
 
-	float screenWidht, screenHeight;
+	float screenWidth, screenHeight;
 	Camera m_camera;
 	[HideInInspector] public float cameraAspect = 16f / 9f;
 	public static Vector3 mapMin = Vector3.zero, mapMax = Vector3.zero;
@@ -37,7 +37,7 @@ public class DiepMapManager : MonoBehaviour
 			return;
 		m_location = loc;
 		screenHeight = 2000f;
-		screenWidht = screenHeight * cameraAspect;
+		screenWidth = screenHeight * cameraAspect;
 
 		CleanMapParent();
 		mapParent = (GameObject)Instantiate(mapTile);
@@ -47,7 +47,7 @@ public class DiepMapManager : MonoBehaviour
 		tileH = (byte)(mapParent.GetComponent<SpriteRenderer>().sprite.bounds.size.y * 100f);
 		// Extra columns and rows cover partly visible tiles at both edges. With aspect 16/9 and a
 		// tile of 100: 3555 / 100 + 3 = 38 columns.
-		screenMapCol = (int)(screenWidht) / tileH + 3;
+		screenMapCol = (int)(screenWidth) / tileH + 3;
 		screenMapRow = (int)(screenHeight) / tileH + 2;
 
 		mapCol = m_location.mapWidth / tileH;// widht/tile
@@ -91,9 +91,9 @@ public class DiepMapManager : MonoBehaviour
 		if (mapLoaded)
 		{
 			screenHeight = m_camera.orthographicSize * 100f * 2f;
-			screenWidht = screenHeight * cameraAspect;
+			screenWidth = screenHeight * cameraAspect;
 			//min col, row
-			int minX = (int)((transform.position.x * 100f - ((int)screenWidht >> 1) - mapX) / tileH);
+			int minX = (int)((transform.position.x * 100f - ((int)screenWidth >> 1) - mapX) / tileH);
 			int minY = (int)((transform.position.y * 100f - ((int)screenHeight >> 1) - mapY) / tileH);
 			minX = Mathf.Clamp(minX, 0, mapCol);
 			minY = Mathf.Clamp(minY, 0, mapRow);

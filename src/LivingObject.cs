@@ -574,11 +574,11 @@ public abstract class LivingObject : MovingObject, System.IComparable<LivingObje
     public virtual void SetIsTransform(bool value)
     {
 
-        LivingObjectEffectManager songManager = GetComponent<LivingObjectEffectManager>();
-        if (songManager.m_SndMyskinMeshRender)
-            songManager.m_SndMyskinMeshRender.gameObject.SetActive(value);
+        LivingObjectEffectManager livingManager = GetComponent<LivingObjectEffectManager>();
+        if (livingManager.m_SndMyskinMeshRender)
+            livingManager.m_SndMyskinMeshRender.gameObject.SetActive(value);
 
-        songManager.m_myskinMeshRender.gameObject.SetActive(!value);
+        livingManager.m_myskinMeshRender.gameObject.SetActive(!value);
         IsTransform = value;
     }
 

@@ -18,9 +18,9 @@ public static class MappingManage
 	}
 
 	/// <summary>
-	/// Null when no prefab exists at resourcePath. The flag (true for the hero pick preview) changes nothing here.
+	/// Null when no prefab exists at resourcePath. preview (true for the hero pick preview) changes nothing here.
 	/// </summary>
-	public static GameObject Create(string resourcePath, bool flag = false)
+	public static GameObject Create(string resourcePath, bool preview = false)
 	{
 		Transform prefab;
 		if (!prefabs.TryGetValue(resourcePath, out prefab))

@@ -85,9 +85,9 @@ public class Monster : LivingObject {
                 Direction = (short)temp;
                 break;
             case CommonField.Velocity:
-                List<short> fadeParams = (List<short>)value;
+                List<short> velocityValues = (List<short>)value;
                 // Velocity arrives as shorts scaled by 100; a value of 250 means 2.5 units.
-                Vector2 velocity = new Vector2(fadeParams[(int)Velocity_id.TUMBLING_X], fadeParams[(int)Velocity_id.TUMBLING_Y]) / 100;
+                Vector2 velocity = new Vector2(velocityValues[(int)Velocity_id.TUMBLING_X], velocityValues[(int)Velocity_id.TUMBLING_Y]) / 100;
                 AddVelocity(velocity, true);
                 break;
             case CommonField.HeadEffectID:     // 头顶特效
@@ -122,14 +122,14 @@ public class Monster : LivingObject {
                 SetInvisible((sbyte)value);
                 break;
             case CommonField.BulletVelocity:
-                List<short> fadeParamers = (List<short>)value;
+                List<short> bulletValues = (List<short>)value;
                 // Element 0 is the bullet's name under BulletParent, so the velocity components
                 // are read one slot further along.
-                Vector2 velocity2 = new Vector2(fadeParamers[(int)Velocity_id.TUMBLING_X + 1], fadeParamers[(int)Velocity_id.TUMBLING_Y + 1]) / 100;
-                Transform bullet = DataEnvironment.m_instance.BulletParent.transform.Find(fadeParamers[0].ToString());
+                Vector2 bulletVelocity = new Vector2(bulletValues[(int)Velocity_id.TUMBLING_X + 1], bulletValues[(int)Velocity_id.TUMBLING_Y + 1]) / 100;
+                Transform bullet = DataEnvironment.m_instance.BulletParent.transform.Find(bulletValues[0].ToString());
                 if (bullet)
                 {
-                    bullet.GetComponent<MovingObject>().AddVelocity(velocity2, false);
+                    bullet.GetComponent<MovingObject>().AddVelocity(bulletVelocity, false);
                 }
                 break;
             case CommonField.ConnectPlayerId:

@@ -370,28 +370,28 @@ public class PlayControl : PlayerRole
 	public Vector2 GetTowardsVector(Vector2 endPosition, Vector2 direction)
 	{
 		float d = 1;
-		float seta = Mathf.Atan(direction.y / direction.x);
-		seta = direction.x < 0 ? Mathf.PI + seta : seta;
-		return new Vector2(endPosition.x + d * Mathf.Cos(seta), endPosition.y + d * Mathf.Sin(seta));
+		float theta = Mathf.Atan(direction.y / direction.x);
+		theta = direction.x < 0 ? Mathf.PI + theta : theta;
+		return new Vector2(endPosition.x + d * Mathf.Cos(theta), endPosition.y + d * Mathf.Sin(theta));
 	}
 
     /// <summary>
-    /// Throws on an empty list because j stays -1.
+    /// Throws on an empty list because nearest stays -1.
     /// </summary>
-    public LivingObject GetNearestGameObject(List<GameObject> gameObject)
+    public LivingObject GetNearestGameObject(List<GameObject> gameObjects)
     {
-        float dis = float.MaxValue;
-        int j = -1;
-        for (int i = 0; i < gameObject.Count; i++)
+        float minDistance = float.MaxValue;
+        int nearest = -1;
+        for (int i = 0; i < gameObjects.Count; i++)
         {
-            float curDis = Vector3.Distance(transform.position, gameObject[i].transform.position);
-            if (curDis < dis)
+            float distance = Vector3.Distance(transform.position, gameObjects[i].transform.position);
+            if (distance < minDistance)
             {
-                dis = curDis;
-                j = i;
+                minDistance = distance;
+                nearest = i;
             }
         }
-        return gameObject[j].GetComponent<LivingObject>();
+        return gameObjects[nearest].GetComponent<LivingObject>();
     }
 
     #endregion
@@ -485,13 +485,13 @@ public class PlayControl : PlayerRole
 
         // Level scale is taken between 35 and 43.5; dividing by 35 makes 35 plus no addView give
         // exactly 5.4.
-        float originalMaxScale = 35f;
-        float originalMinScale = 43.5f;
+        float startScale = 35f;
+        float endScale = 43.5f;
 
         // addView of the current tank's TankInfo child widens the view; the child is found by
         // tankFace.Key and must exist.
-        float ratio = GetLevelScale(originalMaxScale, originalMinScale, Level) + transform.Find(tankFace.Key).GetComponent<TankInfo>().addView;
-        Camera.main.DOOrthoSize(originalSize*ratio/originalMaxScale, 0.5f).SetEase(Ease.OutCubic);
+        float ratio = GetLevelScale(startScale, endScale, Level) + transform.Find(tankFace.Key).GetComponent<TankInfo>().addView;
+        Camera.main.DOOrthoSize(originalSize*ratio/startScale, 0.5f).SetEase(Ease.OutCubic);
     }
 
 }

@@ -542,18 +542,18 @@ public class PlayerRole : LivingObject
                  }
                      //新增 status ！=0的效果
                     effectName = "TowerAttackRange" + m_CurrentTowerStatus[i];
-                      LivingObject l = DataEnvironment.m_instance.MonsterManager.GetLivingById(m_CurrentTowerIDList[i]);
-                         if (l != null)
+                      LivingObject rangedTower = DataEnvironment.m_instance.MonsterManager.GetLivingById(m_CurrentTowerIDList[i]);
+                         if (rangedTower != null)
                           {
-                         float attackRange = (l as Monster).AttackRange;
+                         float attackRange = (rangedTower as Monster).AttackRange;
                              // The server range is in hundredths, so 350 becomes a scale of 3.5.
                              attackRange /= 100;
-                              GameObject eff = ResourceManager.m_instance.InitEffectObj(effectName, l.transform.position, Quaternion.identity).gameObject;
+                              GameObject rangeEffect = ResourceManager.m_instance.InitEffectObj(effectName, rangedTower.transform.position, Quaternion.identity).gameObject;
                              // Renamed so the Find("TowerAttackRange") calls above can locate the
                              // effect later.
-                             eff.name = "TowerAttackRange";
-                               eff.transform.parent = l.transform;
-                              eff.transform.localScale = new Vector3(attackRange,attackRange,attackRange);
+                             rangeEffect.name = "TowerAttackRange";
+                               rangeEffect.transform.parent = rangedTower.transform;
+                              rangeEffect.transform.localScale = new Vector3(attackRange,attackRange,attackRange);
                       }
 
                 }
@@ -570,11 +570,11 @@ public class PlayerRole : LivingObject
 
             } else if (m_towerStatus.Count != 0)
         {
-            foreach (var Pair in m_towerStatus)
+            foreach (var pair in m_towerStatus)
             {
-                if (Pair.Value != 0)
+                if (pair.Value != 0)
                 {
-                    LivingObject tower = DataEnvironment.m_instance.MonsterManager.GetLivingById(Pair.Key);
+                    LivingObject tower = DataEnvironment.m_instance.MonsterManager.GetLivingById(pair.Key);
                     if (tower != null)
                         ResourceManager.StopParticle(tower.transform.Find("TowerAttackRange"), true);
 
@@ -612,11 +612,11 @@ public class PlayerRole : LivingObject
         switch (fieldId)
         {
             case CommonField.Type:
-                byte t = Convert.ToByte(objValue);
-                myCareer = t;
+                byte careerIndex = Convert.ToByte(objValue);
+                myCareer = careerIndex;
                 // The type byte is also the index into the career table; setting the face triggers
                 // the full visual refresh.
-                tankFace = CareerManage.instance.Careers[t];
+                tankFace = CareerManage.instance.Careers[careerIndex];
                 break;
             case CommonField.Dead:
                 bValue = Convert.ToBoolean(objValue);
@@ -624,8 +624,8 @@ public class PlayerRole : LivingObject
                 break;
 
             case CommonField.Level:
-                byte l = Convert.ToByte(objValue);
-                SetLevel(l);
+                byte level = Convert.ToByte(objValue);
+                SetLevel(level);
                 break;
 
             case CommonField.TransformType:
@@ -870,13 +870,13 @@ public class PlayerRole : LivingObject
                 cdReducePercent = (sbyte)iValue;
                 break;
             case PlayerField.SkillCDList:
-                List<sbyte> iValue4 = (List<sbyte>)objValue;
+                List<sbyte> skillCDList = (List<sbyte>)objValue;
                 break;
             case PlayerField.ChopMode:
                 bValue = Convert.ToBoolean(objValue);
                 break;
             case PlayerField.TransMon:
-                List< int> iValue5 = (List<int>)objValue;
+                List< int> transMonList = (List<int>)objValue;
                 break;
         }
 
@@ -911,28 +911,28 @@ public class PlayerRole : LivingObject
     {
         // Only logs a null face, and the next line then throws.
         if (tankFace == null) Debug.LogError("error");
-        SpriteRenderer face = transform.Find(tankFace.Key + "/face/face").GetComponent<SpriteRenderer>();
-        Sprite face_sprite = face.sprite;
+        SpriteRenderer faceRenderer = transform.Find(tankFace.Key + "/face/face").GetComponent<SpriteRenderer>();
+        Sprite faceSprite = faceRenderer.sprite;
         // Enemy sprites carry a trailing "2". Swapping to the friend sprite strips it, and
         // swapping to the enemy sprite appends it; the replacement comes from changeFace by name.
-        bool original = face_sprite.name.EndsWith("2");
-        if (friend && original)
+        bool enemySprite = faceSprite.name.EndsWith("2");
+        if (friend && enemySprite)
         {
-            face.sprite = transform.Find("changeFace/" + face_sprite.name.Substring(0, face_sprite.name.Length - 1)).GetComponent<SpriteRenderer>().sprite;
+            faceRenderer.sprite = transform.Find("changeFace/" + faceSprite.name.Substring(0, faceSprite.name.Length - 1)).GetComponent<SpriteRenderer>().sprite;
         }
-        else if (!friend && !original)
+        else if (!friend && !enemySprite)
         {
-            face.sprite = transform.Find("changeFace/" + face_sprite.name + "2").GetComponent<SpriteRenderer>().sprite;
+            faceRenderer.sprite = transform.Find("changeFace/" + faceSprite.name + "2").GetComponent<SpriteRenderer>().sprite;
         }
     }
     public override void SetLevel(byte value)
     {
         base.SetLevel(value);
         //缩放处理
-        Transform m = transform.Find(tankFace.Key);
-        Vector3 initSize = m.GetComponent<TankInfo>().initSize;
+        Transform body = transform.Find(tankFace.Key);
+        Vector3 initSize = body.GetComponent<TankInfo>().initSize;
         // Scales the body from its initial size by level; SetLevel assumes a face is set.
-        m.localScale = initSize * GetLevelScale(1f, 2f, Level);
+        body.localScale = initSize * GetLevelScale(1f, 2f, Level);
     }
     /// <summary>
     /// 坦克缩放线性插值,最大仍然是2
@@ -948,10 +948,10 @@ public class PlayerRole : LivingObject
     public void SetTransformType(sbyte value)
     {
         TransformType = value;
-        UILabel t=m_hud.transform.Find("frame/t").GetComponent<UILabel>();
-        t.gameObject.SetActive(value==1);
+        UILabel teamLabel=m_hud.transform.Find("frame/t").GetComponent<UILabel>();
+        teamLabel.gameObject.SetActive(value==1);
         // The label shows camp plus 1, so camp 0 is shown as team 1.
-        t.text = string.Format( ScriptLocalization.TEAMHUD,Camp+1 );
+        teamLabel.text = string.Format( ScriptLocalization.TEAMHUD,Camp+1 );
     }
 
        #endregion

@@ -14,23 +14,23 @@ public class ReplaceClothing : ReplaceEquipment
 	{
 		SkinnedMeshRenderer newMeshInfo = DataEnvironment.m_instance.ClothingManage.GetClothing(meshId);
 		
-		Transform[] myTransform = gameObject.GetComponentsInChildren<Transform>();
+		Transform[] myTransforms = gameObject.GetComponentsInChildren<Transform>();
 
-		Transform[] newTransform = newMeshInfo.bones;
+		Transform[] newBones = newMeshInfo.bones;
 		
 		List<Transform> myBones = new List<Transform>();
 
 		// Bones are matched by name, one entry per mesh bone (the first child of that name, or null
 		// when none), so the bone array lines up with the mesh.
-		foreach (Transform trans in newTransform)
+		foreach (Transform newBone in newBones)
 		{
 			Transform bone = null;
-			foreach(Transform g in myTransform)
+			foreach(Transform mine in myTransforms)
 			{
-				if (trans != null && g != null)
+				if (newBone != null && mine != null)
 				{
-					if (trans.name != g.name) continue;
-					bone = g;
+					if (newBone.name != mine.name) continue;
+					bone = mine;
 					break;
 				}
 			}

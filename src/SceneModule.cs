@@ -20,7 +20,7 @@ public class SceneModule : MonoBehaviour {
 	public string currentMapName;
 	public const int REPLAY_NONE=0, REPLAY_PLAY=1, REPLAY_PAUSE=2, REPLAY_FINISH=3;
 	public const int GAME_MODE_BATTLE = 0, GAME_MODE_REPLAY = 1;
-	private static int CurrentGameModeOwn = GAME_MODE_BATTLE;
+	private static int currentGameMode = GAME_MODE_BATTLE;
 	private int replayStatus = REPLAY_NONE;
 	/// <summary>
 	/// Replay clock in milliseconds, on the same scale as the recorded timestamps. In replay mode
@@ -28,8 +28,8 @@ public class SceneModule : MonoBehaviour {
 	/// </summary>
 	private static long replayTime = 0;
 	public static int CurrentGameMode {
-		get { return CurrentGameModeOwn; }
-		set { CurrentGameModeOwn = value; }
+		get { return currentGameMode; }
+		set { currentGameMode = value; }
 	}
 	private List<long> timeLine;
 	private List<Message> msgLine, batchMsg;
@@ -118,9 +118,9 @@ public class SceneModule : MonoBehaviour {
 			} else if (index == -1) {
                 // New remote players get a generic object. The career model is switched on further
                 // down, once the career is known.
-                GameObject pg00 = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, "0");
-                player = pg00.AddComponent<PlayerRole>();
-				pg00.layer = GameConfig.LAYER_GAMEOBJECT;
+                GameObject playerObject = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, "0");
+                player = playerObject.AddComponent<PlayerRole>();
+				playerObject.layer = GameConfig.LAYER_GAMEOBJECT;
             }
 			else {
 				player = manager.GetLivingById(protoPlayer.Id) as PlayerRole;
@@ -192,9 +192,9 @@ public class SceneModule : MonoBehaviour {
 		for (int i = 0; i < effectID.Length; i++) {
 			var bulletParent = DataEnvironment.m_instance.BulletParent.transform;
 			string objName = effectID[i].ToString();
-			Transform bt = bulletParent.Find(objName);
-			if (bt) {//寻找对应子弹
-				ResourceManager.StopParticle(bt, true, 0.3f);
+			Transform bullet = bulletParent.Find(objName);
+			if (bullet) {//寻找对应子弹
+				ResourceManager.StopParticle(bullet, true, 0.3f);
 			}
 		}
 
@@ -283,10 +283,10 @@ public class SceneModule : MonoBehaviour {
 		}
 
 		if (!DataEnvironment.m_instance.BulletParent) {
-			GameObject bullteParent = new GameObject();
-			bullteParent.name = "BulletParent";
-			DontDestroyOnLoad(bullteParent);
-			DataEnvironment.m_instance.BulletParent = bullteParent;
+			GameObject bulletParent = new GameObject();
+			bulletParent.name = "BulletParent";
+			DontDestroyOnLoad(bulletParent);
+			DataEnvironment.m_instance.BulletParent = bulletParent;
 		}
 
 		if (!DataEnvironment.m_instance.SummonedMonsterParent) {
