@@ -12,7 +12,7 @@ public class CharacterAnimation : MonoBehaviour
 	public bool hasRunEffect = false;
 	public Transform runEffectHook;
 
-	static readonly char[] pathSpliter = new char[] { '$' };
+	static readonly char[] pathSeparator = new char[] { '$' };
 	string[] effectPaths;
 
     // Use this for initialization
@@ -60,7 +60,7 @@ public class CharacterAnimation : MonoBehaviour
 		}
 
 		// Several child paths can be packed into one string, separated by '$'.
-		effectPaths = effectPathString.Split (pathSpliter);
+		effectPaths = effectPathString.Split (pathSeparator);
 		if (effectPaths == null || effectPaths.Length == 0)
 		{
 			return;
@@ -78,9 +78,9 @@ public class CharacterAnimation : MonoBehaviour
 		bool isActive = false;
 		for (int i = 0; i < effectPaths.Length; i++) 
 		{
-			Transform AttackEffect = transform.Find (effectPaths [i]);
-			isActive = !AttackEffect.gameObject.activeInHierarchy;
-			AttackEffect.gameObject.SetActive (isActive);
+			Transform attackEffect = transform.Find (effectPaths [i]);
+			isActive = !attackEffect.gameObject.activeInHierarchy;
+			attackEffect.gameObject.SetActive (isActive);
 		}
 
 		// The result of the last path decides whether the stored list is dropped.
@@ -104,8 +104,8 @@ public class CharacterAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Buildings never play idle. For class type 0 the state name is prefixed with the tank face
-	/// key, for example key "3" gives "3Idle".
+	/// Buildings never play idle. For a player the state name is prefixed with the tank face key,
+	/// for example key "3" gives "3Idle".
 	/// </summary>
 	public void PlayIdleClip ()
 	{
@@ -114,7 +114,7 @@ public class CharacterAnimation : MonoBehaviour
 			return;
 		}
 
-		if (living.GetClassType () == 0)
+		if (living.GetClassType () == LivingObject.PLAYER)
 		{
 			MyCrossFade (((PlayerRole)living).tankFace.Key + "Idle");
 		}
@@ -141,10 +141,10 @@ public class CharacterAnimation : MonoBehaviour
 	{
 		LivingObject living = GetComponent<LivingObject>();
 		// The sign of the run motion index is dropped, so -2 and 2 both give "2Run".
-		string ret = Mathf.Abs((int)living.RunMotionIndex) + "Run";
-		if (m_currentAnimateName != ret)
+		string runClip = Mathf.Abs(living.RunMotionIndex) + "Run";
+		if (m_currentAnimateName != runClip)
 		{
-			MyCrossFade(ret);
+			MyCrossFade(runClip);
 		}
 	}
 
@@ -177,15 +177,14 @@ public class CharacterAnimation : MonoBehaviour
 				return;
 			}
 			MyCrossFade ("Dead");
-			if (living.GetClassType () == 0)
+			if (living.GetClassType () == LivingObject.PLAYER)
 			{ 
 				// The shake lookup key is the career plus the current state name, which is "Dead"
 				// here because MyCrossFade has just set it.
 				ShakeInfo info = DataEnvironment.m_instance.CameraShakeManager.GetShakeInfo (((PlayerRole)living).MyCareer + m_currentAnimateName);
 				if (info != null && !string.IsNullOrEmpty(info.Effect))
 				{
-					string effId = info.Effect;
-					ResourceManager.m_instance.InitEffectObj(effId, transform.position, transform.rotation, living.Id);
+					ResourceManager.m_instance.InitEffectObj(info.Effect, transform.position, transform.rotation, living.Id);
 				}
 			}
 		}
@@ -252,11 +251,11 @@ public class CharacterAnimation : MonoBehaviour
 	/// Volume falls off in steps by horizontal distance from the main camera: under 10 gives 1,
 	/// under 15 gives 0.7, under 20 gives 0.4, and anything farther gives 0.
 	/// </summary>
-	float GetVolumn(Vector3 pos)
+	float GetVolume(Vector3 pos)
 	{
-		Vector3 mianCameraPos = Camera.main.transform.position;
-		pos = new Vector3 (pos.x, mianCameraPos.y, pos.z);
-		float dis = Vector3.Distance(pos, mianCameraPos);
+		Vector3 mainCameraPos = Camera.main.transform.position;
+		pos = new Vector3 (pos.x, mainCameraPos.y, pos.z);
+		float dis = Vector3.Distance(pos, mainCameraPos);
 		if (dis < 10)
 			return 1f;
 		else if (dis >= 10 && dis < 15)
@@ -284,7 +283,7 @@ public class CharacterAnimation : MonoBehaviour
 			// both the start and the aim point.
 			Vector3 bulletOffset = attackPoint.position - transform.position;
 			DataEnvironment.m_instance.SkillEffectAgent.ShowEffect(livingObj.Id, firePos + bulletOffset, realBulletDirPos + bulletOffset, activeSkill, 
-				target, livingObj.IsSecond_Attack_Motion, i, livingObj.getInGameBullId(),livingObj.Level, livingObj.BulletSpeed);
+				target, livingObj.IsSecond_Attack_Motion, i, livingObj.GetInGameBulletId(),livingObj.Level, livingObj.BulletSpeed);
 		}
 	}
 
@@ -292,7 +291,7 @@ public class CharacterAnimation : MonoBehaviour
 	{
 		LivingObject livingObj = GetComponent<LivingObject>();
 		string result = null;
-		if (livingObj.GetClassType () == 0)
+		if (livingObj.GetClassType () == LivingObject.PLAYER)
 		{
 			ShakeInfo info = DataEnvironment.m_instance.CameraShakeManager.GetShakeInfo (((PlayerRole)livingObj).MyCareer + m_currentAnimateName);
 			if (info != null) 
@@ -312,8 +311,8 @@ public class CharacterAnimation : MonoBehaviour
 		return effectType == EFFECT_TYPE_MOTIONGFX ? "MOTIONGFX" + activeSkill.MotionGFX : "TARGETEFFECTSUMMONED" + activeSkill.HitEffect;
 	}
 
-	public void PlayTransform(string transform)
+	public void PlayTransform(string clipName)
 	{
-		MyCrossFade(transform);
+		MyCrossFade(clipName);
 	}
 }

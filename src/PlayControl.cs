@@ -55,7 +55,7 @@ public class PlayControl : PlayerRole
         if (Physics.Raycast(ray, out hit))
         {
  
-            if (hit.collider.gameObject.layer == 5)
+            if (hit.collider.gameObject.layer == GameConfig.LAYER_UI)
             {
                 return true;
             }
@@ -86,7 +86,7 @@ public class PlayControl : PlayerRole
         }
         // Only the latest pending move and the final facing are sent per window, so many joystick
         // events collapse into at most two messages every 0.2 s.
-        if (m_moveMsgInterval > 0.2f)	// 每隔0.2秒向服务器上报位置
+        if (m_moveMsgInterval > GameConfig.MOVE_MSG_INTERVAL)	// 每隔0.2秒向服务器上报位置
         {
             if (m_moveMsg != null)
             {
@@ -237,10 +237,10 @@ public class PlayControl : PlayerRole
 
     private void OnDisable()
     {
-        CancleJoystickEvent();
+        CancelJoystickEvent();
     }
 
-    public void CancleJoystickEvent()
+    public void CancelJoystickEvent()
     {
         EasyJoystick joyStickMove = DataEnvironment.m_instance.MoveJoyStick;
         joyStickMove.On_JoystickMoveStart -= new EasyJoystick.JoystickMoveStartHandler(this.LeftJSMoveStart);
@@ -306,7 +306,7 @@ public class PlayControl : PlayerRole
     /// <summary>
     /// Angle from +x measured counter-clockwise in 0..360; (0,-1) gives 270.
     /// </summary>
-    public static float GetAngelFromVector2(Vector2 pos)
+    public static float GetAngleFromVector2(Vector2 pos)
     {
         float angle = Vector2.Angle(pos, Vector2.right);
         if (pos.y < 0) angle = 360 - angle;
@@ -314,7 +314,7 @@ public class PlayControl : PlayerRole
     }
     short NextRotate(MovingJoystick move)
     {
-        float val = GetAngelFromVector2(move.joystickAxis);
+        float val = GetAngleFromVector2(move.joystickAxis);
         // Snaps to multiples of m_sensitivity: 47° becomes 50 and 44° becomes 40; 359° becomes
         // 360, not 0.
         int newAngle = (int)(val / m_sensitivity) * m_sensitivity + XRoundToY(val % m_sensitivity , m_sensitivity);
@@ -324,7 +324,7 @@ public class PlayControl : PlayerRole
     /// <summary>
     /// 清理切换目标技能上次选中的对象
     /// </summary>
-    public void Close2TargeClear()
+    public void ClearCloseToTarget()
     {
         CloseToTargetEvent = null;
         DataEnvironment.m_instance.m_ActiveSkillAgent.ResetSelect();
@@ -361,8 +361,7 @@ public class PlayControl : PlayerRole
 
     public Vector2 DealEndPoint(Vector2 startPosition ,Vector2 targetPosition)
     {
-       Vector2 nextTargetPosition =  GetTowardsVector(targetPosition, startPosition - targetPosition);
-        return nextTargetPosition;
+        return GetTowardsVector(targetPosition, startPosition - targetPosition);
     }
 	/// <summary>
 	/// Returns the point one unit from endPosition along direction; direction.x of 0 divides by
@@ -371,28 +370,28 @@ public class PlayControl : PlayerRole
 	public Vector2 GetTowardsVector(Vector2 endPosition, Vector2 direction)
 	{
 		float d = 1;
-		float seta = Mathf.Atan(direction.y / direction.x);
-		seta = direction.x < 0 ? Mathf.PI + seta : seta;
-		return new Vector2(endPosition.x + d * Mathf.Cos(seta), endPosition.y + d * Mathf.Sin(seta));
+		float theta = Mathf.Atan(direction.y / direction.x);
+		theta = direction.x < 0 ? Mathf.PI + theta : theta;
+		return new Vector2(endPosition.x + d * Mathf.Cos(theta), endPosition.y + d * Mathf.Sin(theta));
 	}
 
     /// <summary>
-    /// Throws on an empty list because j stays -1.
+    /// Throws on an empty list because nearest stays -1.
     /// </summary>
-    public LivingObject GetNearestGameObject(List<GameObject> gameObject)
+    public LivingObject GetNearestGameObject(List<GameObject> gameObjects)
     {
-        float dis = float.MaxValue;
-        int j = -1;
-        for (int i = 0; i < gameObject.Count; i++)
+        float minDistance = float.MaxValue;
+        int nearest = -1;
+        for (int i = 0; i < gameObjects.Count; i++)
         {
-            float curDis = Vector3.Distance(transform.position, gameObject[i].transform.position);
-            if (curDis < dis)
+            float distance = Vector3.Distance(transform.position, gameObjects[i].transform.position);
+            if (distance < minDistance)
             {
-                dis = curDis;
-                j = i;
+                minDistance = distance;
+                nearest = i;
             }
         }
-        return gameObject[j].GetComponent<LivingObject>();
+        return gameObjects[nearest].GetComponent<LivingObject>();
     }
 
     #endregion
@@ -434,7 +433,7 @@ public class PlayControl : PlayerRole
         if (value)
         {
             m_IsJoystickControl = false;
-            Close2TargeClear();
+            ClearCloseToTarget();
             m_moveMsg = null;
         }
         else
@@ -486,13 +485,13 @@ public class PlayControl : PlayerRole
 
         // Level scale is taken between 35 and 43.5; dividing by 35 makes 35 plus no addView give
         // exactly 5.4.
-        float originalMaxScale = 35f;
-        float originalMinScale = 43.5f;
+        float startScale = 35f;
+        float endScale = 43.5f;
 
         // addView of the current tank's TankInfo child widens the view; the child is found by
         // tankFace.Key and must exist.
-        float ratio = GetLevelScale(originalMaxScale, originalMinScale, Level) + transform.Find(tankFace.Key).GetComponent<TankInfo>().addView;
-        Camera.main.DOOrthoSize(originalSize*ratio/originalMaxScale, 0.5f).SetEase(Ease.OutCubic);
+        float ratio = GetLevelScale(startScale, endScale, Level) + transform.Find(tankFace.Key).GetComponent<TankInfo>().addView;
+        Camera.main.DOOrthoSize(originalSize*ratio/startScale, 0.5f).SetEase(Ease.OutCubic);
     }
 
 }

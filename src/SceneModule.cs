@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using Assets.Scripts.Game.UI;
 using System;
-using System.Linq;
 using Assets.Scripts.Game;
 using Game.Config;
 
@@ -21,7 +20,7 @@ public class SceneModule : MonoBehaviour {
 	public string currentMapName;
 	public const int REPLAY_NONE=0, REPLAY_PLAY=1, REPLAY_PAUSE=2, REPLAY_FINISH=3;
 	public const int GAME_MODE_BATTLE = 0, GAME_MODE_REPLAY = 1;
-	private static int CurrentGameModeOwn = GAME_MODE_BATTLE;
+	private static int currentGameMode = GAME_MODE_BATTLE;
 	private int replayStatus = REPLAY_NONE;
 	/// <summary>
 	/// Replay clock in milliseconds, on the same scale as the recorded timestamps. In replay mode
@@ -29,8 +28,8 @@ public class SceneModule : MonoBehaviour {
 	/// </summary>
 	private static long replayTime = 0;
 	public static int CurrentGameMode {
-		get { return CurrentGameModeOwn; }
-		set { CurrentGameModeOwn = value; }
+		get { return currentGameMode; }
+		set { currentGameMode = value; }
 	}
 	private List<long> timeLine;
 	private List<Message> msgLine, batchMsg;
@@ -119,9 +118,9 @@ public class SceneModule : MonoBehaviour {
 			} else if (index == -1) {
                 // New remote players get a generic object. The career model is switched on further
                 // down, once the career is known.
-                GameObject pg00 = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, 0 + String.Empty);
-                player = pg00.AddComponent<PlayerRole>();
-				pg00.layer = 9;
+                GameObject playerObject = MappingManage.CreateGameObject((int)EnumTargetType.OwnRole, "0");
+                player = playerObject.AddComponent<PlayerRole>();
+				playerObject.layer = GameConfig.LAYER_GAMEOBJECT;
             }
 			else {
 				player = manager.GetLivingById(protoPlayer.Id) as PlayerRole;
@@ -193,9 +192,9 @@ public class SceneModule : MonoBehaviour {
 		for (int i = 0; i < effectID.Length; i++) {
 			var bulletParent = DataEnvironment.m_instance.BulletParent.transform;
 			string objName = effectID[i].ToString();
-			Transform bt = bulletParent.Find(objName.ToString());
-			if (bt) {//寻找对应子弹
-				ResourceManager.StopParticle(bt, true, 0.3f);
+			Transform bullet = bulletParent.Find(objName);
+			if (bullet) {//寻找对应子弹
+				ResourceManager.StopParticle(bullet, true, 0.3f);
 			}
 		}
 
@@ -232,7 +231,7 @@ public class SceneModule : MonoBehaviour {
 				monster.name = "monster" + monster.Id;
 				DataEnvironment.m_instance.MonsterManager.Add(monster);
 				monster.transform.parent = DataEnvironment.m_instance.MonsterParent.transform;
-				monster.gameObject.layer = 9;
+				monster.gameObject.layer = GameConfig.LAYER_GAMEOBJECT;
 				GlobalManage.m_globaManage.m_uiModule.CreateMonsterHud(monster, GetHudType(monster.Camp), false);
 			}else { //处理已有怪物
 				monster = DataEnvironment.m_instance.MonsterManager.GetLivingByIndex(index) as Monster;
@@ -284,10 +283,10 @@ public class SceneModule : MonoBehaviour {
 		}
 
 		if (!DataEnvironment.m_instance.BulletParent) {
-			GameObject bullteParent = new GameObject();
-			bullteParent.name = "BulletParent";
-			DontDestroyOnLoad(bullteParent);
-			DataEnvironment.m_instance.BulletParent = bullteParent;
+			GameObject bulletParent = new GameObject();
+			bulletParent.name = "BulletParent";
+			DontDestroyOnLoad(bulletParent);
+			DataEnvironment.m_instance.BulletParent = bulletParent;
 		}
 
 		if (!DataEnvironment.m_instance.SummonedMonsterParent) {
@@ -343,7 +342,7 @@ public class SceneModule : MonoBehaviour {
 			control.AttackFps = player.AttackFps;
 			DataEnvironment.m_instance.ControlPlayer = control;
 			control.name = "crtPlay";
-			control.gameObject.layer = 10;
+			control.gameObject.layer = GameConfig.LAYER_MAIN_PLAYER;
 
 			Camera.main.GetComponent<CSmoothFollow>().StartFollow();
 			GlobalManage.m_globaManage.m_uiModule.SwitchPanel ("InGamePanel", true);
@@ -456,11 +455,11 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 
-		// If the last message is not type 20489, the next numbered chunk is fetched 30 s later and
-		// appended to the same timeline.
-		if (msgLine[msgLine.Count - 1].m_type != 20489) {
+		// If the last message is not the replay's finish, the next numbered chunk is fetched 30 s
+		// later and appended to the same timeline.
+		if (msgLine[msgLine.Count - 1].m_type != GameConfig.REPLAY_FINISH_REQ_TYPE) {
 			curReplayIndex ++;
-			Invoke("DownloadNextReplay", 30);
+			Invoke("DownloadNextReplay", GameConfig.DOWNLOAD_REPLAY_INTERVAL);
 		}
 	}
 
@@ -547,7 +546,7 @@ public class SceneModule : MonoBehaviour {
 		if (CurrentGameMode == GAME_MODE_BATTLE) {
 			return camp == DataEnvironment.m_instance.Summoner.Camp ? 1 : 2;
 		}
-		return (int) camp; //阵营信息
+		return camp; //阵营信息
 	}
 	
 	public void Handle_SET_POSITION_REQ(byte objectType, int id, long stoptime, short currentX, short currentY) {
@@ -631,7 +630,7 @@ public class SceneModule : MonoBehaviour {
 			}
 			var value = change.GetObjectValue();
 			if (living != null && value != null) {
-				living.SetAroundFIeldValue (change.FieldId, value);
+				living.SetAroundFieldValue (change.FieldId, value);
 			}
 		}
 	}
@@ -799,7 +798,7 @@ public class SceneModule : MonoBehaviour {
 				return;
 			}
 
-			if (isFarFromCameraTarget(casterObj.transform.position)) {
+			if (IsFarFromCameraTarget(casterObj.transform.position)) {
 				return;
 			}
 
@@ -850,7 +849,7 @@ public class SceneModule : MonoBehaviour {
         case (byte)EnumTargetType.OwnRole:
             casterObj = DataEnvironment.m_instance.PlayerManager.GetLivingById(casterId);
             // Nothing is shown for casters that are missing or far from the camera target.
-            if (!casterObj || isFarFromCameraTarget(casterObj.transform.position)) {
+            if (!casterObj || IsFarFromCameraTarget(casterObj.transform.position)) {
                 return;
             }
 
@@ -863,14 +862,14 @@ public class SceneModule : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Distance test on the x–y play plane: |dx| + |dy| must be over 20. With no camera target, nothing
-	/// counts as far.
+	/// Distance test on the x–y play plane: |dx| + |dy| must be over the view distance (20). With no
+	/// camera target, nothing counts as far.
 	/// </summary>
-	public static bool isFarFromCameraTarget (Vector3 pos) {
+	public static bool IsFarFromCameraTarget (Vector3 pos) {
 			if (!Camera.main.GetComponent<CSmoothFollow>().target)
 				return false;
 		Vector3 subPos = pos - Camera.main.GetComponent<CSmoothFollow>().target.position;
-		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.y)) > 20;
+		return (Mathf.Abs(subPos.x) + Mathf.Abs(subPos.y)) > GameConfig.VIEW_DISTANCE;
 	}
 
 	public void Handle_TARGET_EFFECT_BROADCAST_REQ (byte targetType, int targetId, byte effect, int skillID, short direction, int ownerID) {
@@ -885,7 +884,7 @@ public class SceneModule : MonoBehaviour {
 			break;
 		}
 		// An Invisible value of 2 hides hit effects.
-		if (targetObj == null || isFarFromCameraTarget(targetObj.transform.position) || targetObj.Invisible == 2) { //不可见
+		if (targetObj == null || IsFarFromCameraTarget(targetObj.transform.position) || targetObj.Invisible == 2) { //不可见
 			return;
 		}
 
@@ -899,7 +898,7 @@ public class SceneModule : MonoBehaviour {
 
 	public void Handle_GROUND_EFFECT_BROADCAST_REQ (int ownerID, float targetX, float targetY, byte effect) {
 		Vector3 position = new Vector3 (targetX, GameConfig.FLOOR_Y, targetY);
-		if (isFarFromCameraTarget(new Vector3 (targetX, targetY, 0))) {
+		if (IsFarFromCameraTarget(new Vector3 (targetX, targetY, 0))) {
 			return;
 		}
 		// The effect name is the fixed prefix followed by the effect number.
@@ -983,7 +982,7 @@ public class SceneModule : MonoBehaviour {
 		attackHeroList.Clear();
 		for (int i = 0; i < _attackHeroList.Length; ++i)
 		{
-			attackHeroList.Add(System.Convert.ToInt32(_attackHeroList[i]));
+			attackHeroList.Add(_attackHeroList[i]);
 		}
 	}
 
@@ -992,7 +991,7 @@ public class SceneModule : MonoBehaviour {
 		defendHeroList.Clear();
 		for (int i = 0; i < _defendHeroList.Length; ++i)
 		{
-			defendHeroList.Add(System.Convert.ToInt32(_defendHeroList[i]));
+			defendHeroList.Add(_defendHeroList[i]);
 		}
 	}
 
@@ -1043,7 +1042,7 @@ public class SceneModule : MonoBehaviour {
 	public static void DisableAllCollider()
 	{
 		LivingObject[] Livings = DataEnvironment.m_instance.PlayerManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1051,7 +1050,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.SummonedManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1060,7 +1059,7 @@ public class SceneModule : MonoBehaviour {
 		}
 
 		Livings = DataEnvironment.m_instance.MonsterManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1075,7 +1074,7 @@ public class SceneModule : MonoBehaviour {
 	public static void EnableAllCollider()
 	{
 		LivingObject[] Livings = DataEnvironment.m_instance.PlayerManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1083,7 +1082,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.SummonedManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
@@ -1091,7 +1090,7 @@ public class SceneModule : MonoBehaviour {
 			}
 		}
 		Livings = DataEnvironment.m_instance.MonsterManager.GetArray();
-		for (int i = 0; i < Enumerable.Count(Livings); ++i)
+		for (int i = 0; i < Livings.Length; ++i)
 		{
 			if (Livings[i].GetComponent<Collider>() != null)
 			{
