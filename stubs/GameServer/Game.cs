@@ -147,7 +147,7 @@ namespace GameServer
 		}
 
 		const int VT_BYTE = 0, VT_SHORT = 1, VT_INT = 2, VT_BOOL = 6;
-		// CommonField ids (notes/own-gaps.md §3) and PlayerField ids
+		// CommonField ids and PlayerField ids
 		const int F_DEAD = 0, F_HP = 5, F_TOTAL_HP = 6, F_MOVE_SPEED = 11, F_LEVEL = 12, F_BULLET_SPEED = 15, F_TYPE = 17;
 		const int P_EXP = 0, P_NEXT_EXP = 1, P_SCORE = 2, P_ATTACK_FPS = 20, P_KILL_HERO = 24, P_KILLED = 25, P_KILL_MONSTER = 27;
 

@@ -300,7 +300,7 @@ namespace GameServer
 		// ---- skills: line skills 0..4 (one per career, the tanks' common attack), range skills 5..7, self skill 8.
 		public const int LINE_SKILLS = 5, SKILL_COUNT = 9;
 		public const int RANGE_AOE = 5, RANGE_CONE = 6, RANGE_CHARGE = 7, SELF_AURA = 8;
-		// SkillRangeType (brief): Aoe 0, Cone 1, Charge 2, Line 3, SelfAura 4
+		// the client's SkillRangeType: Aoe 0, Cone 1, Charge 2, Line 3, SelfAura 4
 		public const int SR_AOE = 0, SR_CONE = 1, SR_CHARGE = 2, SR_LINE = 3, SR_SELF_AURA = 4;
 		/// <summary>Effect numbers as Assets/Resources/Data/Effects.xml holds them: the bullet of career n is MOVINGEFFECTSUMMONED n,
 		/// the hit TARGETEFFECTSUMMONED 0, the ground effect VERTICALEFFEACTSUMMONED 0.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers (see README): the wire format of notes/protocol.md, both ways.
+// Stand-in for the game's servers (see README): the client's wire format, both ways.
 // A frame is: magic byte m (clear), then len, type, seq (big-endian i32) and the body, all XORed with m;
 // len counts len+type+seq+body (12 + body), not the magic byte. Strings are a u16 byte count + UTF-8.
 using System;

@@ -18,7 +18,7 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
-		// Placeholder rule (see the brief): a blank object standing in for missing prefab content, and objects the player built for a prefab.
+		// Placeholder rule (see README): a blank object standing in for missing prefab content, and objects the player built for a prefab.
 		public bool IsPlaceholder;
 		public bool IsPrefabPart;
 
