@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 18 to 22: skill points, evolution, kill notes and the death screen, the leaderboard, the server's HUD messages.</summary>
+/// <summary>Skill points, evolution, kill notes and the death screen, the leaderboard, the server's HUD messages.</summary>
 public class BattleHudTests
 {
 	[Fact]

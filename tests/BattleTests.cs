@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 13 to 17: in a Diep battle, move, aim and fire, cast with the indicator, see the others, score/EXP/level/zoom.</summary>
+/// <summary>In a Diep battle, move, aim and fire, cast with the indicator, see the others, score/EXP/level/zoom.</summary>
 public class BattleTests
 {
 	static float X(string screen, string name)

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs 32 and 33: the map editor (MyDrawLine) and the battlefield editor (EditorBattleField), in the map-editing
+/// The map editor (MyDrawLine) and the battlefield editor (EditorBattleField), in the map-editing
 /// scene (--scene editor), on a scratch map whose files are deleted afterwards.
 /// </summary>
 public class EditorTests

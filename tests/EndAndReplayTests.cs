@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 23 and 24: the battle's end (end panel, double reward, back to the main menu) and a news item's replay.</summary>
+/// <summary>The battle's end (end panel, double reward, back to the main menu) and a news item's replay.</summary>
 public class EndAndReplayTests
 {
 	static string Label(string screen, string name)

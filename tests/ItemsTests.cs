@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 27 and 28: the backpack and the equipment panel, filled as they open, and the way on from them.</summary>
+/// <summary>The backpack and the equipment panel, filled as they open, and the way on from them.</summary>
 public class ItemsTests
 {
 	const string Bag = "UIRoot/PackgeManage";

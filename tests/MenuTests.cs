@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 8 to 12: the main menu, the hero store, battle sign-up, hero pick and loading into the battle.</summary>
+/// <summary>The main menu, the hero store, battle sign-up, hero pick and loading into the battle.</summary>
 public class MenuTests
 {
 	const string Store = "UIRoot/MainMenu/store/heroStore";

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The flows the job tests share: log in to the main menu, and go from there into a Diep battle.</summary>
+/// <summary>The flows the tests share: log in to the main menu, and go from there into a Diep battle.</summary>
 public sealed partial class Session
 {
 	bool m_loggedIn;

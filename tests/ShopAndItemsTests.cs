@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 25 to 31: the shop, WeChat top-up, backpack, equipment, tasks, NPCs, chat and free coins.</summary>
+/// <summary>The shop, WeChat top-up, backpack, equipment, tasks, NPCs, chat and free coins.</summary>
 public class ShopAndItemsTests
 {
 	const string Pop = "UIRoot/TPopPanel";
@@ -133,7 +133,7 @@ public class ShopAndItemsTests
 			{
 				s.EnterBattle();
 				string npc = Regex.Match(s.UntilShown("Global", "\n  npc1\\S* @"), "\n  (npc1\\S*) @").Groups[1].Value;
-				// With T1 and T3 taken, only the repeatable T2 is left to take at the NPC (note 2): its click goes to the server.
+				// With T1 and T3 taken, only the repeatable T2 is left to take at the NPC: its click goes to the server.
 				s.Operator("task offer");
 				s.Do("wait 1.5");
 				s.Operator("task accept T1");

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
-/// <summary>Jobs 1 to 7: start-up, connection and notice, login, register, reconnect, offline/quit, clock sync.</summary>
+/// <summary>Start-up, connection and notice, login, register, reconnect, offline/quit, clock sync.</summary>
 public class StartupTests
 {
 	const string English = "en_US.UTF-8", Chinese = "zh_CN.UTF-8";
