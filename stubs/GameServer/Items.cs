@@ -39,7 +39,7 @@ namespace GameServer
 			Server.On(0x0000EC06, (s, f) => { R r = new R(f.Body); r.I32(); Chat(s, 1, 0, "System", "Friend request sent to " + r.Str()); });
 		}
 
-		static Account NoAccount(Session s, Frame f)
+		static Account AccountOrFail(Session s, Frame f)
 		{
 			Account a = Center.Acc(s);
 			if (a == null) Center.Fail(s, f, "ITEM", "Log in first.");
@@ -117,7 +117,7 @@ namespace GameServer
 		static void UseItem(Session s, Frame f)
 		{
 			int cell = new R(f.Body).I32();
-			Account a = NoAccount(s, f);
+			Account a = AccountOrFail(s, f);
 			if (a == null) return;
 			Item it = Cell(a, cell);
 			ArticleRec art;
@@ -137,7 +137,7 @@ namespace GameServer
 		static void DiscardItem(Session s, Frame f)
 		{
 			int cell = new R(f.Body).I32();
-			Account a = NoAccount(s, f);
+			Account a = AccountOrFail(s, f);
 			if (a == null) return;
 			if (Cell(a, cell) == null) { Center.Fail(s, f, "DISCARD_ITEM", "No such cell."); return; }
 			a.Bag[cell] = Item.Empty();
@@ -155,7 +155,7 @@ namespace GameServer
 		{
 			R r = new R(f.Body);
 			int tableCell = r.I32(), bagCell = r.I32();
-			Account a = NoAccount(s, f);
+			Account a = AccountOrFail(s, f);
 			if (a == null) return;
 			Item it = Cell(a, bagCell);
 			ArticleRec art;
@@ -227,7 +227,7 @@ namespace GameServer
 			R r = new R(f.Body);
 			int op = r.U8();
 			string key = r.Str();
-			Account a = NoAccount(s, f);
+			Account a = AccountOrFail(s, f);
 			if (a == null) return;
 			string why = Operate(s, f, a, op, key);
 			if (why != null) Center.Fail(s, f, "TASK_OPERATOR", why);
