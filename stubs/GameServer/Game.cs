@@ -432,7 +432,7 @@ namespace GameServer
 		}
 
 		/// <summary>Another player leaves the battle (removed from the view) or a new one joins.</summary>
-		public string Leave1()
+		public string OtherPlayerLeaves()
 		{
 			BPlayer p = Players.LastOrDefault(x => x.Bot);
 			if (p == null) return "nobody to leave";

@@ -108,7 +108,7 @@ namespace GameServer
 					return;
 				case "leave":
 					if (!playing) break;
-					string why = b.Leave1();
+					string why = b.OtherPlayerLeaves();
 					if (why != null) Server.Log("   " + why);
 					return;
 				case "join":
