@@ -223,7 +223,7 @@ namespace GameServer
 		/// <summary>MAIN_PAGE_RES: news of the recorded battles (the last real one first), each naming its replay.</summary>
 		static void MainPage(Session s, Frame f)
 		{
-			List<Replays.Rec> list = Replays.Newest(3);
+			List<Replays.Recording> list = Replays.Newest(3);
 			W w = new W().Count(list.Count);
 			for (int i = 0; i < list.Count; i++)
 				w.Str("http://news.example:" + Http.PORT + "/gameserver/mm/news" + i + ".png").Str(list[i].Title).Str(list[i].Name).I32(list[i].Views);

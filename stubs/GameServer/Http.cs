@@ -20,7 +20,7 @@ namespace GameServer
 			public byte[] Body;
 		}
 
-		public class Rec
+		public class Recording
 		{
 			public string Name, Title;
 			public int Views;
@@ -29,7 +29,7 @@ namespace GameServer
 
 		/// <summary>The client asks for the next chunk 30 s after the last one arrived: one chunk per 30 s of play.</summary>
 		const long CHUNK_MS = 30000;
-		static readonly List<Rec> s_all = new List<Rec>();
+		static readonly List<Recording> s_all = new List<Recording>();
 
 		public static void Save(List<Record> records, string name, string title)
 		{
@@ -40,7 +40,7 @@ namespace GameServer
 				byte[] close = new W().I8(0).I32(0).Count(0).Count(0).Count(0).ToArray();
 				list.Add(new Record { Ts = list.Count > 0 ? list[list.Count - 1].Ts : 0, Type = 0x5009, Seq = -1, Body = close });
 			}
-			Rec rec = new Rec { Name = name, Title = title };
+			Recording rec = new Recording { Name = name, Title = title };
 			long start = list[0].Ts;
 			MemoryStream chunk = null;
 			long window = -1;
@@ -69,9 +69,9 @@ namespace GameServer
 		}
 
 		/// <summary>The newest recordings first.</summary>
-		public static List<Rec> Newest(int n)
+		public static List<Recording> Newest(int n)
 		{
-			List<Rec> l = new List<Rec>();
+			List<Recording> l = new List<Recording>();
 			for (int i = s_all.Count - 1; i >= 0 && l.Count < n; i--) l.Add(s_all[i]);
 			return l;
 		}
@@ -82,7 +82,7 @@ namespace GameServer
 			int index;
 			if (cut < 0 || !int.TryParse(nameAndIndex.Substring(cut + 1), out index)) return null;
 			string name = nameAndIndex.Substring(0, cut);
-			Rec rec = s_all.FindLast(r => r.Name == name);
+			Recording rec = s_all.FindLast(r => r.Name == name);
 			if (rec == null || index < 0 || index >= rec.Chunks.Count) return null;
 			if (index == 0) rec.Views++;
 			return rec.Chunks[index];
