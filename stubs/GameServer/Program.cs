@@ -143,9 +143,9 @@ namespace GameServer
 				case "confirm": c.Push(0x1F04, new W().I32(s_confirmId++).Str(Text(arg, "Are you sure?")).Strs(new[] { "OK", "Cancel" })); return;
 				case "progress":
 					{
-						int sp2 = arg.IndexOf(' ');
-						int ms = Int(sp2 < 0 ? arg : arg.Substring(0, sp2), 3000);
-						c.Push(0x1F0A, new W().I32(ms).Str(sp2 < 0 ? "Reading..." : arg.Substring(sp2 + 1)).U8(0));
+						int msEnd = arg.IndexOf(' ');
+						int ms = Int(msEnd < 0 ? arg : arg.Substring(0, msEnd), 3000);
+						c.Push(0x1F0A, new W().I32(ms).Str(msEnd < 0 ? "Reading..." : arg.Substring(msEnd + 1)).U8(0));
 						return;
 					}
 				case "progressstop": c.Push(0x1F0B, new W()); return;
