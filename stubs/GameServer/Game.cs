@@ -108,19 +108,19 @@ namespace GameServer
 			};
 		}
 
-		static int C(float v) { return (int)Math.Round(v * 100); }
+		static int Hundredths(float v) { return (int)Math.Round(v * 100); }
 
 		// ---------------------------------------------------------------- message bodies
 
 		W WritePlayer(W w, BPlayer p)
 		{
-			return w.I16(p.Id).Str(p.Name).U8(p.Career).Bool(p.Dead).I32(p.HP).I32(p.TotalHP).I16(C(p.X)).I16(C(p.Y)).I16(p.Dir)
+			return w.I16(p.Id).Str(p.Name).U8(p.Career).Bool(p.Dead).I32(p.HP).I32(p.TotalHP).I16(Hundredths(p.X)).I16(Hundredths(p.Y)).I16(p.Dir)
 				.I8(p.Camp).I8(p.Id).I16(0).I16(0).I16(0).I8(0).U8(p.Level).I16(BulletSpeed(p)).I8(0);
 		}
 
 		static W WriteMonster(W w, BMonster m)
 		{
-			return w.I16(m.Id).U8(m.Type).Bool(m.Dead).I32(m.HP).I32(m.TotalHP).I16(C(m.X)).I16(C(m.Y)).I16(m.Dir)
+			return w.I16(m.Id).U8(m.Type).Bool(m.Dead).I32(m.HP).I32(m.TotalHP).I16(Hundredths(m.X)).I16(Hundredths(m.Y)).I16(m.Dir)
 				.I8(0).I16(0).I16(0).U8(m.Level).I16(BULLET_SPEED * 100);
 		}
 
@@ -168,7 +168,7 @@ namespace GameServer
 		W NextLocation()
 		{
 			CareerRec c = Data.Careers[Me.Career];
-			W w = new W().Str(MAP).I16(C(Me.X)).I16(C(Me.Y)).I16(MAP_SIZE).I16(MAP_SIZE).I32s(new[] { 0, 1, 2 }).I32s(new int[0])
+			W w = new W().Str(MAP).I16(Hundredths(Me.X)).I16(Hundredths(Me.Y)).I16(MAP_SIZE).I16(MAP_SIZE).I32s(new[] { 0, 1, 2 }).I32s(new int[0])
 				.I8(Me.Camp).Str(TeamCode + "$" + Clock())
 				.I16(Me.Id).U8(Me.Career).I32(Me.HP).I32(Me.TotalHP).I32(100).I32(100).I32(Me.NextExp).I32(Me.Exp).I16(5).I16(5)
 				.U8(0).I16(10).I16(10).I16(5).I16(0).I16(0).I16((int)(Me.Speed * 100)).I32(0).I32(0).I16(0).U8(0).Bool(Me.Dead);
@@ -184,7 +184,7 @@ namespace GameServer
 
 		W ReplayLocation()
 		{
-			return new W().Str(MAP).I32(C(Me.X)).I32(C(Me.Y)).I32(Me.Id).I32s(new[] { 0, 1, 2 }).I32s(new int[0]);
+			return new W().Str(MAP).I32(Hundredths(Me.X)).I32(Hundredths(Me.Y)).I32(Me.Id).I32s(new[] { 0, 1, 2 }).I32s(new int[0]);
 		}
 
 		W SortBoard()
@@ -193,7 +193,7 @@ namespace GameServer
 			W w = new W().Count(Math.Min(order.Count, 5));
 			for (int i = 0; i < order.Count && i < 5; i++) w.Str(order[i].Name).I16(Math.Min(order[i].Score / 100, 32767)).U8(i);
 			BPlayer king = order[0];
-			return w.I16(king.Id).I16(C(king.X)).I16(C(king.Y));
+			return w.I16(king.Id).I16(Hundredths(king.X)).I16(Hundredths(king.Y));
 		}
 
 		public void Rank() { Out(0x800FFFA0, SortBoard()); }
@@ -247,7 +247,7 @@ namespace GameServer
 				m_records.Add(new Replays.Record { Ts = OpenTime, Type = 0xC4, Seq = -1, Body = ReplayLocation().ToArray() });
 			}
 			W npcs = new W().Count(1).I32(1).Str("Quartermaster").Str("npc1").U8(0).Str("Commander, I have a task for you!").U8(3).U8(0).U8(0).U8(0)
-				.I32(C(Me.X + 3)).I32(C(Me.Y + 3)).Bool(false);
+				.I32(Hundredths(Me.X + 3)).I32(Hundredths(Me.Y + 3)).Bool(false);
 			W body = new W().I64(OpenTime).Str(GameId).Bytes(npcs.ToArray());
 			if (f != null) Client.Reply(f, 0x80000023, body);
 			Out(0x20, AroundAll());
@@ -274,7 +274,7 @@ namespace GameServer
 		public void Stop()
 		{
 			Me.MoveDir = -1;
-			Out(0xC1, new W().U8(0).I16(Me.Id).I64(Clock() + 100).I16(C(Me.X)).I16(C(Me.Y)));
+			Out(0xC1, new W().U8(0).I16(Me.Id).I64(Clock() + 100).I16(Hundredths(Me.X)).I16(Hundredths(Me.Y)));
 		}
 
 		void Step(BPlayer p, float seconds)
@@ -291,7 +291,7 @@ namespace GameServer
 			if (Me.MoveDir >= 0 && !Me.Dead)
 			{
 				Step(Me, 0.2f);
-				Out(0x29, new W().I64(Clock()).Count(1).U8(0).I16(Me.Id).I16(200).I16(C(Me.X)).I16(C(Me.Y)));
+				Out(0x29, new W().I64(Clock()).Count(1).U8(0).I16(Me.Id).I16(200).I16(Hundredths(Me.X)).I16(Hundredths(Me.Y)));
 			}
 			Server.After(200, MeStep);
 		}
@@ -310,7 +310,7 @@ namespace GameServer
 					p.MoveDir = Data.Rand.Next(36) * 10;
 					p.Dir = p.MoveDir;
 					Step(p, 2f);
-					moves.U8(0).I16(p.Id).I16(2000).I16(C(p.X)).I16(C(p.Y));
+					moves.U8(0).I16(p.Id).I16(2000).I16(Hundredths(p.X)).I16(Hundredths(p.Y));
 					n++;
 				}
 			}
@@ -332,12 +332,12 @@ namespace GameServer
 				// a range skill: its ground effect 5 units ahead and damage around it
 				double ra = dir * Math.PI / 180;
 				float gx = shooter.X + (float)Math.Cos(ra) * 5, gy = shooter.Y + (float)Math.Sin(ra) * 5;
-				Out(0x49, new W().I32(shooter.Id).I32(C(gx)).I32(C(gy)).U8(Data.GROUND_EFFECT));
+				Out(0x49, new W().I32(shooter.Id).I32(Hundredths(gx)).I32(Hundredths(gy)).U8(Data.GROUND_EFFECT));
 				foreach (BMonster m in Monsters.ToList()) if (!m.Dead && Dist(m.X, m.Y, gx, gy) < 4) HitMonster(shooter, m, skillId, 40);
 				foreach (BPlayer p in Players.ToList()) if (p != shooter && !p.Dead && p.Camp != shooter.Camp && Dist(p.X, p.Y, gx, gy) < 4) HitPlayer(shooter, p, skillId, 40);
 				return;
 			}
-			Out(0x47, new W().U8(0).I16(shooter.Id).I16(C(shooter.X)).I16(C(shooter.Y)).I16(dir).I16(skillId));
+			Out(0x47, new W().U8(0).I16(shooter.Id).I16(Hundredths(shooter.X)).I16(Hundredths(shooter.Y)).I16(dir).I16(skillId));
 			BMonster hitM;
 			BPlayer hitP;
 			float best = FirstTarget(shooter, dir, out hitM, out hitP);
