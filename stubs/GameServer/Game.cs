@@ -509,7 +509,7 @@ namespace GameServer
 		/// <summary>SET_SKILL_LEVELS_REQ: accepted when the levels add up with the points left to what was earned; else the server's own.</summary>
 		public void SetSkillLevels(Frame f, int points, List<int> levels)
 		{
-			int earned = Me.Level - 1 + 0;
+			int earned = Me.Level - 1;
 			int spentBefore = Me.Skills.Sum(b => b);
 			bool ok = levels.Count == Me.Skills.Length && points >= 0 && levels.All(l => l >= 0 && l <= 7)
 				&& levels.Sum() + points == spentBefore + Me.Points && levels.Select((l, i) => l >= Me.Skills[i]).All(x => x);
