@@ -8,19 +8,19 @@ namespace DG.Tweening
 	public static class ShortcutExtensions
 	{
 		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-		{ return V3(target, () => target.position, v => target.position = v, endValue, duration); }
+		{ return Vector3Tween(target, () => target.position, v => target.position = v, endValue, duration); }
 
 		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-		{ return V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration); }
+		{ return Vector3Tween(target, () => target.localPosition, v => target.localPosition = v, endValue, duration); }
 
 		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-		{ return F(target, () => target.localPosition.x, x => { Vector3 p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration); }
+		{ return FloatTween(target, () => target.localPosition.x, x => { Vector3 p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration); }
 
 		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-		{ return F(target, () => target.localPosition.y, y => { Vector3 p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration); }
+		{ return FloatTween(target, () => target.localPosition.y, y => { Vector3 p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration); }
 
 		public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-		{ return V3(target, () => target.localScale, v => target.localScale = v, endValue, duration); }
+		{ return Vector3Tween(target, () => target.localScale, v => target.localScale = v, endValue, duration); }
 
 		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
 		{
@@ -62,15 +62,15 @@ namespace DG.Tweening
 		}
 
 		public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
-		{ return F(target, () => target.orthographicSize, x => target.orthographicSize = x, endValue, duration); }
+		{ return FloatTween(target, () => target.orthographicSize, x => target.orthographicSize = x, endValue, duration); }
 
-		internal static Tweener F(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration)
+		internal static Tweener FloatTween(UnityEngine.Object target, Func<float> get, Action<float> set, float endValue, float duration)
 		{
 			float from = 0f;
 			return new Tweener(target, duration, () => from = get(), e => set(from + (endValue - from) * e));
 		}
 
-		static Tweener V3(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
+		static Tweener Vector3Tween(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration)
 		{
 			Vector3 from = Vector3.zero;
 			return new Tweener(target, duration, () => from = get(), e => set(from + (endValue - from) * e));
@@ -92,7 +92,7 @@ namespace DG.Tweening
 	{
 		public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
 		{
-			return ShortcutExtensions.F(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
+			return ShortcutExtensions.FloatTween(target, () => target.color.a, a => { Color c = target.color; c.a = a; target.color = c; }, endValue, duration);
 		}
 	}
 }

@@ -221,7 +221,7 @@ namespace DG.Tweening
 
 		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			return ShortcutExtensions.F(null, () => getter(), x => setter(x), endValue, duration);
+			return ShortcutExtensions.FloatTween(null, () => getter(), x => setter(x), endValue, duration);
 		}
 
 		public static Sequence Sequence() { return new Sequence(); }
