@@ -194,7 +194,7 @@ public class ActiveSkillAgent : MonoBehaviour
     {
         // Index -1 marks the common attack. The learned-level and MP checks skip it, and range
         // lookups use level 1.
-        DoCastSkill(-1, DataEnvironment.m_instance.ActiveSkillManager.GetMyCommonAttackSkill(m_crtl.MyCareer));
+        DoCastSkill(GameConfig.NormalAttackIndex, DataEnvironment.m_instance.ActiveSkillManager.GetMyCommonAttackSkill(m_crtl.MyCareer));
     }
 
     public void DoCastSkill(int index, ActiveSkill activeSkill)
@@ -264,14 +264,14 @@ public class ActiveSkillAgent : MonoBehaviour
         }
 
         //普通攻击不用判断技能是否习得
-        if (index != -1 && index != 4 && m_crtl.SkillLevels[index] < 1)
+        if (index != GameConfig.NormalAttackIndex && index != GameConfig.SummonerSkillIndex && m_crtl.SkillLevels[index] < 1)
         {
             UITipManager.m_Instance.ShowTip("技能未习得");
             return false;
         }
 
         //MP不足
-        if (index != -1 && index != 4 && IsMPNotEnough(activeSkill, index))
+        if (index != GameConfig.NormalAttackIndex && index != GameConfig.SummonerSkillIndex && IsMPNotEnough(activeSkill, index))
         {
             UITipManager.m_Instance.ShowTip("MP不足!!!!!");
             return false;
@@ -360,10 +360,10 @@ public class ActiveSkillAgent : MonoBehaviour
         RaycastHit hit;
 
 
-        // Only layer 8 is hit here, up to 100 units; a miss leaves the indicator where it was. The
-        // hit point is clamped into the cast circle, so a drag outside the circle pins the
+        // Only the ground layer is hit here, up to 100 units; a miss leaves the indicator where it
+        // was. The hit point is clamped into the cast circle, so a drag outside the circle pins the
         // indicator to its rim.
-        if (Physics.Raycast(ray, out hit, 100, 1 << 8))
+        if (Physics.Raycast(ray, out hit, 100, 1 << GameConfig.LAYER_GROUND))
         {
             //拿到技能允许释放的范围Collider类型，进行区域碰撞判断检测
             Vector2 hitPoint = new Vector3(hit.point.x, hit.point.z);
@@ -422,10 +422,10 @@ public class ActiveSkillAgent : MonoBehaviour
         Ray ray = Camera.main.ScreenPointToRay(inputPosition);//屏幕坐标(或手指坐标)转换成世界坐标
         RaycastHit hit;
 
-        // The mask 256 is the same layer 8 used in SetSkillEffectRangePosition, so aiming and AOE
+        // The mask is the same ground layer used in SetSkillEffectRangePosition, so aiming and AOE
         // placement hit the same ground. The indicator's own height is kept, so it only turns
         // about Y.
-        if (Physics.Raycast(ray, out hit, 100, 256))
+        if (Physics.Raycast(ray, out hit, 100, 1 << GameConfig.LAYER_GROUND))
         {
             Vector3 hitPoint = hit.point;
             target.LookAt(new Vector3(hitPoint.x, target.position.y, hitPoint.z));
@@ -438,11 +438,11 @@ public class ActiveSkillAgent : MonoBehaviour
     private void PrePareCastSkill(int skillIndex, ActiveSkill activeSkill)
     {
         //判断角色处于的状态
-        if (m_crtl.LivingStatus == 0 || m_crtl.LivingStatus == 1 || activeSkill.AnimationClipTime == 0)
+        if (m_crtl.LivingStatus == LivingObject.LIVING_STATUS_STAND || m_crtl.LivingStatus == LivingObject.LIVING_STATUS_RUN || activeSkill.AnimationClipTime == 0)
         {
             Fire(skillIndex, activeSkill);
         }
-        else if (m_crtl.LivingStatus == 3)
+        else if (m_crtl.LivingStatus == LivingObject.LIVING_STATUS_SKILL)
         {
             m_crtl.SetNextEvent(() => { Fire(skillIndex, activeSkill); });
         }
@@ -554,7 +554,7 @@ public class ActiveSkillAgent : MonoBehaviour
         if (!(skill is SelfSkill && animationTime == 0f))
         {
             //取消其他动作
-            m_crtl.LivingStatus = 3;
+            m_crtl.LivingStatus = LivingObject.LIVING_STATUS_SKILL;
             m_crtl.ClearNextEvent();
 
             // The earlier follow-up is stopped so that a chained skill does not reset the state
@@ -576,7 +576,7 @@ public class ActiveSkillAgent : MonoBehaviour
         {
             if (!m_crtl.Dead)
             {
-                m_crtl.LivingStatus = 0;
+                m_crtl.LivingStatus = LivingObject.LIVING_STATUS_STAND;
 
             }
 
@@ -602,7 +602,7 @@ public class ActiveSkillAgent : MonoBehaviour
             m_currentSkill = null;
             // The auto-attack is queued only if the hero is still idle: no queued event, a target,
             // not running and not reading.
-            if (m_crtl.LivingStatus != 0) return;
+            if (m_crtl.LivingStatus != LivingObject.LIVING_STATUS_STAND) return;
             m_crtl.SetStateStand();
             if (!m_crtl.HasNextEvent() && TargetChoose.m_instance.HasTarget() &&
                 m_crtl.RunMotionIndex <= 0 && !m_crtl.IsReadingSth)
@@ -636,7 +636,7 @@ public class ActiveSkillAgent : MonoBehaviour
     private void ShowSkillCastRangeEffect(ActiveSkill activeSkill, int skillIndex)
     {
         //技能的释放范围
-        float radius = activeSkill.GetCastRange(skillIndex == -1 ? 1 : m_crtl.SkillLevels[skillIndex]);
+        float radius = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
 
         // 判断之前是不是激活过（只实例化一次）
         if (!m_SkillCastRange)
@@ -660,7 +660,7 @@ public class ActiveSkillAgent : MonoBehaviour
         Camera.main.GetComponent<CSmoothFollow>().SetSmooth(ownerID);
         jumper.GetComponent<PlayerRole>().SetHold(true);
         //跳跃
-        if (skill.MoveMode == 2)
+        if (skill.MoveMode == ChangePositionSkill.MOVE_JUMP)
         {
             // A jump with a fixed arc height of 5 over JumpTime seconds.
             jumper.DOJump(targetPos, 5f, 1, skill.JumpTime, false).SetEase(Ease.Linear).OnComplete(delegate ()
@@ -670,7 +670,7 @@ public class ActiveSkillAgent : MonoBehaviour
             });
         }
         //平移
-        else if (skill.MoveMode == 0)
+        else if (skill.MoveMode == ChangePositionSkill.MOVE_CHARGE)
         {
             // The DOMove duration is the distance divided by (JumpTime * 10). For example, 6 units
             // with a JumpTime of 0.3 gives 2 seconds, so the time grows with distance.
@@ -682,7 +682,7 @@ public class ActiveSkillAgent : MonoBehaviour
             });
         }
         //瞬间移动
-        else if (skill.MoveMode == 1)
+        else if (skill.MoveMode == ChangePositionSkill.MOVE_TELEPORT)
         {
             // The teleport snaps to floor height and ignores the target's Y.
             jumper.transform.position = new Vector3(targetPos.x, GameConfig.FLOOR_Y, targetPos.z);
@@ -711,9 +711,9 @@ public class ActiveSkillAgent : MonoBehaviour
         m_SkillEffectRangeIndicator.GetComponent<FollowTarget>().StartFollow(new Vector3(radius * 2, 1f, radius * 2));
 
         EnemyFinder ef = m_SkillEffectRangeIndicator.AddComponent<EnemyFinder>();
-        // SetShape is 0 for a circle, 1 for a cone and 2 for a line, matching the three indicator
-        // methods.
-        ef.SetShape(0, LivingObject.GetEnemyCamp(m_crtl.Camp), radius * 2, radius * 2);
+        // The shape is a circle here, a sector for the cone and a bar for the line, matching the
+        // three indicator methods.
+        ef.SetShape(EnemyFinder.CIRCLESHAPE, LivingObject.GetEnemyCamp(m_crtl.Camp), radius * 2, radius * 2);
     }
 
     private void ShowConicAreaEffect(ActiveSkill activeSkill, int skillIndex)
@@ -722,7 +722,7 @@ public class ActiveSkillAgent : MonoBehaviour
         m_SkillEffectRangeIndicator.name = "GroundAreaEffect";
         m_SkillEffectRangeIndicator.transform.rotation = m_Transform.rotation;
 
-        float width = activeSkill.GetCastRange(skillIndex == -1 ? 1 : m_crtl.SkillLevels[skillIndex]);
+        float width = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
         float length = activeSkill.EffectRange;
 
         FollowTarget ft = m_SkillEffectRangeIndicator.AddComponent<FollowTarget>();
@@ -731,7 +731,7 @@ public class ActiveSkillAgent : MonoBehaviour
 
         m_SkillEffectRangeIndicator.GetComponent<FollowTarget>().StartFollow(new Vector3(width, 1f, length));
         EnemyFinder ef = m_SkillEffectRangeIndicator.AddComponent<EnemyFinder>();
-        ef.SetShape(1, LivingObject.GetEnemyCamp(m_crtl.Camp), width, length);
+        ef.SetShape(EnemyFinder.SECTORSHAPE, LivingObject.GetEnemyCamp(m_crtl.Camp), width, length);
     }
 
     private void ShowLineAreaEffect(ActiveSkill activeSkill, int skillIndex)
@@ -740,7 +740,7 @@ public class ActiveSkillAgent : MonoBehaviour
         m_SkillEffectRangeIndicator.name = "GroundArrowEffect";
         m_SkillEffectRangeIndicator.transform.rotation = m_Transform.rotation;
 
-        float width = activeSkill.GetCastRange(skillIndex == -1 ? 1 : m_crtl.SkillLevels[skillIndex]);
+        float width = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
 
         float length = activeSkill.EffectRange;
 
@@ -750,7 +750,7 @@ public class ActiveSkillAgent : MonoBehaviour
         //调整射线的长短
         m_SkillEffectRangeIndicator.GetComponent<FollowTarget>().StartFollow(new Vector3(width, 1f, length));
         EnemyFinder ef = m_SkillEffectRangeIndicator.AddComponent<EnemyFinder>();
-        ef.SetShape(2, LivingObject.GetEnemyCamp(m_crtl.Camp), width, length);
+        ef.SetShape(EnemyFinder.BARSHAPE, LivingObject.GetEnemyCamp(m_crtl.Camp), width, length);
     }
     #endregion
 
@@ -820,7 +820,7 @@ public class ActiveSkillAgent : MonoBehaviour
     {
         byte classType = target.GetClassType();
         int id = target.Id;
-        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_TARGET_SKILL_REQ(125, classType, id, (sbyte)skillIndex, (short)skillID));
+        GlobalManage.m_globaManage.GameClient.Send(GameMessageFactory.Construct_TARGET_SKILL_REQ(GameConfig.m_GCD, classType, id, (sbyte)skillIndex, (short)skillID));
 
     }
 
@@ -832,7 +832,7 @@ public class ActiveSkillAgent : MonoBehaviour
     public bool IsTargetInAttackRange(ActiveSkill activeSkill, Vector3 targetPos, int skillIndex)
     {
         //该变量名有歧义
-        float radius = activeSkill.GetCastRange(skillIndex == -1 ? 1 : m_crtl.SkillLevels[skillIndex]);
+        float radius = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
         float hitRange = 0;
         if (TargetChoose.m_instance.GetSelectTargetLivingObject() != null)
         {

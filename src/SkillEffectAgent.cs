@@ -143,8 +143,8 @@ public class SkillEffectAgent : MonoBehaviour
 		ChangePositionSkill cpSkill = null;
 		RangeSkill rangeSkill = null;
 		SelfSkill selfSkill = null;
-		// Reloads the full record by id, as the passed skill may only be the base type; types 4
-		// and 5 are fetched but never yield an effect here.
+		// Reloads the full record by id, as the passed skill may only be the base type;
+		// change-position and range skills are fetched but never yield an effect here.
 		switch (activeSkill.ActiveSkillType) {
 		case ActiveSkill.SKILL_VERTICAL:
 			verticalSkill = DataEnvironment.m_instance.ActiveSkillManager.GetVerticalEffectSkill (activeSkill.Id);
@@ -155,13 +155,13 @@ public class SkillEffectAgent : MonoBehaviour
 		case ActiveSkill.SKILL_LINE:
 			lineSkill = DataEnvironment.m_instance.ActiveSkillManager.GetLineEffectSkill (activeSkill.Id);
 			break;
-		case 4:
+		case GameConfig.ChangePositionSkill:
 			cpSkill = DataEnvironment.m_instance.ActiveSkillManager.GetChangePositionSkill (activeSkill.Id);
 			break;
-		case 5:
+		case GameConfig.RangeSkill:
 			rangeSkill = DataEnvironment.m_instance.ActiveSkillManager.GetRangeSkill (activeSkill.Id);
 			break;
-		case 6:
+		case GameConfig.SelfSkill:
 			selfSkill = DataEnvironment.m_instance.ActiveSkillManager.GetSelfSkill (activeSkill.Id);
 			break;
 		}
