@@ -480,7 +480,7 @@ public class ActiveSkillAgent : MonoBehaviour
         int id = activeSkill.TeleportEffect;
         if (id != -1)
         {
-            string name = "VERTICALEFFEACTSUMMONED" + id;
+            string name = GameConfig.EFFECT_VERTICALEFFEACTSUMMONED + id;
             DataEnvironment.m_instance.SkillEffectAgent.Add_VerticalEffect(ownerID, name, activeSkill, targetPos, Quaternion.identity);
         }
     }

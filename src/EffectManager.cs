@@ -169,7 +169,7 @@ public class EffectManager
             effectEntry.lifetime = float.Parse(effectList[i].Attributes["lifetime"].Value);
             // For example, type "HIT" with value 3 gives the key "HIT3", and a WEAPON node with
             // inner text "Sword" gives "WEAPONSword".
-            effectEntry.typeValuePair = effectEntry.type + ((effectEntry.type == "WEAPON") ? effectList[i].InnerText : effectEntry.value.ToString());
+            effectEntry.typeValuePair = effectEntry.type + ((effectEntry.type == GameConfig.EFFECT_WEAPON) ? effectList[i].InnerText : effectEntry.value.ToString());
 
             if (effectList[i].Attributes["skillCDIndex"] != null)
             {

@@ -53,7 +53,7 @@ public class LivingObjectEffectManager : MonoBehaviour
 			//这个地址必须放在最后赋值，不然配置文件错误，会刷新这个地址。。。这个找不到源
 			original_enclose_transform = transform.Find(effectHooks[ENCLOSE]);
 
-			AddAroundFieldEffectToLivingObject(AURA, "AURA" + 0);
+			AddAroundFieldEffectToLivingObject(AURA, GameConfig.EFFECT_AURA + 0);
 			owner.BroadcastMessage("CloseInMyGame", SendMessageOptions.DontRequireReceiver);
 		}
 	}

@@ -103,7 +103,7 @@ public class MovingEffectAI : MovingObject
 		if (m_target == null) {
 			m_targetDis = Vector2.Distance (new Vector2 (transform.position.x, toGround ? transform.position.z : transform.position.y), new Vector2 (m_targetPosition.x, toGround ? m_targetPosition.z : m_targetPosition.y));
 		} else {
-			m_targetPosition = m_targetLastPos = m_target.Find ("HurtPoint").position;
+			m_targetPosition = m_targetLastPos = m_target.Find (GameConfig.HurtPoint).position;
 			m_targetDis = Vector2.Distance (new Vector2 (transform.position.x, transform.position.z), new Vector2 (m_target.position.x, m_target.position.z));
 		}
 		// Clamped to 0.1 so the arc formula and the tween duration never divide by or run for
@@ -137,7 +137,7 @@ public class MovingEffectAI : MovingObject
 			if (m_target != null) {
 				LivingObject targetLiving = m_target.GetComponent<LivingObject> ();
 				if (!targetLiving.Dead && targetLiving.Id == m_targetLOBID) {
-					m_targetPosition = m_targetLastPos = m_target.Find ("HurtPoint").position;
+					m_targetPosition = m_targetLastPos = m_target.Find (GameConfig.HurtPoint).position;
 					disToTarget = Vector2.Distance (new Vector2 (transform.position.x, transform.position.z), new Vector2 (m_target.position.x, m_target.position.z)) - m_hurtRange;
 				} else {
 					m_targetPosition = m_targetLastPos;

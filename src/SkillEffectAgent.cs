@@ -11,11 +11,11 @@ public class SkillEffectAgent : MonoBehaviour
 		switch (activeSkill.ActiveSkillType) {
 		case ActiveSkill.SKILL_TRAKC:
 		case ActiveSkill.SKILL_LINE:
-			key = "MOVINGEFFECTSUMMONED";
+			key = GameConfig.EFFECT_MOVINGEFFECTSUMMONED;
 			position = srcPos;
 			break;
 		case ActiveSkill.SKILL_VERTICAL:
-			key = "VERTICALEFFEACTSUMMONED";
+			key = GameConfig.EFFECT_VERTICALEFFEACTSUMMONED;
 			position = tarPos;
 			break;
 		default:
@@ -191,7 +191,7 @@ public class SkillEffectAgent : MonoBehaviour
 		Transform weapon = null;
 		// Looks for "<tankFace key>/weapon/AP<index>", e.g. index 2 gives AP2, and falls back to
 		// the living object itself.
-		weapon = livingTrans.FindChild (string.Format (livingTrans.GetComponent<PlayerRole> ().tankFace.Key + "/weapon/{0}{1}", "AP", index));
+		weapon = livingTrans.FindChild (string.Format (livingTrans.GetComponent<PlayerRole> ().tankFace.Key + "/weapon/{0}{1}", GameConfig.AttackPoint, index));
 		if (weapon == null) {
 			return livingTrans;
 		}
@@ -206,7 +206,7 @@ public class SkillEffectAgent : MonoBehaviour
 	public Transform GetHurtPoint (Transform srcTransform)
 	{
 		Transform hurtpos = null;
-		hurtpos = srcTransform.FindChild (string.Format ("{0}", "HurtPoint"));
+		hurtpos = srcTransform.FindChild (string.Format ("{0}", GameConfig.HurtPoint));
 		if (hurtpos == null) {
 			return srcTransform;
 		}
