@@ -366,7 +366,7 @@ public class ActiveSkillAgent : MonoBehaviour
         if (Physics.Raycast(ray, out hit, 100, 1 << GameConfig.LAYER_GROUND))
         {
             //拿到技能允许释放的范围Collider类型，进行区域碰撞判断检测
-            Vector2 hitPoint = new Vector3(hit.point.x, hit.point.z);
+            Vector2 hitPoint = new Vector2(hit.point.x, hit.point.z);
             Vector2 center = new Vector2(m_SkillCastRange.transform.position.x, m_SkillCastRange.transform.position.z);
 
             //点击释放点距离施法圈圈中心点的距离

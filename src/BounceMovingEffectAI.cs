@@ -22,11 +22,11 @@ public class BounceMovingEffectAI : MovingEffectAI
         Vector3 end = new Vector3(m_targetPosition.x, GameConfig.FLOOR_Y, m_targetPosition.z);
         // The first arc is half the distance high. The two later bounces go beyond the target
         // along the same line, each 0.5 seconds long.
-        float height = (float)m_targetDis / 2.0f;
+        float height = m_targetDis / 2.0f;
         float jimpPower = 0;
 
         //总时间
-        float speed = m_targetDis / (float)m_moveSpeed;
+        float speed = m_targetDis / m_moveSpeed;
 
         //计算跳跃点，3段跳
         Vector3 jumpAngle = Vector3.zero;

@@ -127,8 +127,7 @@ public class EnemyFinder : MonoBehaviour {
 			localPos = transform.InverseTransformDirection(localPos);
 			// Local z (forward) maps to x and local x to y, so the rect spans 0..effect forward
 			// and ±cast/2 sideways.
-			bool ret = this.localHurtArea.Contains(new Vector2(localPos.z, localPos.x));
-			return ret;
+			return this.localHurtArea.Contains(new Vector2(localPos.z, localPos.x));
 		}
 		return false;
 	}

@@ -14,6 +14,6 @@ public class SineMove : MonoBehaviour
     }
     void Update()
     {
-        transform.localPosition = strength * (float)(Mathf.Sin(time += Time.deltaTime * 10));
+        transform.localPosition = strength * Mathf.Sin(time += Time.deltaTime * 10);
     }
 }

@@ -206,7 +206,7 @@ public class SkillEffectAgent : MonoBehaviour
 	public Transform GetHurtPoint (Transform srcTransform)
 	{
 		Transform hurtpos = null;
-		hurtpos = srcTransform.FindChild (string.Format ("{0}", GameConfig.HurtPoint));
+		hurtpos = srcTransform.FindChild (GameConfig.HurtPoint);
 		if (hurtpos == null) {
 			return srcTransform;
 		}
