@@ -386,8 +386,8 @@ public class ActiveSkillAgent : MonoBehaviour
             Vector2 dir = to.normalized;
 
             //最终释放点，允许的情况下就是Touch的点，在施法范围外就是施法范围呢
-            Vector2 velocity = center + dir * distance;
-            skillHurtRangeIndicator.transform.position = new Vector3(velocity.x, GameConfig.FLOOR_Y, velocity.y);
+            Vector2 castPoint = center + dir * distance;
+            skillHurtRangeIndicator.transform.position = new Vector3(castPoint.x, GameConfig.FLOOR_Y, castPoint.y);
         }
     }
 
@@ -831,8 +831,7 @@ public class ActiveSkillAgent : MonoBehaviour
 
     public bool IsTargetInAttackRange(ActiveSkill activeSkill, Vector3 targetPos, int skillIndex)
     {
-        //该变量名有歧义
-        float radius = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
+        float castRange = activeSkill.GetCastRange(skillIndex == GameConfig.NormalAttackIndex ? 1 : m_crtl.SkillLevels[skillIndex]);
         float hitRange = 0;
         if (TargetChoose.m_instance.GetSelectTargetLivingObject() != null)
         {
@@ -842,7 +841,7 @@ public class ActiveSkillAgent : MonoBehaviour
         float distance = Vector3.Distance(m_Transform.position, targetPos);
         // Within the cast range plus the selected target's hurt radius plus a 0.2 margin. For
         // example, a range of 3 and a hurt range of 0.5 allow up to 3.7.
-        return distance <= radius + hitRange + 0.2f;
+        return distance <= castRange + hitRange + 0.2f;
     }
     #endregion
 

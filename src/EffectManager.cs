@@ -90,18 +90,18 @@ public class EffectManager
     /// </summary>
     private void AddEffect2EffectDictAndPool(string effectKey, string effectPath)
     {
-        GameObject t = Resources.Load(effectPath) as GameObject;
+        GameObject prefab = Resources.Load(effectPath) as GameObject;
 
-        // When the dictionary holds a null prefab value, a null t matches too, but nulls are never
+        // When the dictionary holds a null value, a null prefab matches too, but nulls are never
         // stored, so this branch is taken only for real prefabs.
-        if (effectDictionary.ContainsValue(t) && !effectDictionary.ContainsKey(effectKey))
+        if (effectDictionary.ContainsValue(prefab) && !effectDictionary.ContainsKey(effectKey))
         {
-            effectDictionary.Add(effectKey, t);
+            effectDictionary.Add(effectKey, prefab);
         }
-        else if (t != null)
+        else if (prefab != null)
         {
-            effectDictionary.Add(effectKey, t);
-            ResourceManager.m_instance.CreateObjPool(t.transform);
+            effectDictionary.Add(effectKey, prefab);
+            ResourceManager.m_instance.CreateObjPool(prefab.transform);
         }
     }
 

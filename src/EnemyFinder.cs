@@ -36,10 +36,10 @@ public class EnemyFinder : MonoBehaviour {
 			else if (this.areaShape == EnemyFinder.SECTORSHAPE) {
 				// The cone's bounding box takes the apex and three points on the axis and at ±30
 				// degrees, at effectRange / cos 15° so the chords between them enclose the arc.
-				Vector3 leftdir = new Vector3 (0, 0, effectRange / Mathf.Cos(15f * Mathf.Deg2Rad));
-				Vector3 C1 = transform.position + transform.rotation * leftdir;
-				Vector3 C2 = transform.position + Quaternion.Euler(0, 30, 0) * transform.rotation * leftdir;
-				Vector3 C3 = transform.position + Quaternion.Euler(0, -30, 0) * transform.rotation * leftdir;
+				Vector3 forwardReach = new Vector3 (0, 0, effectRange / Mathf.Cos(15f * Mathf.Deg2Rad));
+				Vector3 C1 = transform.position + transform.rotation * forwardReach;
+				Vector3 C2 = transform.position + Quaternion.Euler(0, 30, 0) * transform.rotation * forwardReach;
+				Vector3 C3 = transform.position + Quaternion.Euler(0, -30, 0) * transform.rotation * forwardReach;
 				hurtArea.xMin = Mathf.Min (Mathf.Min (transform.position.x, C1.x), Mathf.Min(C2.x, C3.x));
 				hurtArea.xMax =  Mathf.Max (Mathf.Max (transform.position.x, C1.x), Mathf.Max(C2.x, C3.x));
 				hurtArea.yMin = Mathf.Min (Mathf.Min(transform.position.z, C1.z), Mathf.Min(C2.z, C3.z));
