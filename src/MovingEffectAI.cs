@@ -130,7 +130,7 @@ public class MovingEffectAI : MovingObject
 	/// Per-frame step: follows the target's HurtPoint while it is alive and still the same Id,
 	/// otherwise flies to the last known position.
 	/// </summary>
-	void Update2 ()
+	void MoveTowardTarget ()
 	{
 		if (m_isStart&& withUpdate) {
 			float disToTarget = 0;
