@@ -90,18 +90,18 @@ public class EffectManager
     /// </summary>
     private void AddEffect2EffectDictAndPool(string effectKey, string effectPath)
     {
-        GameObject t = Resources.Load(effectPath) as GameObject;
+        GameObject prefab = Resources.Load(effectPath) as GameObject;
 
-        // When the dictionary holds a null prefab value, a null t matches too, but nulls are never
+        // When the dictionary holds a null value, a null prefab matches too, but nulls are never
         // stored, so this branch is taken only for real prefabs.
-        if (effectDictionary.ContainsValue(t) && !effectDictionary.ContainsKey(effectKey))
+        if (effectDictionary.ContainsValue(prefab) && !effectDictionary.ContainsKey(effectKey))
         {
-            effectDictionary.Add(effectKey, t);
+            effectDictionary.Add(effectKey, prefab);
         }
-        else if (t != null)
+        else if (prefab != null)
         {
-            effectDictionary.Add(effectKey, t);
-            ResourceManager.m_instance.CreateObjPool(t.transform);
+            effectDictionary.Add(effectKey, prefab);
+            ResourceManager.m_instance.CreateObjPool(prefab.transform);
         }
     }
 
@@ -169,7 +169,7 @@ public class EffectManager
             effectEntry.lifetime = float.Parse(effectList[i].Attributes["lifetime"].Value);
             // For example, type "HIT" with value 3 gives the key "HIT3", and a WEAPON node with
             // inner text "Sword" gives "WEAPONSword".
-            effectEntry.typeValuePair = effectEntry.type + ((effectEntry.type == "WEAPON") ? effectList[i].InnerText : effectEntry.value.ToString());
+            effectEntry.typeValuePair = effectEntry.type + ((effectEntry.type == GameConfig.EFFECT_WEAPON) ? effectList[i].InnerText : effectEntry.value.ToString());
 
             if (effectList[i].Attributes["skillCDIndex"] != null)
             {

@@ -11,11 +11,11 @@ public class SkillEffectAgent : MonoBehaviour
 		switch (activeSkill.ActiveSkillType) {
 		case ActiveSkill.SKILL_TRAKC:
 		case ActiveSkill.SKILL_LINE:
-			key = "MOVINGEFFECTSUMMONED";
+			key = GameConfig.EFFECT_MOVINGEFFECTSUMMONED;
 			position = srcPos;
 			break;
 		case ActiveSkill.SKILL_VERTICAL:
-			key = "VERTICALEFFEACTSUMMONED";
+			key = GameConfig.EFFECT_VERTICALEFFEACTSUMMONED;
 			position = tarPos;
 			break;
 		default:
@@ -143,8 +143,8 @@ public class SkillEffectAgent : MonoBehaviour
 		ChangePositionSkill cpSkill = null;
 		RangeSkill rangeSkill = null;
 		SelfSkill selfSkill = null;
-		// Reloads the full record by id, as the passed skill may only be the base type; types 4
-		// and 5 are fetched but never yield an effect here.
+		// Reloads the full record by id, as the passed skill may only be the base type;
+		// change-position and range skills are fetched but never yield an effect here.
 		switch (activeSkill.ActiveSkillType) {
 		case ActiveSkill.SKILL_VERTICAL:
 			verticalSkill = DataEnvironment.m_instance.ActiveSkillManager.GetVerticalEffectSkill (activeSkill.Id);
@@ -155,13 +155,13 @@ public class SkillEffectAgent : MonoBehaviour
 		case ActiveSkill.SKILL_LINE:
 			lineSkill = DataEnvironment.m_instance.ActiveSkillManager.GetLineEffectSkill (activeSkill.Id);
 			break;
-		case 4:
+		case GameConfig.ChangePositionSkill:
 			cpSkill = DataEnvironment.m_instance.ActiveSkillManager.GetChangePositionSkill (activeSkill.Id);
 			break;
-		case 5:
+		case GameConfig.RangeSkill:
 			rangeSkill = DataEnvironment.m_instance.ActiveSkillManager.GetRangeSkill (activeSkill.Id);
 			break;
-		case 6:
+		case GameConfig.SelfSkill:
 			selfSkill = DataEnvironment.m_instance.ActiveSkillManager.GetSelfSkill (activeSkill.Id);
 			break;
 		}
@@ -191,7 +191,7 @@ public class SkillEffectAgent : MonoBehaviour
 		Transform weapon = null;
 		// Looks for "<tankFace key>/weapon/AP<index>", e.g. index 2 gives AP2, and falls back to
 		// the living object itself.
-		weapon = livingTrans.FindChild (string.Format (livingTrans.GetComponent<PlayerRole> ().tankFace.Key + "/weapon/{0}{1}", "AP", index));
+		weapon = livingTrans.FindChild (string.Format (livingTrans.GetComponent<PlayerRole> ().tankFace.Key + "/weapon/{0}{1}", GameConfig.AttackPoint, index));
 		if (weapon == null) {
 			return livingTrans;
 		}
@@ -206,7 +206,7 @@ public class SkillEffectAgent : MonoBehaviour
 	public Transform GetHurtPoint (Transform srcTransform)
 	{
 		Transform hurtpos = null;
-		hurtpos = srcTransform.FindChild (string.Format ("{0}", "HurtPoint"));
+		hurtpos = srcTransform.FindChild (GameConfig.HurtPoint);
 		if (hurtpos == null) {
 			return srcTransform;
 		}
